@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class RewardIconsDictionary : SerializableDictionary<RewardType, Sprite>
+{
+    
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIBuildingIconWaitingForButtonState : UIBuildingIconBase
+{
+    public override BuildingIconType GetIconType()
+    {
+        return BuildingIconType.WaitingForButton;
+    }
+}

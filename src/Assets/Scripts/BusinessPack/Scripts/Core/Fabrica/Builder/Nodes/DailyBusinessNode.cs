@@ -1,0 +1,9 @@
+using Assets.Scripts.Cutscene;
+
+namespace Business
+{
+    public abstract class DailyBusinessNode : BusinessNode
+    {
+        public int maxCount;
+    }
+}

@@ -1,0 +1,10 @@
+using System.Xml.Serialization;
+using Business;
+
+namespace Business
+{
+    [XmlRoot("ItemCollection")]
+    public class ItemContainer
+    {
+    }
+}

@@ -1,0 +1,6 @@
+public abstract class BaseData
+{
+    public virtual void Update(){}
+
+    public virtual void Apply(){}
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class JournalData : BaseData
+{
+    public override void Update()
+    {
+    }
+}

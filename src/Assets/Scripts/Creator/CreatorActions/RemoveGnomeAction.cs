@@ -1,0 +1,14 @@
+namespace Match3Engine.Creator
+{
+	public class RemoveGnomeAction : BaseCreatorAction
+	{
+		public RemoveGnomeAction()
+		{
+		}
+
+		public override void DoAction(CreatorSlot slot)
+		{
+			slot.RemoveHiddenObject();
+		}
+	}
+}

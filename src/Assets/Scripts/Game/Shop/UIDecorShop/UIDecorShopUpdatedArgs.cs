@@ -1,0 +1,7 @@
+public class UIDecorShopUpdatedArgs : UIEventsArgs
+{
+    public string characterName;
+    public string prevKey;
+    public string newKey;
+    public DecorShopItemType itemType;
+}

@@ -1,0 +1,38 @@
+using Shop;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public class UICharacterFeedingBought : UICharacterCustomizationElementStatus
+{
+    [SerializeField]
+    private Button _applyButton;
+
+    public override bool ShouldDisplay(ShopItem origin)
+    {
+        if (origin.status != Status.bought)
+            return false;
+
+        var shopItemCost = origin as CharacterFeedingShopItem;
+        if (shopItemCost == null)
+            return false;
+
+        return !MonoSingleton<FeedingController>.Instance.IsFeedSelected(shopItemCost.feedKey);
+    }
+
+    public override void Activate(ShopItem origin, UICharacterCustomizationElement element = null)
+    {
+        base.Activate(origin);
+
+        _applyButton.onClick.RemoveAllListeners();
+        UnityAction onClickAction = null;
+        onClickAction = () =>
+        {
+            onClickAction = null;
+
+            var shopItemCost = origin as CharacterFeedingShopItem;
+            shopItemCost.SelectFeed();
+        };
+        _applyButton.onClick.AddListener(onClickAction);
+    }
+}

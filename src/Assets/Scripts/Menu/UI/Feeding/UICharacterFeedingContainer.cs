@@ -1,0 +1,7 @@
+using Shop;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UICharacterFeedingContainer : UICharacterShopContainer
+{
+}

@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using Shop;
+using UnityEngine;
+
+namespace Shop
+{
+public class ShopController : MonoSingleton<ShopController>
+{
+	public List<ShopItem> shopItems = new List<ShopItem>();
+	public Dictionary<string, List<ShopItem>> shopItemsDictionary = new Dictionary<string, List<ShopItem>>();
+	private Dictionary<string, ShopItem> _allShopItems = new Dictionary<string, ShopItem>();
+	public ShopPacksStorage shopPacksStorage;
+	public bool isAvailableChickoTab;
+	public bool isAvailableHorseTab;
+	public bool isAvailableWardobeTab;
+	public bool isAvailableDecorTab;
+	public bool isAvailableChickoFeed;
+	public bool isAvailableHorseFeed;
+	public bool isOn;
+	public bool isAvailableJournalFUE;
+	protected override void Init()
+	{
+		base.Init();
+		InitStorage();
+		InitShopItems();
+	}
+
+	public List<ShopItem> GetShopItems(string key)
+	{
+		if (shopItemsDictionary.ContainsKey(key))
+			return shopItemsDictionary[key];
+
+		return null;
+	}
+	
+	public List<ShopItem> GetAndCheckShopItems(string key)
+	{
+		CheckShopItemsConditions();
+		if (shopItemsDictionary.ContainsKey(key))
+			return shopItemsDictionary[key];
+
+		return null;
+	}
+
+	private void InitStorage()
+	{
+		this.shopPacksStorage = MonoSingleton<AssetBundlesLoader>.Instance.GetShopSettings(null,"ShopSettings");
+		isOn = shopPacksStorage.isOn;
+	}
+
+	private void InitShopItems()
+	{
+		var shopPacks = shopPacksStorage.GetAllShopPacks();
+		for (int i = 0; i < shopPacks.Count; i++)
+		{
+			ShopPack pack = shopPacks[i];
+			List<ShopItem> packItems = new List<ShopItem>(pack.shopItems);
+			for (int j = 0; j < packItems.Count; j++)
+			{
+				var item = packItems[j];
+				var itemData = MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SavesData.shopData.shopItems.Find(x => x.key == item.key);
+				if (itemData == null)
+					item.status = item.serializedStatus;
+				else
+					item.status = itemData.status;
+			}
+			this.shopItems.AddRange(packItems);
+			this.shopItemsDictionary.Add(pack.key, packItems);
+			foreach (var packItem in packItems)
+				_allShopItems.Add(packItem.key, packItem);
+		}
+	}
+
+	public ShopItem GetShopItemByKey(string key)
+	{
+		return _allShopItems.ContainsKey(key) ? _allShopItems[key] : null;
+	}
+
+	public void BuyShopItem(string key)
+	{
+		var item = this.shopItems.Find(x => x.key == key);
+		if (item != null)
+		{
+			item.status = Status.bought;
+			
+			if (Achievements.Instance != null)
+			{
+				Achievements.Instance.TrackBuyNewCloth(key);
+			} 
+		}
+		MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SavesData.characterData.Update();
+	}
+
+	public void UnlockShopItem(string key)
+	{
+		var item = this.shopItems.Find(x => x.key == key);
+		if (item != null)
+			item.status = Status.unlocked;
+	}
+
+	public void SetShopItemStatus(string key, Status status)
+	{
+		var item = this.shopItems.Find(x => x.key == key);
+		if (item != null)
+			item.status = status;
+	}
+
+	public void CheckShopItemsConditions() {
+		for(int i = 0; i < shopItems.Count; i++){
+			ShopItem shopItem = shopItems [i];
+			bool check = true;
+			if (shopItem.status == Status.locked) {
+				for(int j = 0; j < shopItem.conditions.Count; j++){
+					var condition = shopItem.conditions[j].GetCondition();
+					condition.Update();
+					check = check && condition.GetState();
+				}
+				if (!check)
+					shopItem.status = Status.unlocked;
+			}
+		}
+	}
+
+	public void TryShowJournalFue()
+	{
+		if (isAvailableJournalFUE)
+		{
+			var windowFUE = UIMainController.Instance.GetWindow<UIGameFUEWindow>("GameFUE");
+			windowFUE.OpenWindow();
+			windowFUE.LoadFUE("open_journal");
+		}
+	}
+
+	public void RepairItems()
+	{
+		var skinsWithoutOptions = this.shopItems.FindAll(x => x is BuildingShopItem);
+		foreach (var shopItem in skinsWithoutOptions)
+		{
+			var buildingItem = shopItem as BuildingShopItem;
+			Building building = MonoSingleton<GameController>.Instance.Locations.GetBuildingByName(buildingItem.buildingName);
+			if (shopItem.status == Status.bought)
+			{
+				var skinOption = building.SkinOptions[buildingItem.skinName];
+				skinOption.status = Status.unlocked;
+				skinOption.Purchased = true;
+			}
+		}
+	}   
+}
+}

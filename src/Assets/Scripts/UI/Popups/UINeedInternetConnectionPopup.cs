@@ -1,0 +1,16 @@
+using System;
+using Language = Assets.Scripts.Utilities.Language;
+
+public class UINeedInternetConnectionPopup : UISimplePopupWindow {
+    public void OpenPopupCheckConnection(Action<PopupCallbackParameters> callback) {
+        this.OpenPopup(callback, Language.Get("NeedInternetConnectionPopup.Description", "Common"), Language.Get("NeedInternetConnectionPopup.OK", "Common"));
+    }
+
+    public void OpenPopupFirstLoad(Action<PopupCallbackParameters> callback) {
+        this.OpenPopup(callback, Language.Get("NeedInternetConnectionPopup.DescriptionFirstLoad", "Common"), Language.Get("NeedInternetConnectionPopup.OK", "Common"));
+    }
+
+    public void OpenPopupActionRequireNetwork(Action<PopupCallbackParameters> callback) {
+        this.OpenPopup(callback, Language.Get("NeedInternetConnectionPopup.Description", "Common"), Language.Get("NeedInternetConnectionPopup.OK", "Common"));
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UIQuitGamePopup : UIPopupWindow {
+    public void EndGameAction() {
+        Application.Quit();
+    }
+}

@@ -1,0 +1,5 @@
+public class RewardWithWeight
+{
+    public BaseReward reward;
+    public int weight;
+}

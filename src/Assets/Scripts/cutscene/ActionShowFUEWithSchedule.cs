@@ -1,0 +1,14 @@
+namespace Assets.Scripts.Cutscene
+{
+    class ActionShowFUEWithSchedule : ActionShowFUE
+    {
+        public override void ShowFUE()
+        {
+            if (GameController.HasInstance && 
+                GameController.Instance.FUE.IsFUEScheduled(_stageName) == false)
+            {
+                base.ShowFUE();
+            }
+        }
+    }
+}

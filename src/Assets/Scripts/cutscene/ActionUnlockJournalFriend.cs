@@ -1,0 +1,79 @@
+using System;
+using System.Xml;
+using UnityEngine;
+
+namespace Assets.Scripts.Cutscene
+{
+    class ActionUnlockJournalFriend: ActionBase
+    {
+        public string friendId;
+
+        public override void Start()
+        {
+            base.Start();
+
+            UnlockJournalFriend();
+
+            Finish();
+        }
+
+        public override void Finish()
+        {
+            base.Finish();
+        }
+
+        public override void ForceFinish()
+        {
+            UnlockJournalFriend();
+
+            base.ForceFinish();
+        }
+
+        private void UnlockJournalFriend()
+        {
+            GameController.Instance.Journal.UnlockJournalFriend(friendId);
+        }
+
+        public override bool ReadXml(XmlReader subtree, Assets.Scripts.Quests.Quest parent, ActionStage stage)
+        {
+            base.ReadXml(subtree, parent, stage);
+
+            string str = String.Empty;
+            string value = String.Empty;
+
+            try
+            {
+                subtree.MoveToContent();
+                while (subtree.Read())
+                {
+                    if (subtree.NodeType != XmlNodeType.Element)
+                        continue;
+
+                    str = subtree.Name;
+
+                    subtree.Read();
+                    value = subtree.Value;
+
+                    switch (str)
+                    {
+                        case "friendid":
+                            friendId = value;
+                            break;
+                        case "donotwaitforfinish":
+                            this.DoNotWaitForFinish = Convert.ToBoolean(value);
+                            break;
+                    }
+                }
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Debug.LogError(ex.Message);
+                Debug.LogErrorFormat("{0} {1}", str, value);
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using Assets.Scripts.GUI.UI.Basewindow;
+using RanchoBlastAnalytics;
+
+public class UIDayCompletedRewardPopup : UIMultiRewardPopup
+{
+   
+}

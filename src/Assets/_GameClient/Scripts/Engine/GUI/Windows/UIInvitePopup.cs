@@ -1,0 +1,22 @@
+using Assets.Scripts.GUI.UI;
+using Assets.Scripts.GUI.UI.Basewindow;
+using EasyMobile;
+using UnityEngine;
+
+public class UIInvitePopup : UIPopupWindow
+{
+    public override void OpenWindow()
+    {
+    }
+
+    public override void CloseWindow()
+    {
+        base.CloseWindow();
+    }
+
+    public void Invite()
+    {
+        FacebookActions.TryOpenInviteFriends();
+        CloseWindow();
+    }
+}

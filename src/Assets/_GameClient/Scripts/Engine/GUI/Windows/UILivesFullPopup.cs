@@ -1,0 +1,6 @@
+using Assets.Scripts.GUI.UI.Basewindow;
+
+public class UILivesFullPopup : UIPopupWindow
+{
+
+}

@@ -1,0 +1,11 @@
+using System;
+using Assets.Scripts.Core;
+using UnityEngine;
+
+[Serializable]
+public class ABTestData : BaseData
+{
+    public string groupId;
+    public int level;
+    public int variant;
+}

@@ -1,0 +1,7 @@
+namespace Match3Engine
+{
+	public abstract class Immovable : ChipBehaviour
+	{
+		public abstract void Initialize();
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class UIAdvancedLayoutGroup : MonoBehaviour 
+{
+	public void RebuildLayout()
+	{
+		gameObject.SetActive(false);
+		gameObject.SetActive(true);
+	}
+}

@@ -1,0 +1,9 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+namespace Match3Engine
+{
+	public class JuiceMiniLogic : LevelMiniLogic
+	{
+	}
+}

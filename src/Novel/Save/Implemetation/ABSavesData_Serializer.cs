@@ -1,0 +1,4 @@
+public class ABSavesDataSerializer : ExtendedSaveItemSerializer <ABSavesData>
+{
+    
+}

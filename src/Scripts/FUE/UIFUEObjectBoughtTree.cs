@@ -1,0 +1,11 @@
+using Business;
+using DG.Tweening;
+using UnityEngine;
+
+public class UIFUEObjectBoughtTree : UIFUEObject
+{
+    public void OnFinish()
+    {
+        _fueWindow.CloseWindow();
+    }
+}

@@ -1,0 +1,30 @@
+using Assets.Scripts.QuestCore;
+using UnityEngine;
+using UnityEngine.UI.Extensions;
+
+public class UIFUEObjectHistoryPhotos : UIFUEObject {
+
+	UIQuestJournalWindow _journalWindow;
+
+
+    public override void OnOpen( UIGameFUEWindow fueWindow)
+    {
+        base.OnOpen( fueWindow );
+        _journalWindow = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
+        _journalWindow.PreventWindowEscape(true);
+        UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").OpenJournal();
+    }
+
+	public void OnHistoryPhotosTabClick()
+	{
+        SwitchStage(1);
+        _journalWindow.OpenHistoryPhotosTab(true);
+    }
+        
+    public void OnCloseButtonClick()
+    {   
+        _journalWindow.PreventWindowEscape(false);
+        _fueWindow.CloseWindow();        
+    }
+
+}

@@ -1,0 +1,24 @@
+using Assets.Scripts.QuestCore;
+using UnityEngine;
+using UnityEngine.UI.Extensions;
+
+public class UIFUEObjectJournalFriends : UIFUEObject {
+
+	UIQuestJournalWindow _journalWindow;
+
+
+    public override void OnOpen( UIGameFUEWindow fueWindow)
+    {
+        base.OnOpen( fueWindow );                     
+        _journalWindow = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
+        _journalWindow.PreventWindowEscape(true);
+        UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").ForceOpenJournal();
+    }
+
+	public void OnHistoryPhotosTabClick()
+	{
+        _fueWindow.CloseWindow();
+        _journalWindow.PreventWindowEscape(false);
+        _journalWindow.OpenJournalFriendsTab(true);
+    }
+}

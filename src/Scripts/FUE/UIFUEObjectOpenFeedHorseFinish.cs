@@ -1,0 +1,14 @@
+using System;
+using Assets.Scripts.QuestCore;
+using UnityEngine;
+using UnityEngine.UI.Extensions;
+
+public class UIFUEObjectOpenFeedHorseFinish : UIFUEObject {
+
+	public void OnFinishAction()
+	{
+        _fueWindow.CloseWindow();
+
+        GameController.Instance.FUE.ScheduleFUE(gameObject.name.Replace("(Clone)", string.Empty));
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+using Assets.Scripts.UI.Common.Glitches;
+using Assets.Scripts.Utils;
+using Match3Engine;
+using Match3Engine.Serialization;
+using Assets.Scripts.Meta.Services.LocaleService;
+using Assets.Scripts.Meta.Services.Haptic;
+
+public class UIUpdater : MonoBehaviour
+{
+  private System.Action _updateAction;
+  private float _startDelay;
+  private float _delay;
+
+  public void StartUpdater(System.Action updateAction, float delay = 0.0f)
+  {
+    _updateAction = updateAction;
+    _startDelay = delay;
+    _delay = delay;
+
+    enabled = true;
+  }
+
+  public void StopUpdater()
+  {
+    enabled = false;
+    _updateAction = null;
+  }
+
+  private void Update()
+  {
+    _delay -= Time.deltaTime;
+    if (_delay < 0.0f)
+    {
+      if (_updateAction != null)
+      {
+        _updateAction();
+      }
+      
+      _delay = _startDelay;
+    }
+  }
+}

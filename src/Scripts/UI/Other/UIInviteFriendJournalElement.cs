@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UIInviteFriendJournalElement : MonoBehaviour
+{
+	public void OnButtonInviteClick()
+	{
+		UIMainController.Instance.GetWindow<UIInvitePopup>("InvitePopup").OpenPopup(delegate
+		{
+		});
+	}
+}

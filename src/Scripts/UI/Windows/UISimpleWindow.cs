@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UISimpleWindow : UIBaseWindow
+{
+	protected override void CreateWindow()
+	{
+		base.CreateWindow();
+	}
+}
