@@ -1,0 +1,49 @@
+// Stand-in for Unity's Canvas and CanvasGroup: hold their settings; nothing is drawn.
+namespace UnityEngine
+{
+    public sealed class CanvasGroup : Behaviour
+    {
+        [SerializeField]
+        private float m_Alpha = 1f;
+
+        [SerializeField]
+        private bool m_Interactable = true;
+
+        [SerializeField]
+        private bool m_BlocksRaycasts = true;
+
+        public float alpha
+        {
+            get { return m_Alpha; }
+            set { m_Alpha = Mathf.Clamp01(value); }
+        }
+
+        public bool interactable
+        {
+            get { return m_Interactable; }
+            set { m_Interactable = value; }
+        }
+
+        public bool blocksRaycasts
+        {
+            get { return m_BlocksRaycasts; }
+            set { m_BlocksRaycasts = value; }
+        }
+    }
+
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay,
+        ScreenSpaceCamera,
+        WorldSpace
+    }
+
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; }
+
+        public float scaleFactor { get; set; } = 1f;
+
+        public int sortingOrder { get; set; }
+    }
+}
