@@ -1,0 +1,85 @@
+// The start: does Unity's part for the game's scripts. Registers the scenes, loads "GameStart", then runs frames
+// and feeds input typed on standard input, one command a line (see README).
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            UnityHost.PersistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
+            Scenes.Register();
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.GameStart);
+            UnityHost.Run(2);
+            string line;
+            while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
+            {
+                Execute(line.Trim());
+            }
+            return 0;
+        }
+
+        public static void Execute(string line)
+        {
+            var parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            var argument = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts.Length == 0 ? "" : parts[0])
+            {
+                case "":
+                    break;
+                case "frames":
+                    UnityHost.Run(argument == "" ? 1 : int.Parse(argument));
+                    break;
+                case "seconds":
+                    UnityHost.RunSeconds(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+                    break;
+                case "click":
+                    Console.WriteLine(Click(argument) ? "clicked " + argument : "no active object with a click handler at " + argument);
+                    UnityHost.Step();
+                    break;
+                case "tree":
+                    foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+                    {
+                        Print(root, 0);
+                    }
+                    break;
+                case "quit":
+                    Application.Quit();
+                    break;
+                default:
+                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tree | quit");
+                    break;
+            }
+        }
+
+        public static bool Click(string path)
+        {
+            var target = GameObject.Find(path);
+            var handlers = target == null ? new IPointerClickHandler[0] : target.GetComponents<IPointerClickHandler>();
+            foreach (var handler in handlers)
+            {
+                handler.OnPointerClick(new PointerEventData());
+            }
+            return handlers.Length > 0;
+        }
+
+        private static void Print(Transform t, int depth)
+        {
+            if (!t.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            var components = string.Join(", ", t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
+            Console.WriteLine(new string(' ', depth * 2) + t.name + (components == "" ? "" : " [" + components + "]"));
+            foreach (Transform child in t)
+            {
+                Print(child, depth + 1);
+            }
+        }
+    }
+}
