@@ -72,7 +72,7 @@ namespace UnityEngine
 
         public static bool runInBackground { get; set; }
 
-        public static bool IsQuitting { get; private set; }
+        public static bool IsQuitting { get; internal set; }
 
         public static void Quit()
         {

@@ -128,6 +128,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.Reset();
             PlayerPrefs.Reload();
+            Application.IsQuitting = false;
         }
 
         private static void RunInvocations(MonoBehaviour b)
