@@ -1,4 +1,3 @@
-using Framework.Kernel;
 
 public abstract class UIContainerWithPool<T, TOrigin> : UIContainer<T, TOrigin>
     where T : UIObject<TOrigin>, IPoolableObject

@@ -8,9 +8,15 @@ public abstract class UIBaseWindow : MonoBehaviour
 	public enum WindowState
 	{
 		Open,
+		Opened = Open,
 		Closed,
 		CloseAnimation,
 		OpenAnimation
+	}
+
+	public static class EState
+	{
+		public const WindowState Opened = WindowState.Open;
 	}
 
 	[Serializable]
@@ -216,6 +222,11 @@ public abstract class UIBaseWindow : MonoBehaviour
 		{
 			this.OnChangeState(CurrentState);
 		}
+	}
+
+	public void PreventWindowEscape()
+	{
+		PreventWindowEscape(true);
 	}
 
 	public void PreventWindowEscape(bool value)

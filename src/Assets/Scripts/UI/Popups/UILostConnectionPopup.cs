@@ -1,5 +1,4 @@
 using System;
-using Language = Assets.Scripts.Utilities.Language;
 
 public class UILostConnectionPopup : UISimplePopupWindow {
     public void OpenPopupCheckConnectionFB(Action<PopupCallbackParameters> callback) {

@@ -1,5 +1,4 @@
 using System;
-using Language = Assets.Scripts.Utilities.Language;
 using TMPro;
 using UnityEngine;
 

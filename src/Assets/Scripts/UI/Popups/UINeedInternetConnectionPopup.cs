@@ -1,5 +1,4 @@
 using System;
-using Language = Assets.Scripts.Utilities.Language;
 
 public class UINeedInternetConnectionPopup : UISimplePopupWindow {
     public void OpenPopupCheckConnection(Action<PopupCallbackParameters> callback) {

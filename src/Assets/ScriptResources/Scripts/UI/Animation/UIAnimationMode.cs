@@ -1,0 +1,7 @@
+public enum UIAnimationMode
+{
+    Default,
+    Force,
+    Immediate,
+    Fade
+}

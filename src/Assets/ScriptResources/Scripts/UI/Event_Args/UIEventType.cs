@@ -1,0 +1,8 @@
+public enum UIEventType
+{
+    MessagesCounterUpdated,
+    ProductPurchased,
+    OffersExpired,
+    CharacterCustomizationUpdated,
+    CharacterFeedingUpdated
+}

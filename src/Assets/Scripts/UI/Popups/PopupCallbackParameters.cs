@@ -1,0 +1,6 @@
+public class PopupCallbackParameters
+{
+    public PopupCallbackType CallbackType;
+
+    public object CustomData;
+}

@@ -1,0 +1,5 @@
+public enum PopupCallbackType
+{
+    Accepted,
+    Denied
+}

@@ -1,0 +1,6 @@
+public interface IPoolableObject
+{
+    void Reset();
+
+    void InitPool();
+}

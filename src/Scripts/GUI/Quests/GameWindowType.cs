@@ -1,0 +1,5 @@
+public enum GameWindowType
+{
+    GameUI,
+    NotEnoughKeys
+}

@@ -1,0 +1,4 @@
+public interface ILocalize
+{
+    void OnLanguageSwitch();
+}

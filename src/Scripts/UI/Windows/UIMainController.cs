@@ -1,0 +1,183 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIMainController : MonoSingleton<UIMainController>
+{
+    private const string WINDOWS_PREFABS_PATH = "Windows/";
+
+    public RectTransform windowsRoot;
+
+    public UIWindowsAnimationController animationController;
+
+    private readonly Dictionary<string, UIBaseWindow> _windows = new Dictionary<string, UIBaseWindow>();
+
+    private readonly List<UIBaseWindow> _windowsQueue = new List<UIBaseWindow>();
+
+    private readonly Queue<UIBaseWindow> _pendingWindows = new Queue<UIBaseWindow>();
+
+    private bool _graphicRaycasterEnabled = true;
+
+    public bool GraphicRaycasterEnabled
+    {
+        get { return _graphicRaycasterEnabled; }
+        set { _graphicRaycasterEnabled = value; }
+    }
+
+    public static bool CanSafelyOpenPopup()
+    {
+        return HasInstance && Instance.GetOpenedWindows().Count == 0 && Instance._pendingWindows.Count == 0;
+    }
+
+    public static void LocalizeActiveObjects()
+    {
+        foreach (ILocalize localize in FindObjectsOfType<MonoBehaviour>().OfType<ILocalize>())
+        {
+            localize.OnLanguageSwitch();
+        }
+    }
+
+    private void Update()
+    {
+        if (_pendingWindows.Count > 0 && GetOpenedWindows().Count == 0)
+        {
+            UIBaseWindow window = _pendingWindows.Dequeue();
+            if (window != null)
+            {
+                window.OpenWindow();
+            }
+        }
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            UIBaseWindow top = GetOpenedWindows().LastOrDefault();
+            if (top != null && !top.IsPreventWindowEscapeEnabled)
+            {
+                top.TryCloseWindowByEscapeButton();
+            }
+        }
+    }
+
+    public UIBaseWindow GetWindow(string windowName)
+    {
+        UIBaseWindow window;
+        if (_windows.TryGetValue(windowName, out window) && window != null)
+        {
+            return window;
+        }
+        window = windowsRoot.GetComponentsInChildren<UIBaseWindow>(true).FirstOrDefault(w => w.nameId == windowName || w.name == windowName);
+        if (window == null)
+        {
+            GameObject prefab = Resources.Load<GameObject>(WINDOWS_PREFABS_PATH + windowName);
+            if (prefab == null)
+            {
+                return null;
+            }
+            window = LoadWindowByPrefab(prefab.GetComponent<UIBaseWindow>(), true);
+        }
+        _windows[windowName] = window;
+        return window;
+    }
+
+    public T GetWindow<T>(string windowName) where T : UIBaseWindow
+    {
+        return GetWindow(windowName) as T;
+    }
+
+    public T GetWindow<T>() where T : UIBaseWindow
+    {
+        return _windows.Values.OfType<T>().FirstOrDefault(w => w != null) ?? windowsRoot.GetComponentInChildren<T>(true);
+    }
+
+    public bool HasWindow(string windowName)
+    {
+        UIBaseWindow window;
+        return (_windows.TryGetValue(windowName, out window) && window != null)
+            || windowsRoot.GetComponentsInChildren<UIBaseWindow>(true).Any(w => w.nameId == windowName || w.name == windowName);
+    }
+
+    public UIBaseWindow LoadWindowByPrefab(UIBaseWindow prefab, bool attachToRoot)
+    {
+        UIBaseWindow window = Instantiate(prefab, attachToRoot ? windowsRoot : null, false);
+        window.name = prefab.name;
+        _windows[string.IsNullOrEmpty(window.nameId) ? window.name : window.nameId] = window;
+        return window;
+    }
+
+    public void RemoveWindow(UIBaseWindow window)
+    {
+        foreach (string key in _windows.Where(p => p.Value == window).Select(p => p.Key).ToList())
+        {
+            _windows.Remove(key);
+        }
+        _windowsQueue.Remove(window);
+        if (window != null)
+        {
+            Destroy(window.gameObject);
+        }
+    }
+
+    public void AddWindowToQueue(UIBaseWindow window)
+    {
+        _windowsQueue.Remove(window);
+        _windowsQueue.Add(window);
+    }
+
+    public void RemoveWindowFromQueue(UIBaseWindow window)
+    {
+        _windowsQueue.Remove(window);
+    }
+
+    public void OpenInQueue(UIBaseWindow window)
+    {
+        if (_pendingWindows.Count == 0 && GetOpenedWindows().Count == 0)
+        {
+            window.OpenWindow();
+        }
+        else if (!_pendingWindows.Contains(window))
+        {
+            _pendingWindows.Enqueue(window);
+        }
+    }
+
+    public void ClearWindowsQueue()
+    {
+        _windowsQueue.Clear();
+        _pendingWindows.Clear();
+    }
+
+    public void NotifyActiveWindows(UIEventsArgs args)
+    {
+        foreach (UIBaseWindow window in windowsRoot.GetComponentsInChildren<UIBaseWindow>().Union(_windows.Values.Where(w => w != null && w.gameObject.activeInHierarchy)).ToList())
+        {
+            window.ReceiveUIEvents(args);
+        }
+    }
+
+    public bool CheckUIRaycast(Vector2 screenPoint)
+    {
+        if (!_graphicRaycasterEnabled)
+        {
+            return false;
+        }
+        Vector3[] corners = new Vector3[4];
+        foreach (Graphic graphic in windowsRoot.GetComponentsInChildren<Graphic>())
+        {
+            if (graphic.raycastTarget && graphic.enabled)
+            {
+                graphic.rectTransform.GetWorldCorners(corners);
+                if (screenPoint.x >= corners[0].x && screenPoint.x <= corners[2].x && screenPoint.y >= corners[0].y && screenPoint.y <= corners[2].y)
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    private List<UIBaseWindow> GetOpenedWindows()
+    {
+        _windowsQueue.RemoveAll(w => w == null || !w.gameObject.activeInHierarchy || !w.IsWindowVisible());
+        return _windowsQueue;
+    }
+}

@@ -1,0 +1,7 @@
+public static class UIWindow
+{
+    public static class WindowState
+    {
+        public const UIBaseWindow.WindowState CLOSED = UIBaseWindow.WindowState.Closed;
+    }
+}
