@@ -19,6 +19,17 @@ namespace Host
         private static void BuildGameStart()
         {
             Debug.Log("Scene GameStart loaded");
+            BuildUIRoot();
+            UIMainController.Instance.GetWindow("StartScreen");
+        }
+
+        // The UI root (UIMainController, windows root, window animations, fade) lives on across scenes.
+        private static void BuildUIRoot()
+        {
+            if (!UIMainController.HasInstance)
+            {
+                Object.Instantiate(Resources.Load<GameObject>("UI/UIRoot")).name = "UIRoot";
+            }
         }
 
         private static void BuildLevelScene()

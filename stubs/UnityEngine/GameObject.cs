@@ -120,6 +120,7 @@ namespace UnityEngine
                     _transform.ReplaceWith(rect);
                     Components[Components.IndexOf(_transform)] = rect;
                     rect.Owner = this;
+                    rect.name = name;
                     _transform = rect;
                     return rect;
                 }

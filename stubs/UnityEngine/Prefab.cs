@@ -84,11 +84,12 @@ namespace UnityEngine
             {
                 throw new UnityException("Prefab reference not found: " + path);
             }
-            if (type == typeof(GameObject))
+            var component = (string)token["type"];
+            if (component != null)
             {
-                return target.gameObject;
+                return target.GetComponent(FindType(component));
             }
-            return target.GetComponent(type);
+            return type == typeof(GameObject) || type == typeof(Object) ? (Object)target.gameObject : target.GetComponent(type);
         }
     }
 }

@@ -59,6 +59,11 @@ namespace UnityEngine
             {
                 return cached;
             }
+            if (typeof(Component).IsAssignableFrom(systemTypeInstance))
+            {
+                var prefab = Load(path, typeof(GameObject)) as GameObject;
+                return prefab != null ? prefab.GetComponent(systemTypeInstance) : null;
+            }
             var file = FindFile(Path.Combine(Root, path));
             var result = file != null ? LoadFile(file, systemTypeInstance)
                 : IsArt(systemTypeInstance) ? Placeholder(systemTypeInstance, path) : null;

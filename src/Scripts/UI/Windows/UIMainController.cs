@@ -38,6 +38,11 @@ public class UIMainController : MonoSingleton<UIMainController>
         }
     }
 
+    protected override void Init()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+
     private void Update()
     {
         if (_pendingWindows.Count > 0 && GetOpenedWindows().Count == 0)
@@ -99,7 +104,7 @@ public class UIMainController : MonoSingleton<UIMainController>
     public UIBaseWindow LoadWindowByPrefab(UIBaseWindow prefab, bool attachToRoot)
     {
         UIBaseWindow window = Instantiate(prefab, attachToRoot ? windowsRoot : null, false);
-        window.name = prefab.name;
+        window.gameObject.name = prefab.name;
         _windows[string.IsNullOrEmpty(window.nameId) ? window.name : window.nameId] = window;
         return window;
     }
