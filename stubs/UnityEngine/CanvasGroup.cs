@@ -9,9 +9,6 @@ namespace UnityEngine
         [SerializeField]
         private bool m_Interactable = true;
 
-        [SerializeField]
-        private bool m_BlocksRaycasts = true;
-
         public float alpha
         {
             get { return m_Alpha; }
@@ -22,12 +19,6 @@ namespace UnityEngine
         {
             get { return m_Interactable; }
             set { m_Interactable = value; }
-        }
-
-        public bool blocksRaycasts
-        {
-            get { return m_BlocksRaycasts; }
-            set { m_BlocksRaycasts = value; }
         }
     }
 
@@ -40,10 +31,47 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
+        [SerializeField]
+        private RenderMode m_RenderMode;
+
+        [SerializeField]
+        private bool m_OverrideSorting;
+
+        [SerializeField]
+        private string m_SortingLayerName = "Default";
+
+        [SerializeField]
+        private int m_SortingOrder;
+
+        public RenderMode renderMode
+        {
+            get { return m_RenderMode; }
+            set { m_RenderMode = value; }
+        }
+
+        public bool overrideSorting
+        {
+            get { return m_OverrideSorting; }
+            set { m_OverrideSorting = value; }
+        }
+
+        public string sortingLayerName
+        {
+            get { return m_SortingLayerName; }
+            set { m_SortingLayerName = value ?? "Default"; }
+        }
+
+        public int sortingOrder
+        {
+            get { return m_SortingOrder; }
+            set { m_SortingOrder = value; }
+        }
 
         public float scaleFactor { get; set; } = 1f;
 
-        public int sortingOrder { get; set; }
+        // Layout is rebuilt as soon as it is marked (see LayoutRebuilder), so nothing is pending here.
+        public static void ForceUpdateCanvases()
+        {
+        }
     }
 }

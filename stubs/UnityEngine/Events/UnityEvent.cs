@@ -11,8 +11,6 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
     [Serializable]
     public class PersistentCall
     {
@@ -47,11 +45,6 @@ namespace UnityEngine.Events
         public void RemoveAllListeners()
         {
             Listeners.Clear();
-        }
-
-        public int GetPersistentEventCount()
-        {
-            return m_PersistentCalls.Count;
         }
 
         protected void Raise(params object[] args)

@@ -1,36 +1,5 @@
-// Stand-in for Unity UI's base components: UIBehaviour, Graphic, MaskableGraphic, Image, Text, Selectable, Button.
-using System;
-using UnityEngine.Events;
+// Stand-in for Unity UI's graphics: Graphic, MaskableGraphic, Image, Text hold what they would draw; nothing is drawn.
 using UnityEngine.EventSystems;
-
-namespace UnityEngine.EventSystems
-{
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-        public virtual bool IsActive()
-        {
-            return isActiveAndEnabled;
-        }
-    }
-
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
-    }
-
-    public class BaseEventData
-    {
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position { get; set; }
-    }
-}
 
 namespace UnityEngine.UI
 {
@@ -40,7 +9,7 @@ namespace UnityEngine.UI
         private Color m_Color = Color.white;
 
         [SerializeField]
-        private bool m_RaycastTarget = true;
+        private Material m_Material;
 
         public virtual Color color
         {
@@ -48,10 +17,10 @@ namespace UnityEngine.UI
             set { m_Color = value; }
         }
 
-        public bool raycastTarget
+        public virtual Material material
         {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
+            get { return m_Material; }
+            set { m_Material = value; }
         }
 
         public RectTransform rectTransform
@@ -69,10 +38,36 @@ namespace UnityEngine.UI
         [SerializeField]
         private Sprite m_Sprite;
 
+        [SerializeField]
+        private bool m_PreserveAspect;
+
+        [SerializeField]
+        private float m_FillAmount = 1f;
+
         public Sprite sprite
         {
             get { return m_Sprite; }
             set { m_Sprite = value; }
+        }
+
+        public bool preserveAspect
+        {
+            get { return m_PreserveAspect; }
+            set { m_PreserveAspect = value; }
+        }
+
+        public float fillAmount
+        {
+            get { return m_FillAmount; }
+            set { m_FillAmount = Mathf.Clamp01(value); }
+        }
+
+        public void SetNativeSize()
+        {
+            if (m_Sprite != null && rectTransform != null)
+            {
+                rectTransform.sizeDelta = new Vector2(m_Sprite.rect.width, m_Sprite.rect.height);
+            }
         }
     }
 
@@ -85,48 +80,6 @@ namespace UnityEngine.UI
         {
             get { return m_Text; }
             set { m_Text = value ?? ""; }
-        }
-    }
-
-    public class Selectable : UIBehaviour
-    {
-        [SerializeField]
-        private bool m_Interactable = true;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
-        public virtual bool IsInteractable()
-        {
-            return m_Interactable && isActiveAndEnabled;
-        }
-    }
-
-    public class Button : Selectable, IPointerClickHandler
-    {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        [SerializeField]
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (IsInteractable())
-            {
-                m_OnClick.Invoke();
-            }
         }
     }
 }
