@@ -3,7 +3,6 @@ using Assets.Scripts.Utilities;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using MovementEffects;
 using System.Linq;
 
 public class UIBankPopup : UIPopupWindow

@@ -1,7 +1,6 @@
 using Assets.Scripts.QuestCore;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.UI.Extensions;
 
 public class UIFUEObjectAnimalAreasMatch3 : UIFUEObject {
 

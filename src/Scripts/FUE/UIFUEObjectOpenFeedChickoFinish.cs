@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.QuestCore;
 using UnityEngine;
-using UnityEngine.UI.Extensions;
 
 public class UIFUEObjectOpenFeedChickoFinish : UIFUEObject {
 

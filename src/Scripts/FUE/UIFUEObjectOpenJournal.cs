@@ -1,6 +1,5 @@
 using Assets.Scripts.QuestCore;
 using UnityEngine;
-using UnityEngine.UI.Extensions;
 
 public class UIFUEObjectOpenJournal : UIFUEObject {
 

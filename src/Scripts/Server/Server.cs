@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using System.Collections;
 using SimpleJSON;
-using DG.DemiLib;
 using Assets.Scripts.Core;
 
 namespace Assets.Scripts.Server

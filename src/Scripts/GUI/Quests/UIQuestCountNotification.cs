@@ -2,7 +2,6 @@ using UnityEngine;
 using Assets.Scripts.Quests;
 using System.Collections;
 using TMPro;
-using CartoonFX;
 
 public class UIQuestCountNotification : MonoBehaviour
 {

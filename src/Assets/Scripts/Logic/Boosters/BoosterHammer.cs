@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using MovementEffects;
 
 namespace Match3Engine
 {

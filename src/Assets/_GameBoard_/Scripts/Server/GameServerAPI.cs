@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using System.Collections;
 using System.Collections.Generic;
-using DG.DemiLib;
 using SimpleJSON;
 using EncryptStringSample;
 
