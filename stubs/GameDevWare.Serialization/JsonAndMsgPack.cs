@@ -13,7 +13,7 @@ namespace GameDevWare.Serialization
     {
         public static string SerializeToString(object value)
         {
-            var tokens = TokenWriter.Write(value, SerializationOptions.None);
+            var tokens = TokenWriter.Write(value);
             var text = new StringWriter(CultureInfo.InvariantCulture);
             using (var writer = new JsonTextWriter(text))
             {
@@ -35,7 +35,7 @@ namespace GameDevWare.Serialization
 
         public static T Deserialize<T>(string jsonString)
         {
-            return TokenReader.Read<T>(ReadTokens(jsonString), SerializationOptions.None);
+            return TokenReader.Read<T>(ReadTokens(jsonString));
         }
 
         private static IEnumerable<Token> ReadTokens(string jsonString)
@@ -69,7 +69,7 @@ namespace GameDevWare.Serialization
     {
         public static void Serialize<T>(T objectToSerialize, Stream msgPackOutput, SerializationOptions options)
         {
-            var tokens = TokenWriter.Write(objectToSerialize, options);
+            var tokens = TokenWriter.Write(objectToSerialize);
             var buffer = new ArrayBufferWriter<byte>();
             var writer = new MessagePackWriter(buffer);
             for (var i = 0; i < tokens.Count; i++)
@@ -113,7 +113,7 @@ namespace GameDevWare.Serialization
             {
                 ReadValue(ref reader, tokens);
             }
-            return TokenReader.Read<T>(tokens, options);
+            return TokenReader.Read<T>(tokens);
         }
 
         // Number of members or items of the object or array that begins at tokens[begin].
@@ -205,10 +205,10 @@ namespace GameDevWare.Serialization
         private readonly IEnumerator<Token> _tokens;
         private readonly JsonValue _value = new JsonValue();
 
-        private TokenReader(IEnumerable<Token> tokens, SerializationOptions options)
+        private TokenReader(IEnumerable<Token> tokens)
         {
             _tokens = tokens.GetEnumerator();
-            Context = new SerializationContext(options);
+            Context = new SerializationContext();
         }
 
         public SerializationContext Context { get; private set; }
@@ -233,9 +233,9 @@ namespace GameDevWare.Serialization
             return true;
         }
 
-        public static T Read<T>(IEnumerable<Token> tokens, SerializationOptions options)
+        public static T Read<T>(IEnumerable<Token> tokens)
         {
-            var reader = new TokenReader(tokens, options);
+            var reader = new TokenReader(tokens);
             if (!reader.NextToken())
             {
                 return default(T);
@@ -249,16 +249,16 @@ namespace GameDevWare.Serialization
     {
         private readonly List<Token> _tokens = new List<Token>();
 
-        private TokenWriter(SerializationOptions options)
+        private TokenWriter()
         {
-            Context = new SerializationContext(options);
+            Context = new SerializationContext();
         }
 
         public SerializationContext Context { get; private set; }
 
-        public static List<Token> Write(object value, SerializationOptions options)
+        public static List<Token> Write(object value)
         {
-            var writer = new TokenWriter(options);
+            var writer = new TokenWriter();
             writer.WriteValue(value, value == null ? typeof(object) : value.GetType());
             return writer._tokens;
         }

@@ -22,6 +22,7 @@ namespace GameDevWare.Serialization
         EndOfStream
     }
 
+    // Type information ("_type" members) is never written, so every call behaves as with SuppressTypeInformation.
     [Flags]
     public enum SerializationOptions
     {
@@ -93,13 +94,6 @@ namespace GameDevWare.Serialization
     public class SerializationContext
     {
         private readonly Dictionary<Type, TypeSerializer> _serializers = new Dictionary<Type, TypeSerializer>();
-
-        public SerializationContext(SerializationOptions options)
-        {
-            Options = options;
-        }
-
-        public SerializationOptions Options { get; private set; }
 
         public TypeSerializer GetSerializerForType(Type valueType)
         {
@@ -176,6 +170,7 @@ namespace GameDevWare.Serialization
 
     public static class JsonWriterExtensions
     {
+        // The serializer is picked by the value's own type, so a subclass keeps its members and its [TypeSerializer].
         public static void WriteValue(this IJsonWriter writer, object value, Type valueType)
         {
             if (value == null)
