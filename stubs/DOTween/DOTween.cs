@@ -21,25 +21,9 @@ namespace DG.Tweening
         internal static readonly List<Tween> Active = new List<Tween>();
         private static DOTweenComponent _driver;
 
-        internal static DOTweenComponent Driver
-        {
-            get
-            {
-                if (!_driver)
-                {
-                    Active.Clear();
-                    var go = new GameObject("[DOTween]");
-                    go.hideFlags = HideFlags.HideInHierarchy;
-                    Object.DontDestroyOnLoad(go);
-                    _driver = go.AddComponent<DOTweenComponent>();
-                }
-                return _driver;
-            }
-        }
-
         public static void Init()
         {
-            Driver.enabled = true;
+            EnsureDriver();
         }
 
         public static Sequence Sequence()
@@ -83,7 +67,7 @@ namespace DG.Tweening
             var count = 0;
             foreach (var t in Active.ToArray())
             {
-                if (!t.Killed && (Equals(t.Target, targetOrId) || Equals(t.Id, targetOrId)))
+                if (!t.Killed && (ReferenceEquals(t.Target, targetOrId) || Equals(t.Id, targetOrId)))
                 {
                     t.Kill(complete);
                     count++;
@@ -97,7 +81,7 @@ namespace DG.Tweening
             var count = 0;
             foreach (var t in Active.ToArray())
             {
-                if (!t.Killed && Equals(t.Target, target) && Equals(t.Id, id))
+                if (!t.Killed && ReferenceEquals(t.Target, target) && Equals(t.Id, id))
                 {
                     t.Restart(includeDelay);
                     count++;
@@ -108,9 +92,22 @@ namespace DG.Tweening
 
         internal static T Register<T>(T tween) where T : Tween
         {
-            Driver.enabled = true;
+            EnsureDriver();
             Active.Add(tween);
             return tween;
+        }
+
+        internal static DOTweenComponent EnsureDriver()
+        {
+            if (!_driver)
+            {
+                Active.Clear();
+                var go = new GameObject("[DOTween]");
+                go.hideFlags = HideFlags.HideInHierarchy;
+                Object.DontDestroyOnLoad(go);
+                _driver = go.AddComponent<DOTweenComponent>();
+            }
+            return _driver;
         }
 
         internal static T Make<T, TValue>(T t, DOGetter<TValue> getter, DOSetter<TValue> setter, TValue endValue, float duration,

@@ -72,7 +72,7 @@ namespace DG.Tweening
                 return;
             }
             dt *= timeScale;
-            if (!Started && !Backwards && DelayElapsed < Delay)
+            if (!Backwards && DelayElapsed < Delay)
             {
                 DelayElapsed += dt;
                 if (DelayElapsed < Delay)
@@ -207,6 +207,7 @@ namespace DG.Tweening
                 return;
             }
             Backwards = to < Position;
+            DelayElapsed = Delay;
             GotoPosition(to);
             Backwards = false;
             Playing = andPlay;
@@ -244,7 +245,7 @@ namespace DG.Tweening
 
         public YieldInstruction WaitForCompletion()
         {
-            return DOTween.Driver.StartCoroutine(WaitRoutine());
+            return DOTween.EnsureDriver().StartCoroutine(WaitRoutine());
         }
 
         private IEnumerator WaitRoutine()
