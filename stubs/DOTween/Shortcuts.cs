@@ -1,4 +1,4 @@
-// Stand-in for DOTween's shortcut extensions (DG.Tweening): DO... tweens on Transform, RectTransform, Graphic and CanvasGroup.
+// Stand-in for DOTween's shortcut extensions (DG.Tweening): DO... tweens on Transform, RectTransform, Graphic, CanvasGroup and UI controls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -159,6 +159,21 @@ namespace DG.Tweening
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
             return Own(target, DOTween.To(() => target.alpha, a => target.alpha = a, endValue, duration));
+        }
+
+        public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping = false)
+        {
+            return Own(target, DOTween.To(() => target.value, v => target.value = snapping ? Mathf.Round(v) : v, endValue, duration));
+        }
+
+        public static Tweener DOHorizontalNormalizedPos(this ScrollRect target, float endValue, float duration, bool snapping = false)
+        {
+            return Own(target, DOTween.To(() => target.horizontalNormalizedPosition, v => target.horizontalNormalizedPosition = snapping ? Mathf.Round(v) : v, endValue, duration));
+        }
+
+        public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration, bool snapping = false)
+        {
+            return Own(target, DOTween.To(() => target.verticalNormalizedPosition, v => target.verticalNormalizedPosition = snapping ? Mathf.Round(v) : v, endValue, duration));
         }
 
         internal static Tweener Own(object target, Tweener t)
