@@ -53,7 +53,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(System.Type type)
         {
             var so = (ScriptableObject)System.Activator.CreateInstance(type, true);
-            Serialization.FillDefaults(so);
+            Serializer.FillDefaults(so);
             Lifecycle.Call(so, "Awake");
             Lifecycle.Call(so, "OnEnable");
             return so;

@@ -12,6 +12,12 @@ namespace UnityEngine
         Exception
     }
 
+    public interface ILogHandler
+    {
+        void LogFormat(LogType logType, Object context, string format, params object[] args);
+        void LogException(Exception exception, Object context);
+    }
+
     public interface ILogger
     {
         bool logEnabled { get; set; }
@@ -20,20 +26,48 @@ namespace UnityEngine
 
     public class Logger : ILogger
     {
+        public Logger(ILogHandler logHandler)
+        {
+            this.logHandler = logHandler;
+        }
+
+        public ILogHandler logHandler { get; set; }
+
         public bool logEnabled { get; set; } = true;
 
         public void Log(object message)
         {
             if (logEnabled)
             {
-                Debug.Write(LogType.Log, message);
+                logHandler.LogFormat(LogType.Log, null, "{0}", message ?? "Null");
             }
+        }
+
+        public void Log(string tag, object message)
+        {
+            if (logEnabled)
+            {
+                logHandler.LogFormat(LogType.Log, null, "{0}: {1}", tag, message ?? "Null");
+            }
+        }
+    }
+
+    internal sealed class DebugLogHandler : ILogHandler
+    {
+        public void LogFormat(LogType logType, Object context, string format, params object[] args)
+        {
+            Debug.Write(logType, string.Format(format, args));
+        }
+
+        public void LogException(Exception exception, Object context)
+        {
+            Debug.Write(LogType.Exception, exception);
         }
     }
 
     public static class Debug
     {
-        private static readonly ILogger DefaultLogger = new Logger();
+        private static readonly ILogger DefaultLogger = new Logger(new DebugLogHandler());
 
         public static ILogger logger
         {
@@ -136,6 +170,13 @@ namespace UnityEngine
     public class UnityException : Exception
     {
         public UnityException(string message) : base(message)
+        {
+        }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
         {
         }
     }

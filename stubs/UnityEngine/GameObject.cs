@@ -136,7 +136,7 @@ namespace UnityEngine
                 }
             }
             var c = (Component)Activator.CreateInstance(componentType, true);
-            Serialization.FillDefaults(c);
+            Serializer.FillDefaults(c);
             Attach(c);
             Lifecycle.Added(c);
             return c;

@@ -27,7 +27,8 @@ namespace UnityEngine
         Backspace = 8,
         Return = 13,
         Escape = 27,
-        Space = 32
+        Space = 32,
+        KeypadEnter = 271
     }
 
     public static class Input

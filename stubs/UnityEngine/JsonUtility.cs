@@ -38,7 +38,19 @@ namespace UnityEngine
 
         private static object LoadReference(JToken token, Type type)
         {
-            return token.Type == JTokenType.String ? Resources.Load((string)token, type) : null;
+            return token.Type == JTokenType.String ? Resources.Load((string)token, type) : InlineAsset(token, type, LoadReference);
+        }
+
+        internal static Object InlineAsset(JToken token, Type type, Func<JToken, Type, object> references)
+        {
+            if (token.Type != JTokenType.Object || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
+            {
+                return null;
+            }
+            var asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
+                : (Object)Activator.CreateInstance(type, true);
+            Populate((JObject)token, asset, references);
+            return asset;
         }
 
         public static string ToJson(object obj)
@@ -72,7 +84,7 @@ namespace UnityEngine
                 return new JArray(list.Cast<object>().Select(Write));
             }
             var result = new JObject();
-            foreach (var f in Serialization.Fields(type))
+            foreach (var f in Serializer.Fields(type))
             {
                 result[f.Name] = Write(f.GetValue(value));
             }
@@ -84,7 +96,9 @@ namespace UnityEngine
             var type = target.GetType();
             foreach (var property in json.Properties())
             {
-                var field = Serialization.Fields(type).FirstOrDefault(f => f.Name == property.Name);
+                var field = Serializer.Fields(type).FirstOrDefault(f => f.Name == property.Name)
+                    ?? Serializer.Fields(type).FirstOrDefault(f => f.GetCustomAttributes(typeof(Serialization.FormerlySerializedAsAttribute), false)
+                        .Any(a => ((Serialization.FormerlySerializedAsAttribute)a).oldName == property.Name));
                 if (field != null)
                 {
                     field.SetValue(target, Read(property.Value, field.FieldType, field.GetValue(target), references));

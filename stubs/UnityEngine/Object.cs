@@ -168,7 +168,7 @@ namespace UnityEngine
             if (sourceGo == null)
             {
                 var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                Serialization.CopyFields(original, copy, null);
+                Serializer.CopyFields(original, copy, null);
                 copy.name = original.name + "(Clone)";
                 return copy;
             }

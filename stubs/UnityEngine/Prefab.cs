@@ -77,7 +77,7 @@ namespace UnityEngine
             var path = token.Type == JTokenType.Object ? (string)token["ref"] : null;
             if (path == null)
             {
-                return null;
+                return JsonUtility.InlineAsset(token, type, (t, y) => Reference(root, t, y));
             }
             var target = path == "" ? root.transform : root.transform.Find(path);
             if (target == null)

@@ -19,7 +19,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly string[] TextExtensions = { ".txt", ".xml", ".json", ".bytes", ".csv", ".html", ".yaml" };
-        private static readonly string[] ArtTypeNames = { "TMP_FontAsset", "SkeletonDataAsset", "AudioMixer" };
+        private static readonly string[] ArtTypeNames = { "TMP_FontAsset", "SkeletonDataAsset" };
         private static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
 
         internal static string Root
@@ -31,7 +31,9 @@ namespace UnityEngine
         {
             return typeof(Texture).IsAssignableFrom(type) || typeof(Sprite).IsAssignableFrom(type)
                 || typeof(AudioClip).IsAssignableFrom(type) || typeof(Material).IsAssignableFrom(type)
-                || typeof(Font).IsAssignableFrom(type) || ArtTypeNames.Contains(type.Name);
+                || typeof(Font).IsAssignableFrom(type) || typeof(Motion).IsAssignableFrom(type)
+                || typeof(RuntimeAnimatorController).IsAssignableFrom(type) || typeof(Audio.AudioMixer).IsAssignableFrom(type)
+                || typeof(Audio.AudioMixerSnapshot).IsAssignableFrom(type) || ArtTypeNames.Contains(type.Name);
         }
 
         internal static Object Placeholder(Type type, string path)
@@ -111,15 +113,20 @@ namespace UnityEngine
 
         internal static Object LoadFile(string file, Type type)
         {
-            var extension = Path.GetExtension(file).ToLowerInvariant();
-            var assetName = Path.GetFileNameWithoutExtension(file);
+            return LoadBytes(Path.GetFileName(file), () => File.ReadAllBytes(file), type);
+        }
+
+        internal static Object LoadBytes(string fileName, Func<byte[]> read, Type type)
+        {
+            var extension = Path.GetExtension(fileName).ToLowerInvariant();
+            var assetName = Path.GetFileNameWithoutExtension(fileName);
             if (TextExtensions.Contains(extension) && type.IsAssignableFrom(typeof(TextAsset)))
             {
-                return new TextAsset(File.ReadAllBytes(file), assetName);
+                return new TextAsset(read(), assetName);
             }
             if (extension == ".asset")
             {
-                var json = File.ReadAllText(file);
+                var json = new TextAsset(read(), assetName).text;
                 var asset = ScriptableObject.CreateInstance(AssetType(json, type));
                 JsonUtility.FromJsonOverwrite(json, asset, true);
                 asset.name = assetName;
@@ -127,7 +134,7 @@ namespace UnityEngine
             }
             if (extension == ".prefab" && type.IsAssignableFrom(typeof(GameObject)))
             {
-                return Prefab.Load(File.ReadAllText(file), assetName);
+                return Prefab.Load(new TextAsset(read(), assetName).text, assetName);
             }
             return IsArt(type) ? Placeholder(type, assetName) : null;
         }

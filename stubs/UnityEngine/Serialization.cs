@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    internal static class Serialization
+    internal static class Serializer
     {
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly Dictionary<Type, FieldInfo[]> Cache = new Dictionary<Type, FieldInfo[]>();
@@ -178,7 +178,7 @@ namespace UnityEngine
                     var original = pair.Key as Component;
                     if (original != null && !(original is Transform))
                     {
-                        Serialization.CopyFields(original, pair.Value, o => Remap(o, map));
+                        Serializer.CopyFields(original, pair.Value, o => Remap(o, map));
                         var behaviour = original as Behaviour;
                         if (behaviour != null)
                         {

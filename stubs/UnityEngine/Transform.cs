@@ -214,6 +214,26 @@ namespace UnityEngine
             Rotate(new Vector3(x, y, z));
         }
 
+        public void Rotate(float x, float y, float z, Space relativeTo)
+        {
+            var r = Quaternion.Euler(x, y, z);
+            if (relativeTo == Space.Self)
+            {
+                localRotation = localRotation * r;
+            }
+            else
+            {
+                rotation = r * rotation;
+            }
+        }
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            var r = Quaternion.AngleAxis(angle, axis);
+            position = point + r * (position - point);
+            rotation = r * rotation;
+        }
+
         public void LookAt(Vector3 worldPosition)
         {
             var dir = worldPosition - position;
@@ -408,6 +428,20 @@ namespace UnityEngine
             fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
             fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
             fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+        }
+    }
+
+    public enum Space
+    {
+        World,
+        Self
+    }
+
+    public static class RectTransformUtility
+    {
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+        {
+            return cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
         }
     }
 }
