@@ -40,7 +40,7 @@ namespace UnityEngine
         [SerializeField]
         private AnimationClip[] m_AnimationClips = new AnimationClip[0];
 
-        public AnimationClip[] animationClips
+        internal AnimationClip[] Clips
         {
             get { return m_AnimationClips; }
         }
@@ -315,7 +315,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            var clip = m_Controller == null ? null : m_Controller.animationClips.FirstOrDefault(c => c != null && c.name == _state);
+            var clip = m_Controller == null ? null : m_Controller.Clips.FirstOrDefault(c => c != null && c.name == _state);
             return new AnimatorStateInfo(clip == null || _speed == 0f ? 0f : clip.length / Mathf.Abs(_speed));
         }
     }

@@ -51,13 +51,13 @@ namespace UnityEngine.Networking
                         File.WriteAllBytes(cacheFile, result.Body);
                     }
                 }
-                catch (Exception e) when (e is HttpRequestException || e is IOException || e is UriFormatException || e is UnauthorizedAccessException)
-                {
-                    result.Error = "Cannot connect to destination host";
-                }
                 catch (TaskCanceledException)
                 {
                     result.Error = "Request timeout";
+                }
+                catch (Exception)
+                {
+                    result.Error = "Cannot connect to destination host";
                 }
                 return result;
             });
