@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using TMPro;
-using Facebook.Unity.Example;
 
 public class UIFriend :
 UIObject<Friend>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.FlurryAnalytics.Scripts;
 using Assets.Scripts.Achievements;
 using Assets.Scripts.Characters.Viking;
 using Assets.Scripts.Core;

@@ -1,6 +1,5 @@
 using Assets.Scripts.GUI.UI;
 using Assets.Scripts.GUI.UI.Basewindow;
-using EasyMobile;
 using UnityEngine;
 
 public class UIInvitePopup : UIPopupWindow

@@ -1,5 +1,4 @@
 using Assets.Scripts.GUI.UI.Basewindow;
-using EasyMobile;
 using TMPro;
 using UnityEngine;
 
