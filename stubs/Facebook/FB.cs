@@ -228,7 +228,7 @@ namespace Facebook.Unity
     {
         public static string ToCommaSeparateList(IEnumerable<string> list)
         {
-            return list == null ? "" : string.Join(",", list);
+            return string.Join(",", list);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Facebook.Unity
         public Result(string rawResult)
         {
             RawResult = rawResult;
-            ResultDictionary = Json.Deserialize(rawResult) as Dictionary<string, object> ?? new Dictionary<string, object>();
+            ResultDictionary = (Dictionary<string, object>)Json.Deserialize(rawResult);
             object value;
             if (ResultDictionary.TryGetValue("error", out value))
             {
