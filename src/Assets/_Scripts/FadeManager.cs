@@ -16,7 +16,6 @@ public class FadeManager : MonoSingleton<FadeManager>
     {
         float start = _fadeGroup.alpha;
         _fadeGroup.gameObject.SetActive(true);
-        _fadeGroup.blocksRaycasts = target > 0f;
         for (float time = 0f; time < duration; time += Time.unscaledDeltaTime)
         {
             _fadeGroup.alpha = Mathf.Lerp(start, target, time / duration);

@@ -168,7 +168,7 @@ public class UIMainController : MonoSingleton<UIMainController>
         Vector3[] corners = new Vector3[4];
         foreach (Graphic graphic in windowsRoot.GetComponentsInChildren<Graphic>())
         {
-            if (graphic.raycastTarget && graphic.enabled)
+            if (graphic.enabled)
             {
                 graphic.rectTransform.GetWorldCorners(corners);
                 if (screenPoint.x >= corners[0].x && screenPoint.x <= corners[2].x && screenPoint.y >= corners[0].y && screenPoint.y <= corners[2].y)
