@@ -41,7 +41,13 @@ namespace UnityEngine
             }
             foreach (JObject component in (json["components"] as JArray ?? new JArray()))
             {
-                var c = go.AddComponent(FindType((string)component["type"]));
+                var type = FindType((string)component["type"]);
+                if (type == null)
+                {
+                    Debug.LogWarning("The referenced script (" + component["type"] + ") on " + go.name + " is missing!");
+                    continue;
+                }
+                var c = go.AddComponent(type);
                 var fields = (JObject)component.DeepClone();
                 fields.Remove("type");
                 fills.Add(new KeyValuePair<object, JObject>(c, fields));
@@ -59,13 +65,8 @@ namespace UnityEngine
 
         internal static Type FindType(string name)
         {
-            var types = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes());
-            var type = types.FirstOrDefault(t => t.FullName == name) ?? types.FirstOrDefault(t => t.Name == name);
-            if (type == null)
-            {
-                throw new UnityException("Prefab names an unknown type: " + name);
-            }
-            return type;
+            var types = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t));
+            return types.FirstOrDefault(t => t.FullName == name) ?? types.FirstOrDefault(t => t.Name == name);
         }
 
         private static object Reference(GameObject root, JToken token, Type type)
@@ -87,7 +88,8 @@ namespace UnityEngine
             var component = (string)token["type"];
             if (component != null)
             {
-                return target.GetComponent(FindType(component));
+                var componentType = FindType(component);
+                return componentType == null ? null : target.GetComponent(componentType);
             }
             return type == typeof(GameObject) || type == typeof(Object) ? (Object)target.gameObject : target.GetComponent(type);
         }

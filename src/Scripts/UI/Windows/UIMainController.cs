@@ -73,12 +73,12 @@ public class UIMainController : MonoSingleton<UIMainController>
         window = windowsRoot.GetComponentsInChildren<UIBaseWindow>(true).FirstOrDefault(w => w.nameId == windowName || w.name == windowName);
         if (window == null)
         {
-            GameObject prefab = Resources.Load<GameObject>(WINDOWS_PREFABS_PATH + windowName);
+            UIBaseWindow prefab = Resources.Load<UIBaseWindow>(WINDOWS_PREFABS_PATH + windowName);
             if (prefab == null)
             {
                 return null;
             }
-            window = LoadWindowByPrefab(prefab.GetComponent<UIBaseWindow>(), true);
+            window = LoadWindowByPrefab(prefab, true);
         }
         _windows[windowName] = window;
         return window;

@@ -36,7 +36,7 @@ public class UIWindowsAnimationController : MonoBehaviour
     public void HideImmediately(UIBaseWindow window)
     {
         StopWindowAnimation(window);
-        if (window.windowAnimation != null)
+        if (window.windowAnimation != null && window.CurrentState != UIBaseWindow.WindowState.Closed)
         {
             window.windowAnimation.HideImmediately();
         }
