@@ -182,6 +182,13 @@ namespace DG.Tweening
             return t;
         }
 
+        public static T SetEase<T>(this T t, AnimationCurve curve) where T : Tween
+        {
+            var end = curve.keys.Length > 0 ? curve.keys[curve.keys.Length - 1].time : 1f;
+            t.CustomEase = f => curve.Evaluate(f * end);
+            return t;
+        }
+
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
             t.Delay = delay;

@@ -156,6 +156,26 @@ namespace DG.Tweening
             return Own(target, DOTween.ToAlpha(() => target.color, c => target.color = c, endValue, duration));
         }
 
+        public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
+        {
+            return Own(target, DOTween.To(() => target.color, c => target.color = c, endValue, duration));
+        }
+
+        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
+        {
+            return Own(target, DOTween.ToAlpha(() => target.color, c => target.color = c, endValue, duration));
+        }
+
+        public static Tweener DOFade(this Material target, float endValue, float duration)
+        {
+            return Own(target, DOTween.ToAlpha(() => target.color, c => target.color = c, endValue, duration));
+        }
+
+        public static Tweener DOOrthoSize(this Camera target, float endValue, float duration)
+        {
+            return Own(target, DOTween.To(() => target.orthographicSize, v => target.orthographicSize = v, endValue, duration));
+        }
+
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
             return Own(target, DOTween.To(() => target.alpha, a => target.alpha = a, endValue, duration));

@@ -67,6 +67,15 @@ namespace UnityEngine
             set { m_SortingOrder = value; }
         }
 
+        [SerializeField]
+        private Camera m_Camera;
+
+        public Camera worldCamera
+        {
+            get { return m_Camera; }
+            set { m_Camera = value; }
+        }
+
         public float scaleFactor { get; set; } = 1f;
 
         // Layout is rebuilt as soon as it is marked (see LayoutRebuilder), so nothing is pending here.
