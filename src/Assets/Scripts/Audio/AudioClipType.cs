@@ -1,0 +1,22 @@
+public enum AudioClipType
+{
+    DefaultButton,
+    DefaultClick,
+    DefaultClickTab,
+    DefaultCloseButton,
+    DefaultWindowOpen,
+    DefaultWindowClose,
+    StartGameUIButton,
+    QuestDone,
+    FillUIQuestSlider,
+    Logo,
+    CustomCloseButton,
+    CustomOpenPopup,
+    CustomPlayButton,
+    GetRewardButton,
+    WoodenFence,
+    AppearObject,
+    AppearRoads,
+    ApprearPlants,
+    Custom
+}

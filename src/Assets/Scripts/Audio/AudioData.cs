@@ -1,0 +1,7 @@
+[System.Serializable]
+public class AudioData
+{
+    public string clipName;
+    public string bundleName;
+    public float volumeScale = 1f;
+}

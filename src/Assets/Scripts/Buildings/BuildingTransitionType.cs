@@ -1,0 +1,7 @@
+public enum BuildingTransitionType
+{
+    None,
+    Progress,
+    FreeCustomization,
+    MakeCustomizable
+}

@@ -1,0 +1,10 @@
+public enum PurchaseCategory
+{
+    None,
+    Quests,
+    BlastLevel,
+    Boosters,
+    Buildings,
+    Hearts,
+    Shop
+}

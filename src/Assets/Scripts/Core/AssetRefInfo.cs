@@ -1,0 +1,7 @@
+[System.Serializable]
+public struct AssetRefInfo
+{
+    public string bundleName;
+    public string assetPath;
+    public string assetName;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class RefInfo
+{
+    public string bundleName;
+    public string assetName;
+}

@@ -1,0 +1,6 @@
+public interface IGameUnit
+{
+    void OnGameReset();
+    void OnGameStart();
+    void OnLevelChanged(string levelName);
+}

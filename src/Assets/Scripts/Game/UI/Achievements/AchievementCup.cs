@@ -1,0 +1,8 @@
+public enum AchievementCup
+{
+    None,
+    WithoutCups,
+    Bronze,
+    Silver,
+    Gold
+}

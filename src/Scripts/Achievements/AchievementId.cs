@@ -1,0 +1,20 @@
+public enum AchievementId
+{
+    CompleteBlast,
+    UseCrossBomb,
+    UseTornado,
+    UseAllBoosters,
+    BuyLive,
+    BuyBooster,
+    BuyCoins,
+    WinPrize,
+    ConnectFacebook,
+    InviteFriend,
+    CollectHorseshoes,
+    EarnGold,
+    SetCustomisedObjects,
+    SmoothieMaster,
+    Cidermania,
+    GetClothesKatie,
+    LevelDoesntInterestMe
+}

@@ -1,0 +1,7 @@
+public interface IPreloadable
+{
+    bool CanLoad();
+    bool IsLoaded();
+    bool Preload(bool restore = true);
+    void Unload();
+}
