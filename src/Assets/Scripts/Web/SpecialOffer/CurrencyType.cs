@@ -5,6 +5,7 @@ public enum CurrencyType
 {
     GameMoney,
     RealMoney,
+    Real = RealMoney,
     Group
 }
 
@@ -16,7 +17,7 @@ public static class CurrencyTypeExtensions
         { "group", CurrencyType.Group }
     };
 
-    public static CurrencyType GetCurrencyType(string typeString)
+    public static CurrencyType GetCurrencyType(this string typeString)
     {
         CurrencyType type;
         if (!CurrencyTypeExtensions._currencyTypes.TryGetValue(typeString.ToLower(), out type))

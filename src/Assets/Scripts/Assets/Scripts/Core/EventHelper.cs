@@ -8,7 +8,7 @@ public static class EventHelper
 		if (action != null) action();
 	}
 
-	public static void SafeCall<T>(Action<T> action, T param)
+	public static void SafeCall<T>(this Action<T> action, T param)
 	{
 		if (action != null) action(param);
 	}
@@ -33,7 +33,7 @@ public static class EventHelper
 		if (action != null) action(param);
 	}
 
-	public static void SafeCall<T1, T2>(UnityAction<T1, T2> action, T1 param1, T2 param2)
+	public static void SafeCall<T1, T2>(this UnityAction<T1, T2> action, T1 param1, T2 param2)
 	{
 		if (action != null) action(param1, param2);
 	}
