@@ -6,7 +6,7 @@ public static class DateTimeUtils
 
     private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
-    // Unix time in seconds from the device clock (the flag is the callers' "device time" request; both read the same clock).
+    // Unix time in seconds. The device clock is the only clock here, so deviceTime changes nothing.
     public static int GetCurrentTime(bool deviceTime = false)
     {
         return DateTimeToUnixTime(DateTime.UtcNow);
