@@ -5,7 +5,7 @@ public class UIBoosterUnlockedWindow : UIPopupWindow
     public UnityEngine.RectTransform BoosterContainer;
     public TMP_Text BoosterName;
 
-    public UIPopupWindow SetData( Match3Engine.BoosterType boosterType )
+    public UIPopupWindow SetData( BoosterType boosterType )
     {
         foreach ( UnityEngine.Transform child in BoosterContainer.transform )
         {

@@ -5,10 +5,10 @@ public class UIBuyBoosterWindow : UIPopupWindow
     public UnityEngine.RectTransform BoosterContainer;
     public TMP_Text CoinsCount;
 
-    private Match3Engine.BoosterType              _currBooster;
+    private BoosterType              _currBooster;
     private UnityEngine.RectTransform _booster;
 
-    public UIPopupWindow SetData(Match3Engine.BoosterType boosterType, int coins)
+    public UIPopupWindow SetData(BoosterType boosterType, int coins)
     {
         _currBooster = boosterType;
 
