@@ -20,7 +20,7 @@ namespace Host
         {
             Debug.Log("Scene GameStart loaded");
             BuildUIRoot();
-            UIMainController.Instance.GetWindow("StartScreen");
+            UIMainController.Instance.GetWindow(UIConstants.WINDOW_START_SCREEN);
         }
 
         // The UI root (UIMainController, windows root, window animations, fade) lives on across scenes.
@@ -28,7 +28,7 @@ namespace Host
         {
             if (!UIMainController.HasInstance)
             {
-                Object.Instantiate(Resources.Load<GameObject>("UI/UIRoot")).name = "UIRoot";
+                Object.Instantiate(Resources.Load<GameObject>("UI/" + UIConstants.WINDOW_UI_ROOT)).name = UIConstants.WINDOW_UI_ROOT;
             }
         }
 

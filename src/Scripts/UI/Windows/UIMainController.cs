@@ -45,13 +45,9 @@ public class UIMainController : MonoSingleton<UIMainController>
 
     private void Update()
     {
-        if (_pendingWindows.Count > 0 && GetOpenedWindows().Count == 0)
+        if (_pendingWindows.Count > 0 && GetOpenedWindows().Count == 0 && !IsInvoking("OpenNextInQueue"))
         {
-            UIBaseWindow window = _pendingWindows.Dequeue();
-            if (window != null)
-            {
-                window.OpenWindow();
-            }
+            Invoke("OpenNextInQueue", UIConstants.QUEUE_OPEN_DELAY);
         }
         if (Input.GetKeyDown(KeyCode.Escape))
         {
@@ -178,6 +174,18 @@ public class UIMainController : MonoSingleton<UIMainController>
             }
         }
         return false;
+    }
+
+    private void OpenNextInQueue()
+    {
+        if (_pendingWindows.Count > 0 && GetOpenedWindows().Count == 0)
+        {
+            UIBaseWindow window = _pendingWindows.Dequeue();
+            if (window != null)
+            {
+                window.OpenWindow();
+            }
+        }
     }
 
     private List<UIBaseWindow> GetOpenedWindows()
