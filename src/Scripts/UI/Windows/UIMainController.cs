@@ -17,13 +17,7 @@ public class UIMainController : MonoSingleton<UIMainController>
 
     private readonly Queue<UIBaseWindow> _pendingWindows = new Queue<UIBaseWindow>();
 
-    private bool _graphicRaycasterEnabled = true;
-
-    public bool GraphicRaycasterEnabled
-    {
-        get { return _graphicRaycasterEnabled; }
-        set { _graphicRaycasterEnabled = value; }
-    }
+    public bool GraphicRaycasterEnabled { get; set; } = true;
 
     public static bool CanSafelyOpenPopup()
     {
@@ -66,7 +60,7 @@ public class UIMainController : MonoSingleton<UIMainController>
         {
             return window;
         }
-        window = windowsRoot.GetComponentsInChildren<UIBaseWindow>(true).FirstOrDefault(w => w.nameId == windowName || w.name == windowName);
+        window = windowsRoot.GetComponentsInChildren<UIBaseWindow>(true).FirstOrDefault(w => w.nameId == windowName || w.gameObject.name == windowName);
         if (window == null)
         {
             UIBaseWindow prefab = Resources.Load<UIBaseWindow>(WINDOWS_PREFABS_PATH + windowName);
@@ -94,14 +88,14 @@ public class UIMainController : MonoSingleton<UIMainController>
     {
         UIBaseWindow window;
         return (_windows.TryGetValue(windowName, out window) && window != null)
-            || windowsRoot.GetComponentsInChildren<UIBaseWindow>(true).Any(w => w.nameId == windowName || w.name == windowName);
+            || windowsRoot.GetComponentsInChildren<UIBaseWindow>(true).Any(w => w.nameId == windowName || w.gameObject.name == windowName);
     }
 
     public UIBaseWindow LoadWindowByPrefab(UIBaseWindow prefab, bool attachToRoot)
     {
         UIBaseWindow window = Instantiate(prefab, attachToRoot ? windowsRoot : null, false);
-        window.gameObject.name = prefab.name;
-        _windows[string.IsNullOrEmpty(window.nameId) ? window.name : window.nameId] = window;
+        window.gameObject.name = prefab.gameObject.name;
+        _windows[string.IsNullOrEmpty(window.nameId) ? prefab.gameObject.name : window.nameId] = window;
         return window;
     }
 
@@ -157,7 +151,7 @@ public class UIMainController : MonoSingleton<UIMainController>
 
     public bool CheckUIRaycast(Vector2 screenPoint)
     {
-        if (!_graphicRaycasterEnabled)
+        if (!GraphicRaycasterEnabled)
         {
             return false;
         }
