@@ -42,6 +42,17 @@ namespace Host
                     Console.WriteLine(Click(argument) ? "clicked " + argument : "no active object with a click handler at " + argument);
                     UnityHost.Step();
                     break;
+                case "tap":
+                    var xy = argument.Split(' ');
+                    var position = new Vector3(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture), 0f);
+                    Input.FeedMouseDown(0, position);
+                    Input.FeedTouch(new Touch { position = position, phase = TouchPhase.Began });
+                    UnityHost.Step();
+                    break;
+                case "key":
+                    Input.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), argument));
+                    UnityHost.Step();
+                    break;
                 case "tree":
                     foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
                     {
@@ -52,7 +63,7 @@ namespace Host
                     Application.Quit();
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tree | quit");
+                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tap X Y | key Name | tree | quit");
                     break;
             }
         }

@@ -17,16 +17,6 @@ namespace UnityEngine
         }
     }
 
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        internal AssetBundle Result;
-
-        public AssetBundle assetBundle
-        {
-            get { return Result; }
-        }
-    }
-
     public sealed class AssetBundle : Object
     {
         private readonly Dictionary<string, byte[]> _entries = new Dictionary<string, byte[]>();
@@ -58,40 +48,6 @@ namespace UnityEngine
             }
         }
 
-        public static AssetBundle LoadFromFile(string path)
-        {
-            if (!File.Exists(path))
-            {
-                Debug.LogError("Unable to open archive file: " + path);
-                return null;
-            }
-            var bundle = LoadFromMemory(File.ReadAllBytes(path));
-            if (bundle != null)
-            {
-                bundle.name = Path.GetFileName(path);
-            }
-            return bundle;
-        }
-
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
-        {
-            var request = new AssetBundleCreateRequest { Result = LoadFromMemory(binary) };
-            request.Poll(() => true);
-            return request;
-        }
-
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            var request = new AssetBundleCreateRequest { Result = LoadFromFile(path) };
-            request.Poll(() => true);
-            return request;
-        }
-
-        public string[] GetAllAssetNames()
-        {
-            return _entries.Keys.ToArray();
-        }
-
         public T LoadAsset<T>(string name) where T : Object
         {
             return (T)LoadAsset(name, typeof(T));
@@ -115,13 +71,6 @@ namespace UnityEngine
                 }
             }
             return asset;
-        }
-
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
-        {
-            var request = new AssetBundleRequest { Result = LoadAsset(name, typeof(T)) };
-            request.Poll(() => true);
-            return request;
         }
 
         public T[] LoadAssetWithSubAssets<T>(string name) where T : Object

@@ -174,8 +174,6 @@ namespace UnityEngine
         internal bool Started;
         internal bool EnableCalled;
 
-        public bool useGUILayout { get; set; }
-
         public static void print(object message)
         {
             Debug.Log(message);
@@ -256,11 +254,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Invocations.Add(new Invocation(methodName, Time.time + time, -1f));
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Invocations.Add(new Invocation(methodName, Time.time + time, repeatRate));
         }
 
         public void CancelInvoke()

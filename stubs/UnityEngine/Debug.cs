@@ -74,16 +74,6 @@ namespace UnityEngine
             get { return DefaultLogger; }
         }
 
-        public static ILogger unityLogger
-        {
-            get { return DefaultLogger; }
-        }
-
-        public static bool isDebugBuild
-        {
-            get { return true; }
-        }
-
         internal static void Write(LogType type, object message)
         {
             var text = message == null ? "Null" : message.ToString();

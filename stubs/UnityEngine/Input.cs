@@ -18,7 +18,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
@@ -39,8 +38,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
-
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static int touchCount
         {

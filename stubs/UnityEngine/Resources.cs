@@ -6,16 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object Result;
-
-        public Object asset
-        {
-            get { return Result; }
-        }
-    }
-
     public static class Resources
     {
         private static readonly string[] TextExtensions = { ".txt", ".xml", ".json", ".bytes", ".csv", ".html", ".yaml" };
@@ -77,14 +67,6 @@ namespace UnityEngine
             var files = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
             return files.Select(f => Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)), typeof(T)) as T)
                 .Where(o => o != null).ToArray();
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            var request = new ResourceRequest();
-            request.Result = Load(path, typeof(T));
-            request.Poll(() => true);
-            return request;
         }
 
         public static AsyncOperation UnloadUnusedAssets()

@@ -25,11 +25,6 @@ namespace UnityEngine.SceneManagement
             get { return Data == null ? null : "Assets/Scenes/" + Data.Name + ".unity"; }
         }
 
-        public int buildIndex
-        {
-            get { return Data == null ? -1 : Data.BuildIndex; }
-        }
-
         public bool isLoaded
         {
             get { return Data != null && Data.Loaded; }
@@ -77,13 +72,11 @@ namespace UnityEngine.SceneManagement
         private static int _nextHandle;
         public readonly int Handle = ++_nextHandle;
         public string Name;
-        public int BuildIndex;
         public bool Loaded;
     }
 
     public static class SceneManager
     {
-        private static readonly List<string> Names = new List<string>();
         private static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>();
         private static readonly List<SceneData> Loaded = new List<SceneData>();
         private static readonly List<KeyValuePair<AsyncOperation, Action>> Pending = new List<KeyValuePair<AsyncOperation, Action>>();
@@ -94,22 +87,8 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount
-        {
-            get { return Loaded.Count; }
-        }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return Names.Count; }
-        }
-
         internal static void Register(string name, Action build)
         {
-            if (!Names.Contains(name))
-            {
-                Names.Add(name);
-            }
             Builders[name] = build;
         }
 
@@ -117,7 +96,7 @@ namespace UnityEngine.SceneManagement
         {
             if (_building == null && _active == null)
             {
-                _active = new SceneData { Name = "", BuildIndex = -1, Loaded = true };
+                _active = new SceneData { Name = "", Loaded = true };
                 Loaded.Add(_active);
             }
             return new Scene { Data = _building ?? _active };
@@ -153,29 +132,9 @@ namespace UnityEngine.SceneManagement
             return SceneForNewObjects();
         }
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded)
-            {
-                return false;
-            }
-            var old = GetActiveScene();
-            _active = scene.Data;
-            if (activeSceneChanged != null)
-            {
-                activeSceneChanged(old, scene);
-            }
-            return true;
-        }
-
         public static Scene GetSceneByName(string name)
         {
             return new Scene { Data = Loaded.LastOrDefault(s => s.Name == name) };
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene { Data = Loaded[index] };
         }
 
         public static void LoadScene(string sceneName)
@@ -183,24 +142,9 @@ namespace UnityEngine.SceneManagement
             LoadSceneAsync(sceneName, LoadSceneMode.Single);
         }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            LoadSceneAsync(sceneName, mode);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(Names[sceneBuildIndex]);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return LoadSceneAsync(Names[sceneBuildIndex], LoadSceneMode.Single);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
@@ -261,7 +205,7 @@ namespace UnityEngine.SceneManagement
                     Unload(data);
                 }
             }
-            var scene = new SceneData { Name = name, BuildIndex = Names.IndexOf(name), Loaded = true };
+            var scene = new SceneData { Name = name, Loaded = true };
             Loaded.Add(scene);
             var old = GetActiveScene();
             _building = scene;
@@ -280,7 +224,6 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
             {
                 _active = scene;
-                Time.LevelLoaded();
                 if (activeSceneChanged != null)
                 {
                     activeSceneChanged(old, new Scene { Data = scene });
