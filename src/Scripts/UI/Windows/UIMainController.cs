@@ -155,19 +155,7 @@ public class UIMainController : MonoSingleton<UIMainController>
         {
             return false;
         }
-        Vector3[] corners = new Vector3[4];
-        foreach (Graphic graphic in windowsRoot.GetComponentsInChildren<Graphic>())
-        {
-            if (graphic.enabled)
-            {
-                graphic.rectTransform.GetWorldCorners(corners);
-                if (screenPoint.x >= corners[0].x && screenPoint.x <= corners[2].x && screenPoint.y >= corners[0].y && screenPoint.y <= corners[2].y)
-                {
-                    return true;
-                }
-            }
-        }
-        return false;
+        return windowsRoot.GetComponentsInChildren<Graphic>().Any(g => g.enabled && g.rectTransform.rect.Contains(g.rectTransform.InverseTransformPoint(screenPoint)));
     }
 
     private void OpenNextInQueue()
