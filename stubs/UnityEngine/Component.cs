@@ -9,6 +9,22 @@ namespace UnityEngine
     {
         internal GameObject Owner;
 
+        public override string name
+        {
+            get { return Owner == null ? base.name : Owner.name; }
+            set
+            {
+                if (Owner == null)
+                {
+                    base.name = value;
+                }
+                else
+                {
+                    Owner.name = value;
+                }
+            }
+        }
+
         public GameObject gameObject
         {
             get { return Owner; }

@@ -95,7 +95,6 @@ namespace UnityEngine
         internal void Attach(Component c)
         {
             c.Owner = this;
-            c.name = name;
             Components.Add(c);
             if (c is Transform)
             {
@@ -118,7 +117,6 @@ namespace UnityEngine
                     _transform.ReplaceWith(rect);
                     Components[Components.IndexOf(_transform)] = rect;
                     rect.Owner = this;
-                    rect.name = name;
                     _transform = rect;
                     return rect;
                 }

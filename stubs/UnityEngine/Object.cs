@@ -13,7 +13,7 @@ namespace UnityEngine
         internal bool Destroyed;
         internal bool DestroyQueued;
 
-        public string name
+        public virtual string name
         {
             get { return _name; }
             set { _name = value ?? ""; }

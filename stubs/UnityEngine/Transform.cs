@@ -271,7 +271,7 @@ namespace UnityEngine
             Transform current = this;
             foreach (var part in path.Split('/'))
             {
-                current = current.Children.FirstOrDefault(c => c.gameObject.name == part);
+                current = current.Children.FirstOrDefault(c => c.name == part);
                 if (current == null)
                 {
                     return null;
