@@ -313,6 +313,12 @@ namespace UnityEngine
             _bools[name] = value;
         }
 
+        public bool GetBool(string name)
+        {
+            bool value;
+            return _bools.TryGetValue(name, out value) && value;
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             var clip = m_Controller == null ? null : m_Controller.Clips.FirstOrDefault(c => c != null && c.name == _state);

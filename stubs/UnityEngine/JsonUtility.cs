@@ -47,6 +47,7 @@ namespace UnityEngine
             {
                 return null;
             }
+            type = Resources.AssetType((JObject)token, type);
             var asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
                 : (Object)Activator.CreateInstance(type, true);
             Populate((JObject)token, asset, references);

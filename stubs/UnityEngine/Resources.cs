@@ -114,7 +114,7 @@ namespace UnityEngine
             if (extension == ".asset")
             {
                 var json = new TextAsset(read(), assetName).text;
-                var asset = ScriptableObject.CreateInstance(AssetType(json, type));
+                var asset = ScriptableObject.CreateInstance(AssetType(Newtonsoft.Json.Linq.JObject.Parse(json), type));
                 JsonUtility.FromJsonOverwrite(json, asset, true);
                 asset.name = assetName;
                 return type.IsInstanceOfType(asset) ? asset : null;
@@ -126,9 +126,10 @@ namespace UnityEngine
             return IsArt(type) ? Placeholder(type, assetName) : null;
         }
 
-        private static Type AssetType(string json, Type requested)
+        // The type named by an asset's "$type" (a top-level or inline asset), else the requested one.
+        internal static Type AssetType(Newtonsoft.Json.Linq.JObject json, Type requested)
         {
-            var typeName = (string)Newtonsoft.Json.Linq.JObject.Parse(json)["$type"];
+            var typeName = (string)json["$type"];
             if (typeName == null)
             {
                 return requested;

@@ -65,7 +65,9 @@ namespace Assets.Scripts.Quests
             Locked = 0,
             Available = 1,
             Building = 2,
-            Complete = 3
+            Complete = 3,
+            blocked = Locked,
+            Waiting = Locked
         }
 
         public Quest()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Character;
 using Assets.Scripts.Quests;
 using CharacterSystem;
 using UnityEngine;

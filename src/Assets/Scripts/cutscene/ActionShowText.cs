@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using Assets.Scripts.Phrases;
 using Assets.Scripts.Quests;
 using UnityEngine;
 

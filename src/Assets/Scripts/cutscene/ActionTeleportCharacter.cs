@@ -1,4 +1,3 @@
-using Assets.Scripts.Character;
 using Assets.Scripts.Quests;
 using CharacterSystem;
 using UnityEngine;

@@ -45,7 +45,7 @@ public class UIQuestCountNotification : MonoBehaviour
         if (MonoSingleton<QuestSystem>.Instance.GetCurrentChapter().GetCurrentDay() == null)
             return;
 
-        QuestDay questDay = MonoSingleton<QuestSystem>.Instance.GetCurrentChapter().GetCurrentDay();
+        Day questDay = MonoSingleton<QuestSystem>.Instance.GetCurrentChapter().GetCurrentDay();
 
         int availableCount = questDay.GetAvailableQuests().Count;
         if (availableCount > 0)

@@ -6,7 +6,9 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Serialization;
+using Assets.Scripts.Models.Meta;
 using Assets.Scripts.Quests;
+using Assets.Scripts.Models;
 using Random = UnityEngine.Random;
 
 public class UIQuestElement : MonoBehaviour, IPoolableObject {

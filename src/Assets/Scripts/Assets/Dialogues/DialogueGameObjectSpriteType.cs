@@ -1,0 +1,5 @@
+public enum DialogueGameObjectSpriteType
+{
+    Default,
+    BackSprite
+}

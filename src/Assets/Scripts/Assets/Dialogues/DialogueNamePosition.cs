@@ -1,0 +1,6 @@
+public enum DialogueNamePosition
+{
+    Left,
+    Right,
+    SecondRight
+}

@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Cutscene
+{
+    internal class ActionGoToPoint : ActionGoTo
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Cutscene
+{
+    public interface IActionOwner
+    {
+        bool TryRenameCharacterName(ref string characterName);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Cutscene
+{
+    public interface IActionsContainer
+    {
+        void SetActions(ActionStage stage);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Cutscene
+{
+    public interface IStagesContainer
+    {
+        ActionStage GetStageByName(string stageName);
+    }
+}

@@ -1,0 +1,6 @@
+public class UserInputPopupParameters
+{
+    public string Text;
+    public string InitialValue;
+    public int CharacterLimit;
+}
