@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.QuestCore;
 using UnityEngine;
 
 public class UIFUEObjectOpenFeedHorseFinish : UIFUEObject {

@@ -1,4 +1,3 @@
-using Assets.Scripts.QuestCore;
 using UnityEngine;
 
 public class UIFUEObjectOpenJournal : UIFUEObject {
