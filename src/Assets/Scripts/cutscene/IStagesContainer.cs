@@ -1,7 +1,7 @@
-namespace Assets.Scripts.Cutscene
+using Assets.Scripts.Cutscene;
+
+// An action asset (cutscene or idle set) that hands out its stages by name.
+public interface IStagesContainer
 {
-    public interface IStagesContainer
-    {
-        ActionStage GetStageByName(string stageName);
-    }
+    ActionStage GetStageByName(string stageName);
 }
