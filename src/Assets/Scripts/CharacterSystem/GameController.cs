@@ -15,7 +15,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using Gifts;
-using Core;
 using Match3Level;
 
 public class GameController : MonoSingleton<GameController>

@@ -1,7 +1,6 @@
 using System.Collections;
 using DG.Tweening;
 using Gifts;
-using SkinOptions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using SkinOptions;
 using UnityEngine;
 using UnityEngine.UI;
 

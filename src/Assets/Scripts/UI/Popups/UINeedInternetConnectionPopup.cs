@@ -1,6 +1,10 @@
 using System;
 
 public class UINeedInternetConnectionPopup : UISimplePopupWindow {
+    public void OpenPopupCheckConnection() {
+        OpenPopupCheckConnection(null);
+    }
+
     public void OpenPopupCheckConnection(Action<PopupCallbackParameters> callback) {
         this.OpenPopup(callback, Language.Get("NeedInternetConnectionPopup.Description", "Common"), Language.Get("NeedInternetConnectionPopup.OK", "Common"));
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LocationDataBase;
 
 public class LocationAsset : BaseLocationAsset
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LocationDataBase;
 using System;
 using Spine.Unity;
 

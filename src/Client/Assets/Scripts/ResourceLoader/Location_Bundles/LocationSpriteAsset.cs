@@ -1,5 +1,4 @@
 using UnityEngine;
-using LocationDataBase;
 using Assets.Scripts.Resources.PSDConvert;
 
 public class LocationSpriteAsset : BaseLocationAsset

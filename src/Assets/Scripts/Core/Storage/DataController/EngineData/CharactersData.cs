@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Achievements;
-using Assets.Scripts.Characters.Viking;
 using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
 using CharacterSystem;

@@ -24,6 +24,11 @@ public class UIBaseMailPopup : UIPopupWindow
 		base.CloseWindow();
 	}
 
+	public void OpenMailPopup(Mail mail)
+	{
+		OpenMailPopup(mail, null);
+	}
+
 	public virtual void OpenMailPopup(Mail mail, Action<PopupCallbackParameters> callback)
 	{
 		SetMail(mail);

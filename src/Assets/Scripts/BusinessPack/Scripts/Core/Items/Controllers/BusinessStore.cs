@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.RouletteWheel;
 using Language.Lang;
 using UnityEngine;
 
