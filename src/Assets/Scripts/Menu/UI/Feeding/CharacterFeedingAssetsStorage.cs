@@ -6,6 +6,7 @@ using UnityEngine;
 public class CharacterFeedAsset
 {
     public string FeedName;
+    public string PetKey;
     public int CooldownInSecs;
 }
 

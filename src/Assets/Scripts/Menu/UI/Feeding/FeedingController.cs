@@ -62,9 +62,10 @@ public class FeedingController : MonoSingleton<FeedingController>
         return _characters.Exists(x => x.CurrentFeed == feedKey);
     }
 
-    public void SelectFeed(string petKey, string feedKey)
+    public void SelectFeed(string feedKey)
     {
-        var character = Get(petKey);
+        var feed = GetFeedAssetByFeedName(feedKey);
+        var character = feed != null ? Get(feed.PetKey) : null;
         if (character == null || character.CurrentFeed == feedKey)
         {
             return;
