@@ -1,10 +1,12 @@
-// Stand-in for the ironSource ads SDK (IronSource.Agent): no advertising id, and every rewarded-video placement is capped unless a test uncaps it.
+// Stand-in for the ironSource ads SDK (IronSource.Agent, IronSourceEvents): no advertising id, no rewarded video loaded and every placement capped, unless a test says otherwise.
+using System;
 using System.Collections.Generic;
 
 public class IronSource
 {
     private static readonly IronSource _agent = new IronSource();
     private readonly HashSet<string> _uncapped = new HashSet<string>();
+    private bool _videoLoaded;
 
     public static IronSource Agent
     {
@@ -17,6 +19,12 @@ public class IronSource
         _agent._uncapped.Add(placementName);
     }
 
+    // For a test only: a rewarded video is loaded; it is used up when shown.
+    public static void LoadRewardedVideoForTests()
+    {
+        _agent._videoLoaded = true;
+    }
+
     public string getAdvertiserId()
     {
         return "";
@@ -25,5 +33,49 @@ public class IronSource
     public bool isRewardedVideoPlacementCapped(string placementName)
     {
         return !_uncapped.Contains(placementName);
+    }
+
+    public bool isRewardedVideoAvailable()
+    {
+        return _videoLoaded;
+    }
+
+    // A loaded video is watched to its end at once: the reward, then the close; without one the show fails.
+    public void showRewardedVideo(string placementName)
+    {
+        if (!_videoLoaded)
+        {
+            IronSourceEvents.RaiseShowFailed("No rewarded video loaded");
+            return;
+        }
+        _videoLoaded = false;
+        IronSourceEvents.RaiseRewardedAndClosed(placementName);
+    }
+}
+
+public static class IronSourceEvents
+{
+    public static event Action<string> onRewardedVideoAdRewardedEvent;
+    public static event Action onRewardedVideoAdClosedEvent;
+    public static event Action<string> onRewardedVideoAdShowFailedEvent;
+
+    internal static void RaiseShowFailed(string error)
+    {
+        if (onRewardedVideoAdShowFailedEvent != null)
+        {
+            onRewardedVideoAdShowFailedEvent(error);
+        }
+    }
+
+    internal static void RaiseRewardedAndClosed(string placementName)
+    {
+        if (onRewardedVideoAdRewardedEvent != null)
+        {
+            onRewardedVideoAdRewardedEvent(placementName);
+        }
+        if (onRewardedVideoAdClosedEvent != null)
+        {
+            onRewardedVideoAdClosedEvent();
+        }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections;
 using Assets.Scripts.Core;
 using Assets.Scripts.Server;
 using Assets.Scripts.UI.ResourceManagement;
-using Assets.Scripts.UI.ResourceManagement.Utils;
 using Assets.Scripts.Utilities;
 using Facebook.Unity;
 using RanchoBlastAnalytics;

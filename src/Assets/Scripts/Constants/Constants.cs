@@ -224,4 +224,12 @@ public static class Constants
 				return "game_token";
 		}
 	}
+
+	// Analytics ids of the tutorial mechanics that the match-3 FUEs report by number.
+	public static readonly System.Collections.Generic.Dictionary<int, string> TutorMechanicEventIDs = new System.Collections.Generic.Dictionary<int, string>
+	{
+		{ 16, "tutorialBlister" },
+		{ 23, "tutorialStone" },
+		{ 1001, "boosterMowingMachine" }
+	};
 }

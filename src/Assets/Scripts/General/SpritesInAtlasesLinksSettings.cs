@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.UI.Managers;
 #if UNITY_EDITOR
 using UnityEditor;
 using Assets.Scripts.Editor.Utility;

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Common.Managers;
-using Assets.Scripts.Common.Ui.UIWindows;
 using Assets.Scripts.Core;
 using Assets.Scripts.Quests;
 using Match3Engine;
-using RanchoBlastAnalytics.Tracker;
 using UnityEngine;
 
 namespace RanchoBlastAnalytics
@@ -402,7 +399,7 @@ namespace RanchoBlastAnalytics
             var isNewDepositor = SessionAssistant.Instance.IapDepositsOnSessionStart == 0
                                  && iapHistory.GetTotalDepositsCount() > 0;
             var dynamicMechanics = string.Empty;
-            if(fieldData.collectOccupants is { incremented: true }) dynamicMechanics += "occupant";
+            if(fieldData.collectOccupants != null && fieldData.collectOccupants.incremented) dynamicMechanics += "occupant";
             dynamicMechanics = GetNoneIfEmpty(dynamicMechanics);
 
             var coinsReceived = SessionAssistant.logic.IsComplete ? SessionAssistant.logic.CollectedCoinsCount : 0;

@@ -6,6 +6,12 @@ namespace Shop
 {
 public class ShopController : MonoSingleton<ShopController>
 {
+	// The other game version's name for the status of an item the player may get but does not own.
+	public static class CategoryStatus
+	{
+		public const Status NotOwned = Status.unlocked;
+	}
+
 	public List<ShopItem> shopItems = new List<ShopItem>();
 	public Dictionary<string, List<ShopItem>> shopItemsDictionary = new Dictionary<string, List<ShopItem>>();
 	private Dictionary<string, ShopItem> _allShopItems = new Dictionary<string, ShopItem>();

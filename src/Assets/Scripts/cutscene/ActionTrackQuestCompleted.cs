@@ -1,4 +1,3 @@
-using Assets.Scripts.Analytics;
 
 namespace Assets.Scripts.Cutscene
 {

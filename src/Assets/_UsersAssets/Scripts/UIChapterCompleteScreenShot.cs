@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.GUI.UI.Basewindow;
 using Assets.Scripts.Utilities;
 using RanchoBlastAnalytics;
 using UnityEngine;

@@ -4,12 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-using Assets.Scripts.UI.Common.Glitches;
 using Assets.Scripts.Utils;
 using Match3Engine;
 using Match3Engine.Serialization;
-using Assets.Scripts.Meta.Services.LocaleService;
-using Assets.Scripts.Meta.Services.Haptic;
 
 public class UIUpdater : MonoBehaviour
 {

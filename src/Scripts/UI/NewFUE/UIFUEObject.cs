@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-using Assets.Scripts.Meta.Services.LocaleService;
 
 using Match3Engine;
 

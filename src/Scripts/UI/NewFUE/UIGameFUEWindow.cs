@@ -1,4 +1,3 @@
-using Assets.Scripts.Meta.Services.LocaleService;
 using Match3Engine;
 using System.Collections.Generic;
 using TMPro;

@@ -25,6 +25,7 @@ public class RequestInfo
     public enum RequestType
     {
         Request,
+        Ask = Request,
         Gift,
         Mail
     }

@@ -1,5 +1,3 @@
-using Analytics;
-using KeyCodes;
 using Match3Engine;
 using UnityEngine;
 

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.Events;
 using Assets.Scripts.Core;
-using Assets.Scripts.UI.Pages.Quests;
-using Assets.Scripts.UI.Windows;
 using RanchoBlastAnalytics;
-using Assets.Scripts.Core.Systems.AnalyticsSystem.AppsFlyer;
 using BackOfficeSDK;
 
 public class IapController : MonoSingleton<IapController>

@@ -5,6 +5,14 @@ public class UILostConnectionPopup : UISimplePopupWindow {
         this.OpenPopup(callback, Language.Get("LostConnectionPopup.CheckConnectionFB", "Common"), Language.Get("LostConnectionPopup.Ok", "Common"));
     }
 
+    public void OpenPopupCheckConnectionFB() {
+        OpenPopupCheckConnectionFB(x => { });
+    }
+
+    public void OpenPopupWaitForIAPInitialized() {
+        OpenPopupWaitForIAPInitialized(x => { });
+    }
+
     public void OpenPopupWaitForIAPInitialized(Action<PopupCallbackParameters> callback) {
         this.OpenPopup(callback, Language.Get("LostConnectionPopup.IAPInitFailed", "Common"), Language.Get("LostConnectionPopup.Ok", "Common"));
     }

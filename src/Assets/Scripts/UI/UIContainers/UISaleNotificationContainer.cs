@@ -1,4 +1,3 @@
-using Assets.Scripts.UI.Managers;
 using UnityEngine;
 
 public class UISaleNotificationContainer : UIContainer<UISaleNotificationElement, SpecialOffer>

@@ -8,7 +8,6 @@ using Match3Engine;
 using TMPro;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Plugins.WindowsUtils;
 
 public class UISceneLoadingScreen : UIBaseWindow
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Utilities;
 using Match3Engine;
-using Plugins.WindowsUtils;
 using Spine.Unity;
 
 public class UISceneLoadingScreenAnimation : MonoBehaviour

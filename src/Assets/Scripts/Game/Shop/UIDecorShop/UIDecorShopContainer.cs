@@ -1,4 +1,3 @@
-using LwUI;
 using UnityEngine;
 
 public class UIDecorShopContainer : UIContainer<UIDecorShopElement, Shop.ShopItem>

@@ -1,4 +1,3 @@
-using LwUI;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Assets.Scripts.GUI.UI.Basewindow;
 using Assets.Scripts.Utilities;
 using RanchoBlastAnalytics;
 using TMPro;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.GUI.UI.Basewindow;
 using Assets.Scripts.UI.Utils;
 using Assets.Scripts.Utilities;
 using DG.Tweening;

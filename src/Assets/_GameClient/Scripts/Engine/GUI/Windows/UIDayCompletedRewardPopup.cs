@@ -1,4 +1,3 @@
-using Assets.Scripts.GUI.UI.Basewindow;
 using RanchoBlastAnalytics;
 
 public class UIDayCompletedRewardPopup : UIMultiRewardPopup

@@ -1,4 +1,3 @@
-using Assets.Scripts.GUI.UI.Basewindow;
 using Assets.Scripts.Utilities;
 using System.Collections.Generic;
 using TMPro;

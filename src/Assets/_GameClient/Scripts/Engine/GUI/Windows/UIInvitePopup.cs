@@ -1,5 +1,3 @@
-using Assets.Scripts.GUI.UI;
-using Assets.Scripts.GUI.UI.Basewindow;
 using UnityEngine;
 
 public class UIInvitePopup : UIPopupWindow

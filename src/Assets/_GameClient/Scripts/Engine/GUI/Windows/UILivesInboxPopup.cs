@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.GUI.UI.Basewindow;
 using UnityEngine;
 
 public class UILivesInboxPopup : UIPopupWindow

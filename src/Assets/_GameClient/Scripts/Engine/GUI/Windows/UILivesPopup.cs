@@ -1,4 +1,3 @@
-using Assets.Scripts.GUI.UI.Basewindow;
 using TMPro;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Assets.Scripts.GUI.UI.Basewindow;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

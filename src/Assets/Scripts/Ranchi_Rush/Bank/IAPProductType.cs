@@ -1,0 +1,5 @@
+public enum IAPProductType
+{
+    BankProduct,
+    OfferProduct
+}

@@ -1,0 +1,6 @@
+public class MetaData
+{
+    public string localizedPrice;
+    public string currencyCode;
+    public string externalTxnId;
+}

@@ -1,0 +1,8 @@
+public enum ValidationResult
+{
+    Success,
+    SuccessTest,
+    Test = SuccessTest,
+    Failed,
+    Error
+}

@@ -1,0 +1,10 @@
+namespace Shop
+{
+    public enum ShopItemType
+    {
+        animal,
+        decor,
+        feed,
+        customization
+    }
+}

@@ -1,0 +1,9 @@
+namespace Shop
+{
+    public enum Status
+    {
+        locked,
+        unlocked,
+        bought
+    }
+}

@@ -1,0 +1,6 @@
+public enum FBPaymentStatus
+{
+    ConsumedOnClient,
+    WaitingForServer,
+    ConsumedOnServer
+}

@@ -1,0 +1,4 @@
+public class ProductItem
+{
+    public StoreProductData LocalProductData;
+}
