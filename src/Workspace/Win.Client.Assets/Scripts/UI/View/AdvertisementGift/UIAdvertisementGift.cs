@@ -1,4 +1,3 @@
-using BalloonHunter;
 using DG.Tweening;
 using System;
 using System.Collections;
