@@ -24,7 +24,7 @@ namespace Assets.Scripts.Cutscene
 
         private static ActionStage CreateStage(ActionIdleNode node)
         {
-            var stage = new ActionStage { Name = node.stageName, Weight = node.weight, BaseWeight = node.weight };
+            var stage = new ActionStage { Name = node.stageName, xmlName = node.stageName, Weight = node.weight, BaseWeight = node.weight };
             node.SetActions(stage);
             return stage;
         }
