@@ -36,6 +36,7 @@ public static class ConstantsNetwork
 	public const string FACEBOOK_AUTH = "Facebook";
 	public const string BEARER_AUTH = "Bearer";
 	public const string SESSION_AUTH = "Session";
+	public const string MSGPACK_CONTENT = "application/msgpack";
 
 	public const string TIMEOUT_ERROR = "Timeout error";
 

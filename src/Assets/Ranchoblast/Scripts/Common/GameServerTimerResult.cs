@@ -1,0 +1,5 @@
+public class GameServerTimerResult
+{
+    public GameServerTimerStatus status;
+    public int value;
+}

@@ -1,0 +1,6 @@
+public enum GameServerTimerStatus
+{
+    NotConnected,
+    NotReliable,
+    Reliable
+}

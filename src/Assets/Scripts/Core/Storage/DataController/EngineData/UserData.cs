@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+
+// The player's own view of the farm: where the camera stood, and (not written to the save) when the save was last synced.
+[Serializable]
+public class UserData : BaseData
+{
+    public Vector3 cameraPosition;
+    public float cameraWidth;
+    public float cameraHeight;
+
+    [NonSerialized]
+    public long lastSaveTime;
+
+    public override void Update()
+    {
+        var camera = CameraController.Instance;
+        if (camera == null)
+            return;
+
+        cameraPosition = camera.transform.position;
+        cameraWidth = camera.cameraVisibleRect.width;
+        cameraHeight = camera.cameraVisibleRect.height;
+    }
+}

@@ -1,0 +1,5 @@
+public enum ResolveResult
+{
+    KeepLocalSaves,
+    GetServerSaves
+}

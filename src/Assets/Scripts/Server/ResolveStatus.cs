@@ -1,0 +1,7 @@
+public enum ResolveStatus
+{
+    Resolved,
+    ResolvingSaves,
+    ResolvingSavesOnMismatch,
+    ResolvingSavesOnInternetBecameAvailable
+}

@@ -1,0 +1,6 @@
+public class SavesMainData
+{
+    public int level;
+    public int coins;
+    public int stars;
+}

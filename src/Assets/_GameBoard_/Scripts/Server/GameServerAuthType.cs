@@ -1,0 +1,6 @@
+public enum GameServerAuthType
+{
+    Session,
+    Bearer,
+    Facebook
+}

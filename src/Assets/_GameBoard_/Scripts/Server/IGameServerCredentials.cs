@@ -1,0 +1,4 @@
+public interface IGameServerCredentials
+{
+    string GetAuthorizationString(GameServerAuthType authType);
+}

@@ -1,0 +1,1 @@
+public delegate void GameServerDataCallback<T>(GameServerResponse<T> response);

@@ -1,0 +1,6 @@
+public enum GameServerResponseDataType
+{
+    Empty,
+    JSONClass,
+    JSONArray
+}

@@ -1,0 +1,7 @@
+public enum GameServerResponseStatus
+{
+    Ok,
+    WWWError,
+    GameError,
+    ParseError
+}

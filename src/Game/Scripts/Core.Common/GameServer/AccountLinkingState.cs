@@ -1,0 +1,6 @@
+public enum AccountLinkingState
+{
+    Unlinked,
+    Linking,
+    Linked
+}

@@ -1,0 +1,9 @@
+using SimpleJSON;
+
+public struct CheckData
+{
+    public JSONArray tempPaymentsArray;
+    public int requestsCount;
+    public int giftsCount;
+    public long ts;
+}

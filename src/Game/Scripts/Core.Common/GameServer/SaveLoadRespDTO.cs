@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class SaveLoadRespDTO
+{
+    public SaveUserData state;
+    public long date;
+    public long ts;
+}

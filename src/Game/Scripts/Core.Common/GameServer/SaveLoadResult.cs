@@ -1,0 +1,5 @@
+public class SaveLoadResult
+{
+    public bool error;
+    public SaveLoadRespDTO response;
+}

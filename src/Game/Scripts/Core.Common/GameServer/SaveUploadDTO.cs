@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class SaveUploadDTO
+{
+    public SaveUserData state;
+    public string lang;
+    public long previous;
+}

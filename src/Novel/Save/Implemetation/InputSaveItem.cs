@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class InputSaveItem
+{
+    public string id;
+    public string value;
+}

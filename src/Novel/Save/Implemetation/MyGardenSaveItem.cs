@@ -1,0 +1,6 @@
+using GameDevWare.Serialization;
+
+[TypeSerializer(typeof(MyGardenSaveItemSerializer))]
+public class MyGardenSaveItem
+{
+}

@@ -1,0 +1,6 @@
+public interface ISocialServicePlatform
+{
+    bool IsAuthenticated();
+
+    string GetLocalUserId();
+}
