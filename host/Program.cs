@@ -13,6 +13,7 @@ namespace Host
         public static int Main(string[] args)
         {
             UnityHost.PersistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
+            StartGameServer();
             Scenes.Register();
             UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.GameStart);
             UnityHost.Run(2);
@@ -66,6 +67,20 @@ namespace Host
                     Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tap X Y | key Name | tree | quit");
                     break;
             }
+        }
+
+        // The game server stand-in on 127.0.0.1, its accounts and saves beside the player's data; the game's server
+        // address setting points at it. Asset bundles are made of the files under src/ (Assets/AssetBundles.json).
+        public static GameServerStandIn.GameServerStub StartGameServer()
+        {
+            var root = AppContext.BaseDirectory;
+            while (root != null && !Directory.Exists(Path.Combine(root, "src", "Assets")))
+            {
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            var server = GameServerStandIn.GameServerStub.Start(Path.Combine(Application.persistentDataPath, "gameserver"), root == null ? null : Path.Combine(root, "src"));
+            Resources.Load<GeneralSettings>("GeneralSettings").ServerBaseUrl = server.BaseUrl;
+            return server;
         }
 
         public static bool Click(string path)

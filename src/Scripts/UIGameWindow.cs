@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using Match3Engine;
 using RanchoBlastAnalytics;
-using ServerClientCommon.Pieces;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;

@@ -100,6 +100,13 @@ namespace Assets.Scripts.Core
 
             _busy = false;
         }
+
+        // The forms other game versions call (SaveAll(force: false), SaveAll(adsSave: false)): both ask for a plain save.
+        // The params array keeps the calls above on the first form.
+        public void SaveAll(bool force = false, bool adsSave = false, params object[] none)
+        {
+            SaveAll(false, false);
+        }
         
         public void AddCharactersInCache(CharacterSystem.BaseCharacter chr)
         {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LocationDataBase;
-using Assets.Scripts.Resources.PSDConvert;
 
 public class LocationSpriteAsset : BaseLocationAsset
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Resources.PSDConvert;
 
 public class LoadInitialBundleTask : BaseBundleAssetTask {
 	public LoadInitialBundleTask(string bundleName) : base(bundleName){}
