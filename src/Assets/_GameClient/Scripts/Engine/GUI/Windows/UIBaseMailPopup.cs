@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Assets.Scripts.GUI.UI.Basewindow;
 using Assets.Scripts.Utilities;
 using RanchoBlastAnalytics;
 using TMPro;
@@ -22,6 +21,11 @@ public class UIBaseMailPopup : UIPopupWindow
 		}
 
 		base.CloseWindow();
+	}
+
+	public void OpenMailPopup(Mail mail)
+	{
+		OpenMailPopup(mail, null);
 	}
 
 	public virtual void OpenMailPopup(Mail mail, Action<PopupCallbackParameters> callback)
