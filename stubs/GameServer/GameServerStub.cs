@@ -61,7 +61,7 @@ namespace GameServerStandIn
         }
 
         // Starts the server; accounts and saves live in stateFolder, asset bundles are made of files under assetsRoot
-        // as listed in assetsRoot/Assets/AssetBundles.json ({"name": {"version": n, "assets": ["Assets/..."]}}).
+        // as listed in assetsRoot/Assets/AssetBundles.json ({"name": {"version": n, "assets": ["Assets/<file or folder>"]}}).
         public static GameServerStub Start(string stateFolder, string assetsRoot)
         {
             return new GameServerStub(stateFolder, assetsRoot);
@@ -351,7 +351,7 @@ namespace GameServerStandIn
             return Ok(list);
         }
 
-        // bundles/<platform>/gv<major>/v<version>/<name>.bundle: a zip of the listed asset files.
+        // bundles/<platform>/gv<major>/v<version>/<name>.bundle: a zip of the listed asset files (a folder: all files in it).
         private byte[] Bundle(string path)
         {
             var parts = path.Split('/');
@@ -366,7 +366,11 @@ namespace GameServerStandIn
             {
                 foreach (var asset in bundle["assets"].Values<string>())
                 {
-                    archive.CreateEntryFromFile(Path.Combine(_assetsRoot, asset), asset);
+                    var file = Path.Combine(_assetsRoot, asset);
+                    foreach (var entry in Directory.Exists(file) ? Directory.GetFiles(file, "*", SearchOption.AllDirectories) : new[] { file })
+                    {
+                        archive.CreateEntryFromFile(entry, Path.GetRelativePath(_assetsRoot, entry).Replace('\\', '/'));
+                    }
                 }
             }
             return zip.ToArray();
