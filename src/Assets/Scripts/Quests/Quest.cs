@@ -66,6 +66,7 @@ namespace Assets.Scripts.Quests
             Available = 1,
             Building = 2,
             Complete = 3,
+            NotAvailable = Locked,
             blocked = Locked,
             Waiting = Locked
         }
