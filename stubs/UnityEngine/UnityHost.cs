@@ -30,6 +30,7 @@ namespace UnityEngine
 
         public static void Step()
         {
+            Networking.WebFetch.WaitInFlight();
             Time.Advance(FrameTime);
             SceneManager.ProcessPending();
             if (FrameStarted != null)

@@ -19,10 +19,23 @@ namespace UnityEngine.Networking
     internal static class WebFetch
     {
         private static readonly HttpClient Client = new HttpClient();
+        private static readonly List<Task> InFlight = new List<Task>();
+
+        // Simulated frames run faster than the network: a frame waits for the requests started before it.
+        internal static void WaitInFlight()
+        {
+            Task[] pending;
+            lock (InFlight)
+            {
+                InFlight.RemoveAll(t => t.IsCompleted);
+                pending = InFlight.ToArray();
+            }
+            Task.WaitAll(pending, 30000);
+        }
 
         internal static Task<WebResult> Start(string method, string url, byte[] body, Dictionary<string, string> headers, string cacheFile)
         {
-            return Task.Run(async () =>
+            var task = Task.Run(async () =>
             {
                 var result = new WebResult();
                 try
@@ -61,6 +74,11 @@ namespace UnityEngine.Networking
                 }
                 return result;
             });
+            lock (InFlight)
+            {
+                InFlight.Add(task);
+            }
+            return task;
         }
 
         private static async Task Send(string method, Uri uri, byte[] body, Dictionary<string, string> headers, WebResult result)
