@@ -12,6 +12,14 @@ public class UserData : BaseData
     [NonSerialized]
     public long lastSaveTime;
 
+    // A text the player typed (a name), by key.
+    [Serializable]
+    public struct UserInput
+    {
+        public string key;
+        public string name;
+    }
+
     public override void Update()
     {
         var camera = CameraController.Instance;
