@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Assets.Scripts.Core;
-using Assets.Scripts.ControllersAndWrappers;
 using Assets.Scripts.Quests;
 using UnityEngine;
 
