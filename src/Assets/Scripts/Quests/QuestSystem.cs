@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
-using Assets.Scripts.ControllersAndWrappers;
 using Assets.Scripts.Core;
 using Assets.Scripts.Server;
 using RanchoBlastAnalytics;

@@ -1,7 +1,5 @@
-namespace Assets.Scripts.Cutscene
+// Who runs a stage (the cutscene manager or a character's AI): it may name the character that an action leaves unnamed.
+public interface IActionOwner
 {
-    public interface IActionOwner
-    {
-        bool TryRenameCharacterName(ref string characterName);
-    }
+    bool TryRenameCharacterName(ref string characterName);
 }
