@@ -67,7 +67,8 @@ namespace Assets.Scripts.Quests
             Building = 2,
             Complete = 3,
             blocked = Locked,
-            Waiting = Locked
+            Waiting = Locked,
+            NotAvailable = Locked
         }
 
         public Quest()
