@@ -17,7 +17,11 @@ namespace Assets.Scripts.Cutscene
             }
             else
             {
-                UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal").CloseWindow();
+                var journal = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
+                if (journal.IsWindowVisible())
+                {
+                    journal.CloseWindow();
+                }
             }
             Finish();
         }
