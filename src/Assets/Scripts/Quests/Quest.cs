@@ -66,9 +66,9 @@ namespace Assets.Scripts.Quests
             Available = 1,
             Building = 2,
             Complete = 3,
+            NotAvailable = Locked,
             blocked = Locked,
-            Waiting = Locked,
-            NotAvailable = Locked
+            Waiting = Locked
         }
 
         public Quest()
