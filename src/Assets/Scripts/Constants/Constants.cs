@@ -224,4 +224,66 @@ public static class Constants
 				return "game_token";
 		}
 	}
+
+	#region Match3
+
+	public enum ChipType
+	{
+		Acorn = 6,
+		Nut = Acorn,
+		Tile_white = 7,
+		Magic_Hat = 8,
+		Firework = 11,
+		GoodsKit = 18,
+		Empty_Generator = 21,
+		OneLevelLock = 30,
+		TwoLevelLock = 31,
+		Toy_Red = 50,
+		Toy_Blue = 51,
+		Toy_Yellow = 52,
+		Toy_Orange = 53,
+		Toy_Violet = 54,
+		Toy_Green = 55,
+		Toy_1 = Toy_Red,
+		Toy_2 = Toy_Blue,
+		Toy_3 = Toy_Yellow,
+		Toy_4 = Toy_Orange,
+		Toy_5 = Toy_Violet,
+		Toy_6 = Toy_Green,
+		Timer_Bomb_2 = 60,
+		Timer_Bomb_3 = 61,
+		Timer_Bomb_4 = 62,
+		Timer_Bomb_5 = 63,
+		Timer_Bomb_6 = 64,
+		Timer_Bomb_7 = 65,
+		Slice_Gum = 70,
+		Slice_Chocolate = 71,
+		Slice_Lemon = 72,
+		Slice_Cherrie = 73,
+		Slice_1 = Slice_Gum,
+		Slice_2 = Slice_Chocolate,
+		Slice_3 = Slice_Lemon,
+		Slice_4 = Slice_Cherrie
+	}
+
+	public enum SimpleChipType
+	{
+		RandomColor = -1
+	}
+
+	public enum GsChipType
+	{
+		Cap = 8
+	}
+
+	public static readonly string[] BombCrushSounds = { "BombLineCrush", "BombCrossCrush", "BombCrush", "TornadoCrush", "BombCrush", "BombCrush" };
+	public static readonly string[] CoinsAddSounds = { "CoinsAdd", "CoinAdd" };
+	public static readonly string[] BlastCharacterAnimSounds = { "AliceAction", "ChickoAction", "HorseAction" };
+	public static readonly string[] COLLECT_BERRY_LOC =
+	{
+		"CollectBerry0", "CollectBerry1", "CollectBerry2", "CollectBerry3", "CollectBerry4", "CollectBerry5",
+		"CollectBerry6", "CollectBerry7", "CollectBerry8", "CollectBerry9", "CollectBerry10", "CollectBerry11", "CollectDiamonds"
+	};
+
+	#endregion
 }

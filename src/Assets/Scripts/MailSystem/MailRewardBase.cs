@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using Assets.Scripts.Match3.AssetBundles;
 using CharacterSystem;
 using UnityEngine;
 using Shop;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Match3Engine;
 
 public class UIQuitMatch3Window : UIBaseWindow
 {

@@ -1,4 +1,3 @@
-using Assets.Scripts.Match3;
 using DG.Tweening;
 using UnityEngine;
 

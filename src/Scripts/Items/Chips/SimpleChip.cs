@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using CorgiUtils;
 using Match3Engine;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using Match3Engine;
 using System.Collections;
 using TMPro;
 using UnityEngine;
-using CorgiUtils;
 
 namespace Match3Engine
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using CorgiUtils;
 using Match3Engine;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using TMPro;
 using Assets.Scripts.UI.Common.Glitches;
 using Assets.Scripts.Utils;
 using Match3Engine;
-using Match3Engine.Serialization;
 using Assets.Scripts.Meta.Services.LocaleService;
 using Assets.Scripts.Meta.Services.Haptic;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-using Match3Engine.Serialization;
 
 public class UICollectTaskInfo : MonoBehaviour
 {

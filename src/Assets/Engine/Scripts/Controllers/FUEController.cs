@@ -2,11 +2,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using DG.Tweening;
-using Rancho.BlastMoney;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using Assets.Src.Lib;
 using Assets.Scripts.Core;
 using RanchoBlastAnalytics;
 

@@ -1,9 +1,7 @@
 using System.Collections;
-using Game.Stuff;
 using Match3Engine;
 using UnityEngine;
 using Assets.Scripts.Core;
-using UI.Core;
 using RanchoBlastAnalytics;
 
 namespace Match3Engine

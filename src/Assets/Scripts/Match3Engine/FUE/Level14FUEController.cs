@@ -1,5 +1,4 @@
 using System.Collections;
-using Game.Stuff;
 using Match3Engine;
 using UnityEngine;
 using Assets.Scripts.Core;

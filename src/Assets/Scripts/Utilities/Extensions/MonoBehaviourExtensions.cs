@@ -16,6 +16,21 @@ namespace Assets.Scripts.Utilities
             return behaviour.StartCoroutine(AfterRoutine(null, action));
         }
 
+        public static Coroutine LoopRoutine(this MonoBehaviour behaviour, Action action, float interval, int count, float startDelay = 0f)
+        {
+            return behaviour.StartCoroutine(LoopRoutine(action, interval, count, startDelay));
+        }
+
+        private static IEnumerator LoopRoutine(Action action, float interval, int count, float startDelay)
+        {
+            yield return new WaitForSeconds(startDelay);
+            for (int i = 0; i < count; i++)
+            {
+                action();
+                yield return new WaitForSeconds(interval);
+            }
+        }
+
         private static IEnumerator AfterRoutine(YieldInstruction wait, Action action)
         {
             yield return wait;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BlastGame;
 using DG.Tweening;
 using Match3Engine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Match3Engine.Modules.EndGoal;
 using UnityEngine.Serialization;
 using Random = UnityEngine.Random;
 
@@ -550,7 +548,7 @@ public class HUDController : MonoSingleton<HUDController>
 
     public void resetBoosterButtons()
     {
-        FUEController fue = SessionAssistant.fue;
+        Match3Engine.FUEController fue = SessionAssistant.fue;
         if(fue != null && fue._currMask != null)
         {
             return;

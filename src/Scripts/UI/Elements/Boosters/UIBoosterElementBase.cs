@@ -52,7 +52,7 @@ public class UIBoosterElementBase : MonoBehaviour
 	{
 		if (SessionAssistant.logic != null)
 		{
-			FUEController fue = SessionAssistant.fue;
+			Match3Engine.FUEController fue = SessionAssistant.fue;
 			if (fue != null && boosterType == BoosterType.Beehive && fue.IsFueBlockingBeehive)
 			{
 				return;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Match3Engine.ViewInterface;
 using UnityEngine;
 
 namespace Match3Engine.Creator

@@ -6,6 +6,7 @@ using Match3Engine.Creator;
 using Match3Level;
 using UnityEngine;
 using Random = UnityEngine.Random;
+using Chip = Match3Engine.Chip;
 
 public class BeehivePart : ChipBehaviour
 {

@@ -1,4 +1,3 @@
-using Match3Engine.Review;
 using UnityEngine;
 using System.Collections;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Match3Engine.Creator;
-using Match3Engine.Review;
 using UnityEngine;
 
 namespace Match3Engine

@@ -1,4 +1,3 @@
-using Match3Engine.Review;
 using UnityEngine;
 
 namespace Match3Engine

@@ -40,6 +40,7 @@ namespace Match3Engine
 		public enum Directions
 		{
 			Horisontal,
+			Horizontal = Horisontal,
 			Vertical
 		}
 		

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using DG.Tweening;
-using Match3Engine.Review;
 using Spine.Unity;
 using UnityEngine;
 

@@ -1,0 +1,4 @@
+public static class ResolveAutoMergeBehaviour
+{
+    public const AutoMergeBehaviour AutoMergeOnMainDataMatch = AutoMergeBehaviour.AutoMergeOnMainDataMatch;
+}

@@ -1,0 +1,10 @@
+namespace Match3Engine
+{
+    public enum Side
+    {
+        Top,
+        Right,
+        Bottom,
+        Left
+    }
+}

@@ -1,0 +1,6 @@
+public enum AutoMergeBehaviour
+{
+    Disabled,
+    KeepLocalSaves,
+    AutoMergeOnMainDataMatch
+}

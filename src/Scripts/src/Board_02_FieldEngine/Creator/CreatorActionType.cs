@@ -1,0 +1,9 @@
+namespace Match3Engine.Creator
+{
+    public enum CreatorActionType
+    {
+        Add,
+        Remove,
+        Toggle
+    }
+}
