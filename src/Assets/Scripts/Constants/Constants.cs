@@ -225,6 +225,7 @@ public static class Constants
 		}
 	}
 
+<<<<<<< HEAD
 	#region Match3
 
 	public enum ChipType
@@ -286,4 +287,13 @@ public static class Constants
 	};
 
 	#endregion
+=======
+	// Analytics ids of the tutorial mechanics that the match-3 FUEs report by number.
+	public static readonly System.Collections.Generic.Dictionary<int, string> TutorMechanicEventIDs = new System.Collections.Generic.Dictionary<int, string>
+	{
+		{ 16, "tutorialBlister" },
+		{ 23, "tutorialStone" },
+		{ 1001, "boosterMowingMachine" }
+	};
+>>>>>>> main
 }

@@ -4,11 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-using Assets.Scripts.UI.Common.Glitches;
 using Assets.Scripts.Utils;
 using Match3Engine;
-using Assets.Scripts.Meta.Services.LocaleService;
-using Assets.Scripts.Meta.Services.Haptic;
 
 public class UIUpdater : MonoBehaviour
 {
