@@ -225,7 +225,6 @@ public static class Constants
 		}
 	}
 
-<<<<<<< HEAD
 	#region Match3
 
 	public enum ChipType
@@ -287,7 +286,7 @@ public static class Constants
 	};
 
 	#endregion
-=======
+
 	// Analytics ids of the tutorial mechanics that the match-3 FUEs report by number.
 	public static readonly System.Collections.Generic.Dictionary<int, string> TutorMechanicEventIDs = new System.Collections.Generic.Dictionary<int, string>
 	{
@@ -295,5 +294,4 @@ public static class Constants
 		{ 23, "tutorialStone" },
 		{ 1001, "boosterMowingMachine" }
 	};
->>>>>>> main
 }

@@ -146,7 +146,7 @@ public class UIOutOfMovesWindow : UIBaseWindow
 
     public void ButtonPlayAction()
     {
-        static void PopupCallback(PopupCallbackParameters x)
+        void PopupCallback(PopupCallbackParameters x)
         {
             HUDController.ShowAlice(false);
         }
