@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -58,7 +59,9 @@ namespace Match3Engine
             {
                 return false;
             }
-            if (logic.SelectedBoosterSourceChip != null)
+            var chip = slot.GetChip();
+            var applier = chip != null ? chip.ChipBehaviour as IBoostApplierChip : null;
+            if (logic.SelectedBoosterSourceChip != null && applier != logic.SelectedBoosterSourceChip)
             {
                 return logic.ApplyChipBooster(slot);
             }
@@ -69,16 +72,14 @@ namespace Match3Engine
                     return logic.ApplyBoost(booster, slot);
                 }
             }
-            if (_swapLocked || !session.CanIBlast())
+            if (_swapLocked && !AnyBoosterSelected(logic))
+            {
+                _swapLocked = false;
+            }
+            if (_swapLocked || !session.CanIBlast() || chip == null || chip.destroing || SessionAssistant.IsSlotLocked(slot))
             {
                 return false;
             }
-            var chip = slot.GetChip();
-            if (chip == null || chip.destroing || SessionAssistant.IsSlotLocked(slot))
-            {
-                return false;
-            }
-            var applier = chip.ChipBehaviour as IBoostApplierChip;
             if (applier != null)
             {
                 session.SelectBoosterChip(applier);
@@ -99,6 +100,18 @@ namespace Match3Engine
             }
             session.StartCoroutine(BlastRoutine(slot, way));
             return true;
+        }
+
+        private static bool AnyBoosterSelected(LevelLogic logic)
+        {
+            foreach (BoosterType type in Enum.GetValues(typeof(BoosterType)))
+            {
+                if (logic.IsBoosterSelected(type))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static IEnumerator BlastRoutine(Slot tapped, List<Slot> way)

@@ -62,6 +62,7 @@ namespace Match3Engine
                 newChip.parentSlot = this;
                 newChip.transform.SetParent(transform, true);
             }
+            SlotGravity.Reshading();
             var session = MonoSingleton<SessionAssistant>.Instance;
             if (session != null)
             {

@@ -68,7 +68,8 @@ namespace Match3Engine
 
         private static bool IsBlocked(Slot slot)
         {
-            return !slot.gravity || slot.locked || slot.GetBlock() != null || IsInputPortal(slot);
+            var chip = slot.GetChip();
+            return !slot.gravity || slot.locked || slot.GetBlock() != null || IsInputPortal(slot) || (chip != null && chip.lockGravity);
         }
 
         private static bool IsInputPortal(Slot slot)
