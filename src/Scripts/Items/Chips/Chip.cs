@@ -84,10 +84,6 @@ namespace Match3Engine
             {
                 animController = GetComponentInChildren<Animation>();
             }
-            if (artRoot == null)
-            {
-                artRoot = gameObject;
-            }
             if (bombHint == null)
             {
                 bombHint = GetComponentInChildren<BombHintElement>();
@@ -284,7 +280,7 @@ namespace Match3Engine
         public void ResetChipTransform()
         {
             transform.localScale = Vector3.one;
-            if (artRoot != null && artRoot != gameObject)
+            if (artRoot != null)
             {
                 artRoot.transform.localPosition = Vector3.zero;
                 artRoot.transform.localRotation = Quaternion.identity;
