@@ -154,7 +154,9 @@ namespace UnityEngine
             {
                 return token.ToObject(type);
             }
-            var target = existing ?? Activator.CreateInstance(type, true);
+            // Like Unity, a serializable class needs no parameterless constructor.
+            var target = existing ?? (type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
             return Populate((JObject)token, target, references);
         }
     }
