@@ -46,6 +46,13 @@ namespace UnityEngine
             {
                 if (b.isActiveAndEnabled && b.Started)
                 {
+                    Lifecycle.Call(b, "FixedUpdate");
+                }
+            }
+            foreach (var b in Behaviours())
+            {
+                if (b.isActiveAndEnabled && b.Started)
+                {
                     Lifecycle.Call(b, "Update");
                 }
             }
