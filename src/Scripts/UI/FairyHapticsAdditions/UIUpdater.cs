@@ -6,7 +6,6 @@ using TMPro;
 
 using Assets.Scripts.Utils;
 using Match3Engine;
-using Match3Engine.Serialization;
 
 public class UIUpdater : MonoBehaviour
 {
