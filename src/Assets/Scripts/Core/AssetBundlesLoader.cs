@@ -93,6 +93,11 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
         return GetBundleAsset<T>(bundleName, fullPath, useAssetsCache);
     }
 
+    public T GetResourceAsset<T>(string bundleName, string path, string assetName) where T : UnityEngine.Object
+    {
+        return GetBundleAssetByName<T>(bundleName, assetName);
+    }
+
     public TextAsset GetSettingsXMLAsset(string path, string assetName)
     {
         return GetSettingsAsset<TextAsset>("settings", path, assetName, "xml");
