@@ -290,7 +290,12 @@ public static class Constants
 	// Analytics ids of the tutorial mechanics that the match-3 FUEs report by number.
 	public static readonly System.Collections.Generic.Dictionary<int, string> TutorMechanicEventIDs = new System.Collections.Generic.Dictionary<int, string>
 	{
+		{ 12, "tutorialC4Puzzle" },
+		{ 13, "tutorialOneUnderOfAnother" },
+		{ 14, "boosterLasso" },
+		{ 15, "tutorialHaysack" },
 		{ 16, "tutorialBlister" },
+		{ 21, "tutorialTransporter" },
 		{ 23, "tutorialStone" },
 		{ 1001, "boosterMowingMachine" }
 	};
