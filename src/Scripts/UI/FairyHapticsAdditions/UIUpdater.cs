@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-using Assets.Scripts.Utils;
 using Match3Engine;
 
 public class UIUpdater : MonoBehaviour

@@ -8,6 +8,11 @@ public static class GplayServices
 	
 	public static bool Connected;
 	
+	public static void InitAndConnect(bool prompt)
+	{
+		InitAndConnect(prompt, null);
+	}
+
 	public static void InitAndConnect(bool isManually = false, System.Action callBack = null)
 	{
 		// android > play market services

@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
-using FacebookActions = Assets.Scripts.Networking.FacebookActions;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
-using UnityExtensions;
 using RanchoBlastAnalytics;
 
 public class UISendLivesPopup : UIPopupWindow
