@@ -118,6 +118,11 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
         return GetSettingsAsset<ScriptableObject>("settings", path, assetName, "asset") as EventPackSettings;
     }
 
+    public Business.BusinessPackSettings GetBusinessPackSettingsAsset()
+    {
+        return GetBusinessPackSettingsAsset(null, "BusinessPackSettings");
+    }
+
     public Business.BusinessPackSettings GetBusinessPackSettingsAsset(string path, string assetName)
     {
         return GetSettingsAsset<ScriptableObject>("settings", path, assetName, "asset") as Business.BusinessPackSettings;
