@@ -1,5 +1,4 @@
 using System.IO;
-using Assets.Scripts.ControllersAndWrappers;
 using Assets.Scripts.Core;
 using UnityEngine;
 using UnityEngine.UI;

@@ -27,7 +27,7 @@ public class UISendLivesPopup : UIPopupWindow
 
         FacebookActions.OnFacebookFriendsReady += FacebookFriendsReady;
         _isSubscridedForFb = true;
-        global::Assets.Scripts.Networking.FacebookActions.FacebookGetFriendsList();
+        FacebookActions.FacebookGetFriendsList();
     }
     public void Close()
     {

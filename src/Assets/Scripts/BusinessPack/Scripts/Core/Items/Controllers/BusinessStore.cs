@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Language.Lang;
 using UnityEngine;
 
 namespace Business
@@ -37,8 +36,8 @@ namespace Business
 
                 //Init Slot ui
                 newSlot.price.text = it.price.ToString();
-                newSlot.title.text = Language.Language.Get(string.Format("{0}.Title", it.name), "Business");
-                newSlot.description.text = Language.Language.Get(string.Format("{0}.Description", it.name), "Business");
+                newSlot.title.text = Language.Get(string.Format("{0}.Title", it.name), "Business");
+                newSlot.description.text = Language.Get(string.Format("{0}.Description", it.name), "Business");
 
                 //Get from asset bundle business icon by business name
                 var mainSprite = MonoSingleton<AssetBundlesLoader>.Instance.GetResourceAsset<Sprite>(
