@@ -26,6 +26,12 @@ public class RewardsList
         Rewards.ForEach(x => x.ReceiveReward());
     }
 
+    // The form another game version calls (ReceiveAllRewards(isPurchased: true)); plain calls keep to the one above.
+    public void ReceiveAllRewards(bool isPurchased = false, params object[] none)
+    {
+        ReceiveAllRewards(isPurchased);
+    }
+
     public CoinsReward GetCoinsReward()
     {
         return Rewards.FirstOrDefault(x => x is CoinsReward) as CoinsReward;
