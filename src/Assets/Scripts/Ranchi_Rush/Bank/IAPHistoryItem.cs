@@ -1,5 +1,7 @@
+using System;
 using GameDevWare.Serialization;
 
+[Serializable]
 [TypeSerializer(typeof(IAPHistoryItemSerializer))]
 public class IAPHistoryItem
 {
