@@ -1,6 +1,3 @@
-// PENDING (not compiled): UIStartScreenWindow (needs SceneLoader, RanchoBlastAnalyticsController, ...), UIPopupWindow and
-// so every popup (needs Match3Engine.ControlAssistant.InputTempLock) and Language (reads through ResourceManager.GetLanguageFile:
-// AssetBundlesLoader, GameController, ...) do not build yet. Once they do, move this to tests/WindowTests.cs.
 using System;
 using System.IO;
 using Host;
