@@ -85,13 +85,7 @@ namespace Host
 
         public static bool Click(string path)
         {
-            var target = GameObject.Find(path);
-            var handlers = target == null ? new IPointerClickHandler[0] : target.GetComponents<IPointerClickHandler>();
-            foreach (var handler in handlers)
-            {
-                handler.OnPointerClick(new PointerEventData());
-            }
-            return handlers.Length > 0;
+            return ExecuteEvents.Execute(GameObject.Find(path), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
         }
 
         private static void Print(Transform t, int depth)

@@ -74,7 +74,14 @@ namespace UnityEngine.EventSystems
                 var behaviour = handler as Behaviour;
                 if (behaviour == null || behaviour.isActiveAndEnabled)
                 {
-                    functor(handler, eventData);
+                    try
+                    {
+                        functor(handler, eventData);
+                    }
+                    catch (System.Exception e)
+                    {
+                        Debug.LogException(e is System.Reflection.TargetInvocationException ? e.InnerException : e);
+                    }
                     handled = true;
                 }
             }
