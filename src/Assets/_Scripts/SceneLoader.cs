@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Assets.Scripts.Core;
 using Assets.Scripts.Server;
-using Assets.Scripts.UI.ResourceManagement;
 using Assets.Scripts.Utilities;
 using Facebook.Unity;
 using RanchoBlastAnalytics;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.UI.ResourceManagement;
 using TMPro;
 using UnityEngine;
 

@@ -13,7 +13,7 @@ public class AdvertisementSettings : ScriptableObject
 	}
 	
 	public string iconReference;
-	public Sprite icon => Assets.Scripts.UI.ResourceManagement.ResourceManager.GetAssetByReference<Sprite>(iconReference);
+	public Sprite icon => ResourceManager.GetAssetByReference<Sprite>(iconReference);
 
 	public AdvertisementSource Source => AdvertisementSource.Supersonic ;
 	
