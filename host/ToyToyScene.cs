@@ -1,4 +1,4 @@
-// The match-3 scene, "ToyToyScene".
+// The match-3 scene, "ToyToyScene": the field, its camera rig, pools, assistants and the session with the level loader.
 using UnityEngine;
 
 namespace Host
@@ -8,6 +8,7 @@ namespace Host
         private static void BuildToyToyScene()
         {
             Debug.Log("Scene ToyToyScene loaded");
+            Object.Instantiate(Resources.Load<GameObject>("Match3/ToyToyField")).name = "ToyToyField";
         }
     }
 }

@@ -88,7 +88,19 @@ namespace GameServerStandIn
                 {
                     return;
                 }
-                ThreadPool.QueueUserWorkItem(_ => Answer(context));
+                ThreadPool.QueueUserWorkItem(_ => AnswerUnlessStopped(context));
+            }
+        }
+
+        // A request still being answered when the server stops is dropped.
+        private void AnswerUnlessStopped(HttpListenerContext context)
+        {
+            try
+            {
+                Answer(context);
+            }
+            catch (Exception e) when (e is ObjectDisposedException || e is HttpListenerException)
+            {
             }
         }
 

@@ -2,6 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -56,7 +59,8 @@ namespace UnityEngine
                     Lifecycle.Call(b, "Update");
                 }
             }
-            foreach (var b in Behaviours())
+            // As in Unity, an Invoke runs on a disabled behaviour and on an inactive object too.
+            foreach (var b in Objects.ToArray().SelectMany(g => g.Components.OfType<MonoBehaviour>()).ToList())
             {
                 RunInvocations(b);
             }
@@ -137,11 +141,50 @@ namespace UnityEngine
             Time.Reset();
             PlayerPrefs.Reload();
             Application.IsQuitting = false;
+            ReloadGameStatics();
+        }
+
+        // A new start of the player reloads the scripting domain: the game's static fields (events included) take their
+        // initial values again, each type's field initializers run anew.
+        private static void ReloadGameStatics()
+        {
+            var game = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "Assembly-CSharp");
+            if (game == null)
+            {
+                return;
+            }
+            var types = new HashSet<Type>();
+            foreach (var type in game.GetTypes())
+            {
+                for (var t = type; t != null && t.Assembly == game && !t.ContainsGenericParameters; t = t.BaseType)
+                {
+                    types.Add(t);
+                }
+            }
+            foreach (var type in types)
+            {
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!field.IsLiteral && !field.IsInitOnly)
+                    {
+                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                    }
+                }
+                if (type.TypeInitializer != null)
+                {
+                    var initializer = new DynamicMethod("Reload" + type.Name, null, Type.EmptyTypes, type, true);
+                    var il = initializer.GetILGenerator();
+                    il.Emit(OpCodes.Call, type.TypeInitializer);
+                    il.Emit(OpCodes.Ret);
+                    initializer.Invoke(null, null);
+                }
+            }
         }
 
         private static void RunInvocations(MonoBehaviour b)
         {
-            if (b.Invocations.Count == 0 || !b.isActiveAndEnabled)
+            if (b.Invocations.Count == 0)
             {
                 return;
             }
