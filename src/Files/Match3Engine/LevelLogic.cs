@@ -1137,7 +1137,8 @@ namespace Match3Engine
 			SessionAssistant.Instance.PauseSession();
 			yield return StartCoroutine(FieldCamera.Instance.HideFieldRoutine());
 
-			var win = UIMainController.Instance.GetWindow("OutOfMoves");
+			var win = UIMainController.Instance.GetWindow<UIOutOfMovesWindow>("OutOfMoves");
+			win.SetData(SessionAssistant.logic.GetMainTaskList(), SessionAssistant.logic.FailsCount, false);
 
 			AudioAssistant.ShotWithDelay("YouLose", 0.5f);
 
