@@ -1,4 +1,8 @@
-// The "GameStart" scene: the UI root with its start screen, and the objects that live on across scenes.
+// The "GameStart" scene: the UI root with its start screen, the server object that lives on across scenes (Server,
+// GameServerAPI, GameServerUpdater off until the game server starts it), analytics, and the SceneLoader with the
+// game's audio (Resources/Scenes/GameStart/SceneLoader.prefab).
+using Assets.Scripts.Server;
+using RanchoBlastAnalytics;
 using UnityEngine;
 
 namespace Host
@@ -9,7 +13,20 @@ namespace Host
         {
             Debug.Log("Scene GameStart loaded");
             BuildUIRoot();
-            UIMainController.Instance.GetWindow(UIConstants.WINDOW_START_SCREEN);
+            if (!Server.HasInstance)
+            {
+                var server = new GameObject("Server");
+                server.AddComponent<GameServerUpdater>().enabled = false;
+                server.AddComponent<GameServerAPI>();
+                server.AddComponent<Server>();
+            }
+            new GameObject("RanchoBlastAnalytics").AddComponent<RanchoBlastAnalyticsController>();
+            var analytics = new GameObject("Analytics");
+            analytics.AddComponent<UnityAnalyticsController>();
+            analytics.AddComponent<AnalyticsController>();
+            Object.Instantiate(Resources.Load<GameObject>("Scenes/GameStart/SceneLoader")).name = "SceneLoader";
+            var startScreen = UIMainController.Instance.GetWindow<UIStartScreenWindow>(UIConstants.WINDOW_START_SCREEN);
+            startScreen.FacebookButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(SceneLoader.Instance.StartFacebook);
         }
 
         // The UI root (UIMainController, windows root, window animations, fade) lives on across scenes.

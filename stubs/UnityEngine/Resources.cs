@@ -123,6 +123,10 @@ namespace UnityEngine
             {
                 return Prefab.Load(new TextAsset(read(), assetName).text, assetName);
             }
+            if (extension == ".mixer" && type.IsAssignableFrom(typeof(Audio.AudioMixer)))
+            {
+                return Placeholder(typeof(Audio.AudioMixer), assetName);
+            }
             return IsArt(type) ? Placeholder(type, assetName) : null;
         }
 
