@@ -12,8 +12,16 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            UnityHost.PersistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
-            StartGameServer();
+            var options = args.ToList();
+            var facebookUser = options.IndexOf("--facebook-user");
+            if (facebookUser >= 0)
+            {
+                // The Facebook stand-in signs in this user; without it every Facebook log-in is cancelled.
+                Facebook.Unity.FB.SetTestUser(options[facebookUser + 1]);
+                options.RemoveRange(facebookUser, 2);
+            }
+            UnityHost.PersistentDataPath = options.Count > 0 ? options[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
+            var server = StartGameServer();
             Scenes.Register();
             UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.GameStart);
             UnityHost.Run(2);
@@ -22,6 +30,7 @@ namespace Host
             {
                 Execute(line.Trim());
             }
+            server.Dispose();
             return 0;
         }
 
