@@ -71,7 +71,11 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            IsQuitting = true;
+            if (!IsQuitting)
+            {
+                IsQuitting = true;
+                UnityHost.SendApplicationQuit();
+            }
         }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)

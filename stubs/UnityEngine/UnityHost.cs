@@ -139,6 +139,15 @@ namespace UnityEngine
             Application.IsQuitting = false;
         }
 
+        // Unity sends OnApplicationQuit to the behaviours on active objects before the player quits.
+        internal static void SendApplicationQuit()
+        {
+            foreach (var b in Behaviours())
+            {
+                Lifecycle.Call(b, "OnApplicationQuit");
+            }
+        }
+
         private static void RunInvocations(MonoBehaviour b)
         {
             if (b.Invocations.Count == 0 || !b.isActiveAndEnabled)
