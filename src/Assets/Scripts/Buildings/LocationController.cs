@@ -108,6 +108,8 @@ public class LocationController
         {
             UIMainController.Instance.GetWindow<UISceneLoadingScreen>("SceneLoadingScreen")
                 .ChangeLoadingMode(UISceneLoadingScreen.LoadingMode.Default);
+            // The farm's assets are in: the loading screen of the farm's load (from the start or a new chapter) closes.
+            SceneLoader.Instance.CloseLoadingScreenAfterDelay("SceneLoadingScreen", 0.5f);
         }
         if (GameController.LoadingNewChapter)
         {
