@@ -1,6 +1,7 @@
-// The "GameStart" scene: the UI root with its start screen, the server object that lives on across scenes (Server,
-// GameServerAPI, GameServerUpdater off until the game server starts it), analytics, and the SceneLoader with the
-// game's audio (Resources/Scenes/GameStart/SceneLoader.prefab).
+// The "GameStart" scene: the UI root with its start screen, and the objects kept across scenes: the server (Server,
+// GameServerAPI, GameServerUpdater off until the game server starts it), analytics (RanchoBlastAnalyticsController keeps
+// it) and the SceneLoader with the game's audio (Resources/Scenes/GameStart/SceneLoader.prefab). The start screen's
+// Facebook button runs SceneLoader.StartFacebook, as the scene's button does.
 using Assets.Scripts.Server;
 using RanchoBlastAnalytics;
 using UnityEngine;
@@ -13,15 +14,12 @@ namespace Host
         {
             Debug.Log("Scene GameStart loaded");
             BuildUIRoot();
-            if (!Server.HasInstance)
-            {
-                var server = new GameObject("Server");
-                server.AddComponent<GameServerUpdater>().enabled = false;
-                server.AddComponent<GameServerAPI>();
-                server.AddComponent<Server>();
-            }
-            new GameObject("RanchoBlastAnalytics").AddComponent<RanchoBlastAnalyticsController>();
+            var server = new GameObject("Server");
+            server.AddComponent<GameServerUpdater>().enabled = false;
+            server.AddComponent<GameServerAPI>();
+            server.AddComponent<Server>();
             var analytics = new GameObject("Analytics");
+            analytics.AddComponent<RanchoBlastAnalyticsController>();
             analytics.AddComponent<UnityAnalyticsController>();
             analytics.AddComponent<AnalyticsController>();
             Object.Instantiate(Resources.Load<GameObject>("Scenes/GameStart/SceneLoader")).name = "SceneLoader";

@@ -393,9 +393,11 @@ namespace GameServerStandIn
             }
         }
 
+        // Written aside, then moved over the state: a program that ends while an answer is stored keeps the last state.
         private void Store()
         {
-            File.WriteAllText(_stateFile, JsonConvert.SerializeObject(_state));
+            File.WriteAllText(_stateFile + ".new", JsonConvert.SerializeObject(_state));
+            File.Move(_stateFile + ".new", _stateFile, true);
         }
 
         private static JObject Ok(JToken data)
