@@ -1,13 +1,22 @@
-// The farm scene, "Level_scene".
+// The farm scene, "Level_scene": its root objects are prefabs under Resources/Scenes/Level_scene/.
 using UnityEngine;
 
 namespace Host
 {
     public static partial class Scenes
     {
+        private static readonly string[] LevelSceneObjects =
+        {
+            "GameController", "CameraController", "QuestSystem", "ActionManager", "Locations", "BuildingZones"
+        };
+
         private static void BuildLevelScene()
         {
             Debug.Log("Scene Level_scene loaded");
+            foreach (var name in LevelSceneObjects)
+            {
+                Object.Instantiate(Resources.Load<GameObject>("Scenes/Level_scene/" + name)).name = name;
+            }
         }
     }
 }

@@ -351,7 +351,8 @@ namespace GameServerStandIn
             return Ok(list);
         }
 
-        // bundles/<platform>/gv<major>/v<version>/<name>.bundle: a zip of the listed asset files (a folder: all files in it).
+        // bundles/<platform>/gv<major>/v<version>/<name>.bundle: a zip of the listed asset files (a folder: all files in it;
+        // "source -> path" puts a file or folder kept elsewhere under src/ at the asset path the game names).
         private byte[] Bundle(string path)
         {
             var parts = path.Split('/');
@@ -366,10 +367,12 @@ namespace GameServerStandIn
             {
                 foreach (var asset in bundle["assets"].Values<string>())
                 {
-                    var file = Path.Combine(_assetsRoot, asset);
+                    var paths = asset.Split(new[] { " -> " }, StringSplitOptions.None);
+                    var file = Path.Combine(_assetsRoot, paths[0]);
                     foreach (var entry in Directory.Exists(file) ? Directory.GetFiles(file, "*", SearchOption.AllDirectories) : new[] { file })
                     {
-                        archive.CreateEntryFromFile(entry, Path.GetRelativePath(_assetsRoot, entry).Replace('\\', '/'));
+                        var assetPath = Path.GetRelativePath(_assetsRoot, entry).Replace('\\', '/');
+                        archive.CreateEntryFromFile(entry, paths.Length > 1 ? paths[1] + assetPath.Substring(paths[0].Length) : assetPath);
                     }
                 }
             }
