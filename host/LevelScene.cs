@@ -1,4 +1,5 @@
-// The farm scene, "Level_scene": its root objects are prefabs under Resources/Scenes/Level_scene/.
+// The farm scene, "Level_scene": its root objects are prefabs under Resources/Scenes/Level_scene/; the farm's HUD window
+// (GameUI, with its child windows) is its UI, kept under the UI root's windows.
 using UnityEngine;
 
 namespace Host
@@ -17,6 +18,7 @@ namespace Host
             {
                 Object.Instantiate(Resources.Load<GameObject>("Scenes/Level_scene/" + name)).name = name;
             }
+            UIMainController.Instance.GetWindow(UIConstants.WINDOW_GAME_UI);
         }
     }
 }
