@@ -21,7 +21,7 @@ namespace Host
                 options.RemoveRange(facebookUser, 2);
             }
             UnityHost.PersistentDataPath = options.Count > 0 ? options[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
-            var server = StartGameServer();
+            StartGameServer();
             Scenes.Register();
             UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.GameStart);
             UnityHost.Run(2);
@@ -30,7 +30,6 @@ namespace Host
             {
                 Execute(line.Trim());
             }
-            server.Dispose();
             return 0;
         }
 
