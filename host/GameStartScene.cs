@@ -5,6 +5,7 @@
 using Assets.Scripts.Server;
 using RanchoBlastAnalytics;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Host
 {
@@ -25,6 +26,21 @@ namespace Host
             Object.Instantiate(Resources.Load<GameObject>("Scenes/GameStart/SceneLoader")).name = "SceneLoader";
             var startScreen = UIMainController.Instance.GetWindow<UIStartScreenWindow>(UIConstants.WINDOW_START_SCREEN);
             startScreen.FacebookButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(SceneLoader.Instance.StartFacebook);
+            SceneManager.sceneUnloaded += RemoveStartScreen;
+        }
+
+        // The start screen belongs to GameStart: it goes when the scene does, though the UI root lives on.
+        private static void RemoveStartScreen(Scene scene)
+        {
+            if (scene.name != GameStart)
+            {
+                return;
+            }
+            SceneManager.sceneUnloaded -= RemoveStartScreen;
+            if (UIMainController.HasInstance && UIMainController.Instance.HasWindow(UIConstants.WINDOW_START_SCREEN))
+            {
+                UIMainController.Instance.RemoveWindow(UIMainController.Instance.GetWindow(UIConstants.WINDOW_START_SCREEN));
+            }
         }
 
         // The UI root (UIMainController, windows root, window animations, fade) lives on across scenes.
