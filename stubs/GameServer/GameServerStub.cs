@@ -363,7 +363,8 @@ namespace GameServerStandIn
             return Ok(list);
         }
 
-        // bundles/<platform>/gv<major>/v<version>/<name>.bundle: a zip of the listed asset files (a folder: all files in it).
+        // bundles/<platform>/gv<major>/v<version>/<name>.bundle: a zip of the listed asset files (a folder: all files in it;
+        // "source -> path" puts a file or folder kept elsewhere under src/ at the asset path the game names).
         private byte[] Bundle(string path)
         {
             var parts = path.Split('/');
@@ -378,10 +379,12 @@ namespace GameServerStandIn
             {
                 foreach (var asset in bundle["assets"].Values<string>())
                 {
-                    var file = Path.Combine(_assetsRoot, asset);
+                    var paths = asset.Split(new[] { " -> " }, StringSplitOptions.None);
+                    var file = Path.Combine(_assetsRoot, paths[0]);
                     foreach (var entry in Directory.Exists(file) ? Directory.GetFiles(file, "*", SearchOption.AllDirectories) : new[] { file })
                     {
-                        archive.CreateEntryFromFile(entry, Path.GetRelativePath(_assetsRoot, entry).Replace('\\', '/'));
+                        var assetPath = Path.GetRelativePath(_assetsRoot, entry).Replace('\\', '/');
+                        archive.CreateEntryFromFile(entry, paths.Length > 1 ? paths[1] + assetPath.Substring(paths[0].Length) : assetPath);
                     }
                 }
             }
@@ -402,9 +405,11 @@ namespace GameServerStandIn
             }
         }
 
+        // Written aside, then moved over the state: a program that ends while an answer is stored keeps the last state.
         private void Store()
         {
-            File.WriteAllText(_stateFile, JsonConvert.SerializeObject(_state));
+            File.WriteAllText(_stateFile + ".new", JsonConvert.SerializeObject(_state));
+            File.Move(_stateFile + ".new", _stateFile, true);
         }
 
         private static JObject Ok(JToken data)
