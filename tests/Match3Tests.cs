@@ -1,0 +1,303 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Core;
+using Host;
+using Match3Engine;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    // The match-3 scene entered as the player enters it: Start on the start screen, the farm's first dialogue, the farm's
+    // Play button, the level's task window and its Play button. Level 1 (st001) is laid out for its tutorial: a pair of
+    // colour 1 at (3,3)-(3,4), four of colour 1 at the bottom left, five of colour 2 at the bottom right, small groups of
+    // colours 0 and 3 in the top row, the rest in colours 0 and 3 with no group; goals: 6 of colour 1, 5 of colour 2; 12 moves.
+    public class Match3Tests : IDisposable
+    {
+        private readonly List<string> _errors = new List<string>();
+        private readonly IDisposable _server;
+
+        public Match3Tests()
+        {
+            UnityHost.Reset();
+            UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
+            Application.logMessageReceived += OnLog;
+            _server = Program.StartGameServer();
+            UnityEngine.Random.seed = 3;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            _server.Dispose();
+            UnityHost.Reset();
+        }
+
+        private void OnLog(string condition, string stackTrace, LogType type)
+        {
+            if (type == LogType.Exception)
+            {
+                _errors.Add(condition + "\n" + stackTrace);
+            }
+        }
+
+        private static UILevelProgressPanel Hud
+        {
+            get { return HUDController.Instance.ProgressPanel; }
+        }
+
+        private static string Goal(int colour)
+        {
+            return HUDController.GetCollectPanelSlot(colour).Counter.text;
+        }
+
+        private static Chip ChipAt(int x, int y)
+        {
+            return FieldAssistant.main.GetSlot(x, y).GetChip();
+        }
+
+        private static T Window<T>(string name) where T : UIBaseWindow
+        {
+            return UIMainController.Instance.GetWindow<T>(name);
+        }
+
+        private static void Click(string path)
+        {
+            Assert.True(Program.Click(path), path);
+        }
+
+        // A tap at the slot's place on the screen, through the start's input and the field camera.
+        private static void Tap(int x, int y)
+        {
+            var p = FieldCamera.WorldToScreenPoint(FieldAssistant.main.GetSlot(x, y).transform.position);
+            Program.Execute(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
+            UnityHost.RunSeconds(2);
+        }
+
+        private void EnterMatch3(params string[] taskWindowClicks)
+        {
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.GameStart);
+            UnityHost.Run(5);
+            Click("UIRoot/Windows/StartScreen/StartButton");
+            UnityHost.RunSeconds(15);
+            Click("UIRoot/Windows/GameUI/Childs/CharacterDialogue/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(5);
+            Click("UIRoot/Windows/GameUI/PlayButton");
+            UnityHost.RunSeconds(1);
+            foreach (var path in taskWindowClicks)
+            {
+                Click("UIRoot/Windows/TasksForLevel/" + path);
+            }
+            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
+            UnityHost.RunSeconds(10);
+        }
+
+        // Level 1's tutorial: the highlighted pair, then the goals and the moves, each popup tapped away.
+        private void PlayTutorial()
+        {
+            Tap(3, 3);
+            Click("UIRoot/Windows/FUEPopup");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/FUEPopup");
+            UnityHost.RunSeconds(3);
+        }
+
+        private static string Board()
+        {
+            var s = "";
+            for (int y = 6; y >= 0; y--)
+            {
+                for (int x = 0; x < 7; x++)
+                {
+                    var c = ChipAt(x, y);
+                    s += c == null ? " ." : c.powerup != Chip.PowerupType.None ? " B" : " " + c.id;
+                }
+                s += "\n";
+            }
+            return s;
+        }
+
+        [Fact]
+        public void PlayButtonLoadsTheLevelWithItsGoalsAndMovesInTheHud()
+        {
+            EnterMatch3();
+
+            Assert.True(SceneManager.GetSceneByName(Scenes.ToyToyScene).isLoaded);
+            Assert.True(FieldCamera.Instance.IsFieldShown);
+            Assert.True(HUDController.Instance.ProgressPanelTrans.isElementShown);
+            Assert.Equal("1", Hud.LevelNumLabel.text);
+            Assert.Equal("12", Hud.MovesCountLabel.text);
+            Assert.Equal("0/6", Goal(1));
+            Assert.Equal("0/5", Goal(2));
+            Assert.Equal(1, ChipAt(0, 0).id);
+            Assert.Equal(2, ChipAt(6, 0).id);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        [Fact]
+        public void TutorialLetsOnlyItsPairBeTappedUntilItsPopupsAreTappedAway()
+        {
+            EnterMatch3();
+            Assert.True(Window<UIMatch3FUEWindow>("FUEPopup").IsWindowVisible());
+
+            Tap(0, 0);
+            Assert.Equal("12", Hud.MovesCountLabel.text);
+            Tap(3, 3);
+            Assert.Equal("11", Hud.MovesCountLabel.text);
+            Assert.Equal("2/6", Goal(1));
+            Tap(0, 0);
+            Assert.Equal("11", Hud.MovesCountLabel.text);
+
+            Click("UIRoot/Windows/FUEPopup");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/FUEPopup");
+            UnityHost.RunSeconds(3);
+            Assert.False(Window<UIMatch3FUEWindow>("FUEPopup").IsWindowVisible());
+            Tap(0, 0);
+            Assert.Equal("10", Hud.MovesCountLabel.text);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        [Fact]
+        public void TappedGroupBlastsTheChipsAboveFallAndNewOnesFillTheTop()
+        {
+            EnterMatch3();
+            PlayTutorial();
+            var above = new[] { ChipAt(0, 2), ChipAt(1, 2) };
+
+            Tap(0, 0);
+
+            Assert.Same(above[0], ChipAt(0, 0));
+            Assert.Same(above[1], ChipAt(1, 0));
+            Assert.All(FieldAssistant.main.allSlots, slot => Assert.NotNull(slot.GetChip()));
+            Assert.Equal("10", Hud.MovesCountLabel.text);
+            Assert.Equal("6/6", Goal(1));
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        [Fact]
+        public void GroupOfFiveMakesABombThatExplodesItsLineWhenTapped()
+        {
+            EnterMatch3();
+            PlayTutorial();
+
+            Tap(4, 0);
+            var bomb = ChipAt(4, 0);
+            Assert.NotEqual(Chip.PowerupType.None, bomb.powerup);
+            Assert.Equal("5/5", Goal(2));
+            Assert.Equal(0f, HUDController.GetEnergyBar().Value);
+
+            Tap(4, 0);
+
+            Assert.DoesNotContain(FieldAssistant.main.allChips, chip => chip.powerup != Chip.PowerupType.None);
+            Assert.True(HUDController.GetEnergyBar().Value > 0f);
+            Assert.Equal("9", Hud.MovesCountLabel.text);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        private void Win()
+        {
+            EnterMatch3();
+            PlayTutorial();
+            Tap(0, 0);
+            Tap(4, 0);
+            UnityHost.RunSeconds(20);
+        }
+
+        [Fact]
+        public void CollectingAllGoalsShowsLevelCompleteAndPaysTheReward()
+        {
+            Win();
+
+            var window = Window<UILevelCompleteWindow>("LevelComplete");
+            Assert.True(window.IsWindowVisible());
+            Assert.Equal("Level complete!", string.Concat(window.CompleteText.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text)));
+            Assert.True(GameController.Instance.GetCurrency(SoftCurrencyType.Coins) >= 50);
+            Assert.Equal(2, GameController.Instance.GetMatch3Level());
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        [Fact]
+        public void ContinueOnLevelCompleteReturnsToTheFarm()
+        {
+            Win();
+
+            Click("UIRoot/Windows/LevelComplete/ContinueButton");
+            UnityHost.RunSeconds(10);
+
+            Assert.False(SceneManager.GetSceneByName(Scenes.ToyToyScene).isLoaded);
+            Assert.Equal(Scenes.LevelScene, SceneLoader.Instance.CurrentSceneName);
+            Assert.True(GameObject.Find("Locations").activeInHierarchy);
+            Assert.False(BlastCanvas.Instance.gameObject.activeSelf);
+            Assert.False(Window<UILevelCompleteWindow>("LevelComplete").IsWindowVisible());
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        // Taps groups of the colours no goal asks for (0 and 3) until the moves run out.
+        private void RunOutOfMoves()
+        {
+            EnterMatch3();
+            PlayTutorial();
+            GameController.Instance.AddRewardCoins(1000, CurrencySource.Gift);
+            while (SessionAssistant.MovesCount > 0)
+            {
+                var slots = FieldAssistant.main.allSlots.Where(s => s.GetChip() != null && s.FindWayForSlot() != null).ToList();
+                var slot = slots.FirstOrDefault(s => s.GetChip().id == 0 || s.GetChip().id == 3) ?? slots.FirstOrDefault(s => s.GetChip().id == 1)
+                    ?? FieldAssistant.main.allSlots.FirstOrDefault(s => s.GetChip() != null && s.GetChip().powerup != Chip.PowerupType.None);
+                Tap(slot.x, slot.y);
+            }
+            UnityHost.RunSeconds(5);
+        }
+
+        [Fact]
+        public void OutOfMovesOffersMovesForCoins()
+        {
+            RunOutOfMoves();
+            var window = Window<UIOutOfMovesWindow>("OutOfMoves");
+            Assert.True(window.IsWindowVisible());
+            Assert.Equal("300", window.CoinsCount.text);
+            Assert.Equal("+5", window.MovesInBonusCount.text);
+            Assert.Contains(window.TaskItemsContainer.GetComponentsInChildren<UICollectTaskInfo>(), t => t.Id == 1 && t.Counter.text.EndsWith("/6"));
+
+            Click("UIRoot/Windows/OutOfMoves/Panel/PlayButton");
+            UnityHost.RunSeconds(3);
+
+            Assert.False(window.IsWindowVisible());
+            Assert.Equal(700, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal("5", Hud.MovesCountLabel.text);
+            Assert.True(FieldCamera.Instance.IsFieldShown);
+            var group = FieldAssistant.main.allSlots.First(s => s.FindWayForSlot() != null);
+            Tap(group.x, group.y);
+            Assert.Equal("4", Hud.MovesCountLabel.text);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        [Fact]
+        public void GivingUpCostsALifeAndOffersToTryAgain()
+        {
+            RunOutOfMoves();
+            var hearts = GameController.Instance.GetHearts();
+
+            Click("UIRoot/Windows/OutOfMoves/Panel/CloseButton");
+            UnityHost.RunSeconds(2);
+
+            Assert.Equal(hearts - 1, GameController.Instance.GetHearts());
+            var tryAgain = Window<UITryLevelAgainWindow>("TryLevelAgain");
+            Assert.True(tryAgain.IsWindowVisible());
+            Assert.Equal("Level 1", tryAgain.LevelNum.text);
+
+            Click("UIRoot/Windows/TryLevelAgain/Panel/RetryButton");
+            UnityHost.RunSeconds(5);
+
+            Assert.False(tryAgain.IsWindowVisible());
+            Assert.Equal("12", Hud.MovesCountLabel.text);
+            Assert.Equal("0/6", Goal(1));
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+    }
+}
