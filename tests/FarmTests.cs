@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Assets.Scripts.Quests;
-using Assets.Scripts.Server;
 using Host;
-using RanchoBlastAnalytics;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
 {
-    // The farm ("Level_scene") entered as the game enters it after start-up: the GameStart scene with the objects it keeps
-    // (server, analytics, SceneLoader), log-in and the initial bundles from the game server stand-in, then the farm loaded.
+    // The farm ("Level_scene") entered from the start screen, its bundles and saves from the game server stand-in.
     public class FarmTests : IDisposable
     {
         private const string Dialogue = "UIRoot/Windows/GameUI/Childs/CharacterDialogue";
@@ -45,22 +42,14 @@ namespace Tests
             }
         }
 
+        // The start screen's Start button runs the game's own flow: log-in, the initial bundles, SceneLoader loads the farm.
         private void EnterFarm()
         {
             Scenes.Register();
             SceneManager.LoadScene(Scenes.GameStart);
             UnityHost.Run(2);
-            var game = new GameObject("Server");
-            game.AddComponent<GameServerUpdater>().enabled = false;
-            game.AddComponent<GameServerAPI>();
-            game.AddComponent<Server>();
-            new GameObject("RanchoBlastAnalytics").AddComponent<RanchoBlastAnalyticsController>();
-            new GameObject("SceneLoader").AddComponent<SceneLoader>();
-            UnityHost.Run(2);
-            var loaded = false;
-            GameServer.Instance.Login(() => Server.Instance.GetBundleList(() => new InitialBundlesLoader().LoadInitialBundles(() => { }, ok => loaded = ok)));
-            Assert.True(UnityHost.RunUntil(() => loaded, 600));
-            SceneManager.LoadScene(Scenes.LevelScene);
+            Assert.True(Program.Click("UIRoot/Windows/StartScreen/StartButton"));
+            Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
             UnityHost.Run(5);
         }
 
@@ -70,6 +59,7 @@ namespace Tests
             EnterFarm();
             UnityHost.RunSeconds(3);
 
+            Assert.False(UIMainController.Instance.GetWindow("SceneLoadingScreen").IsWindowVisible());
             var dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
             Assert.True(dialogue.IsWindowVisible());
             Assert.Equal("Welcome to the farm! Let's fix it up together.", dialogue.dialogueTextElement.text);
@@ -84,6 +74,60 @@ namespace Tests
             Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("q1").Status);
             Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("q2").Status);
             Assert.Equal("Repair the signboard", UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").questNotification.questTitle.text);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        [Fact]
+        public void JournalOpensFromTheJournalButtonAndListsTheQuestsToDo()
+        {
+            EnterFarm();
+            UnityHost.RunSeconds(3);
+            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
+            UnityHost.RunSeconds(5);
+
+            Assert.True(Program.Click("UIRoot/Windows/GameUI/JournalButton"));
+            UnityHost.RunSeconds(1);
+
+            var journal = UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal");
+            Assert.True(journal.IsWindowCompletelyOpen());
+            var element = Assert.Single(journal.GetComponentsInChildren<UIQuestElement>());
+            Assert.Equal("Repair the signboard", element.questTitle.text);
+            var price = Assert.Single(element.GetComponentsInChildren<UICurrencyItem>());
+            Assert.Equal(SoftCurrencyType.Stars, price.type);
+            Assert.Equal("1", price.text.text);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        // The star comes from a won match-3 level (the level-complete window's reward); the quest costs it and its start
+        // repairs the signboard.
+        [Fact]
+        public void NextQuestPaidWithItsStarRepairsTheSignboard()
+        {
+            EnterFarm();
+            UnityHost.RunSeconds(3);
+            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
+            UnityHost.RunSeconds(5);
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 1 } });
+            Assert.True(Program.Click("UIRoot/Windows/GameUI/JournalButton"));
+            UnityHost.RunSeconds(1);
+
+            Assert.True(Program.Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Quests/List/Elements/q2/ButtonPanel/Price(Clone)"));
+            UnityHost.RunSeconds(3);
+
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            Assert.Equal(0, GameController.Instance.GetCurrency(SoftCurrencyType.Stars));
+            Assert.False(UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
+            var signboard = GameObject.Find("Locations/L1_Signboard").transform;
+            Assert.False(signboard.Find("L1_Signboard_broken").gameObject.activeSelf);
+            Assert.True(signboard.Find("L1_Signboard_repaired").gameObject.activeSelf);
+            var dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
+            Assert.Equal("The signboard looks like new. Thank you!", dialogue.dialogueTextElement.text);
+            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
+            UnityHost.RunSeconds(2);
+
+            Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("q2").Status);
+            var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).buildingData.buildings;
+            Assert.Equal("L1_Signboard_repaired", Assert.Single(saved).CurrentSkin);
             Assert.True(_errors.Count == 0, string.Join("\n", _errors));
         }
     }

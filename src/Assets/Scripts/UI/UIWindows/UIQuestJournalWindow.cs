@@ -63,7 +63,7 @@ public class UIQuestJournalWindow : UIBaseJournalWindow
     {
         base.CreateWindow();
 
-        var tabs = GetComponentsInChildren<UIQuestJournal>();
+        var tabs = GetComponentsInChildren<UIQuestJournal>(true);
 
         foreach (var tab in tabs)
         {
