@@ -53,6 +53,16 @@ namespace Tests
             UnityHost.Run(5);
         }
 
+        // The player leaves the game; it starts again later with the saves it left (on the device and the game server).
+        private void Restart()
+        {
+            Application.Quit();
+            UnityHost.Run(10);
+            UnityHost.Reset();
+            GameStatics.Reset();
+            EnterFarm();
+        }
+
         [Fact]
         public void FirstQuestPlaysItsIntroDialogueUntilTheAcceptButtonIsClicked()
         {
@@ -128,6 +138,38 @@ namespace Tests
             Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("q2").Status);
             var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).buildingData.buildings;
             Assert.Equal("L1_Signboard_repaired", Assert.Single(saved).CurrentSkin);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        // The daily bonus comes once the player is past the third match-3 level: on the first start of a day it opens
+        // with the day's reward, which the collect button pays; the next start on the same day shows none.
+        [Fact]
+        public void DailyBonusOpensOnceADayAndPaysTheDaysReward()
+        {
+            EnterFarm();
+            UnityHost.RunSeconds(3);
+            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
+            UnityHost.RunSeconds(5);
+            for (var level = 0; level < 3; level++)
+            {
+                GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward>());
+            }
+            Restart();
+            UnityHost.RunSeconds(2);
+
+            var bonus = UIMainController.Instance.GetWindow<UIDailyBonusWindow>("DailyBonus");
+            Assert.True(bonus.IsWindowVisible());
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Assert.True(Program.Click("UIRoot/Windows/DailyBonus/Panel/CollectButton"));
+            UnityHost.RunSeconds(2);
+
+            Assert.False(bonus.IsWindowVisible());
+            Assert.Equal(coins + 50, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal(1, GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).progressData.LastDailyBonusDay);
+            Restart();
+            UnityHost.RunSeconds(2);
+            Assert.False(UIMainController.Instance.GetWindow("DailyBonus").IsWindowVisible());
+            Assert.Equal(coins + 50, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.True(_errors.Count == 0, string.Join("\n", _errors));
         }
     }
