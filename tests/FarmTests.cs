@@ -172,5 +172,44 @@ namespace Tests
             Assert.Equal(coins + 50, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.True(_errors.Count == 0, string.Join("\n", _errors));
         }
+
+        // A business is bought in the journal's business tab and placed on a free zone of the farm (a tap on it, then the
+        // build panel's confirm); when its time has passed, a cloud over it shows the income, and a tap on the cloud pays it.
+        [Fact]
+        public void BusinessBuiltOnTheFarmPaysItsIncomeWhenItsTimeHasPassed()
+        {
+            EnterFarm();
+            UnityHost.RunSeconds(3);
+            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
+            UnityHost.RunSeconds(5);
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Coins, count = 20 } });
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Assert.True(Program.Click("UIRoot/Windows/GameUI/JournalButton"));
+            UnityHost.RunSeconds(1);
+            Assert.True(Program.Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Business/Slots/Slot(Clone)/Buy"));
+            UnityHost.RunSeconds(1);
+            var zone = GameObject.Find("BuildingZones/Zone1").transform;
+            var screen = Camera.main.WorldToScreenPoint(zone.position);
+            Program.Execute(FormattableString.Invariant($"tap {screen.x} {screen.y}"));
+            Assert.True(Program.Click("UIRoot/Windows/BuildWindow/ConfirmButton"));
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(coins - 10, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            var bakery = GameController.Instance.BuildManager.GetItemWithName("Bakery");
+            Assert.Equal(Business.BusinessItem.State.Built, bakery.state);
+            Assert.Equal(zone.position, bakery.businessBuilding.transform.position);
+            Assert.Null(GameObject.Find("UIRoot/Windows/GameUI/BusinessClouds/Cloud(Clone)"));
+
+            ((Business.TimedBusinessItem)bakery).startTime -= 600;
+            UnityHost.Run(2);
+            var cloud = GameObject.Find("UIRoot/Windows/GameUI/BusinessClouds/Cloud(Clone)").GetComponent<Business.UIBusinessCloud>();
+            Assert.Equal("5", cloud.info.text);
+            Assert.True(Program.Click("UIRoot/Windows/GameUI/BusinessClouds/Cloud(Clone)"));
+            UnityHost.RunSeconds(2);
+
+            Assert.Equal(coins - 10 + 5, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Null(GameObject.Find("UIRoot/Windows/GameUI/BusinessClouds/Cloud(Clone)"));
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
     }
 }
