@@ -211,5 +211,40 @@ namespace Tests
             Assert.Null(GameObject.Find("UIRoot/Windows/GameUI/BusinessClouds/Cloud(Clone)"));
             Assert.True(_errors.Count == 0, string.Join("\n", _errors));
         }
+
+        // The chicken's food tab of the journal (opened as the pets' first-time guide opens it): the grain is bought with
+        // coins, given to the chicken, and the chicken is fed once; the feeding counts toward its reward and is saved.
+        [Fact]
+        public void ChickenIsFedWithGrainBoughtInTheJournal()
+        {
+            const string feeds = "UIRoot/Windows/GameUI/Childs/Journal/Tabs/ChickoFood";
+            EnterFarm();
+            UnityHost.RunSeconds(3);
+            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
+            UnityHost.RunSeconds(5);
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Coins, count = 60 } });
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Assert.True(Program.Click("UIRoot/Windows/GameUI/JournalButton"));
+            UnityHost.RunSeconds(1);
+            UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal").OpenChickoFoodTab(true);
+            UnityHost.Step();
+            Assert.Equal("50", GameObject.Find(feeds + "/Feeds/Element(Clone)/Unlocked/Price/Text").GetComponent<TMPro.TMP_Text>().text);
+
+            Assert.True(Program.Click(feeds + "/Feeds/Element(Clone)/Unlocked/Price"));
+            Assert.Equal(coins - 50, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.True(Program.Click(feeds + "/Feeds/Element(Clone)/Bought/Apply"));
+            Assert.NotNull(GameObject.Find(feeds + "/Feeds/Element(Clone)/Selected"));
+            Assert.Null(GameObject.Find(feeds + "/FeedPanel/FeedButton/Deactivated"));
+            Assert.True(Program.Click(feeds + "/FeedPanel/FeedButton"));
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(1, FeedingController.Instance.GetFeedTimes("Chicko"));
+            Assert.NotNull(GameObject.Find(feeds + "/FeedPanel/Stages/Stage1"));
+            Assert.NotNull(GameObject.Find(feeds + "/FeedPanel/FeedButton/Deactivated"));
+            Assert.Matches(@"^(01:00:00|00:59:\d\d)$", GameObject.Find(feeds + "/FeedPanel/Timer").GetComponent<TMPro.TMP_Text>().text);
+            var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).characterData.feedings;
+            Assert.Equal(1, saved.Find(x => x.PetKey == "Chicko").FeedTimes);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
     }
 }
