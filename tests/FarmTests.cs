@@ -74,6 +74,7 @@ namespace Tests
             Assert.True(dialogue.IsWindowVisible());
             Assert.Equal("Welcome to the farm! Let's fix it up together.", dialogue.dialogueTextElement.text);
             Assert.Equal("Alice", dialogue.characterNameTextElement.text);
+            Assert.NotNull(GameController.Instance.GetCharacterByName("Alice"));
             UnityHost.RunSeconds(5);
             Assert.True(dialogue.IsWindowVisible());
 
