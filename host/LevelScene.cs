@@ -14,9 +14,15 @@ namespace Host
         private static void BuildLevelScene()
         {
             Debug.Log("Scene Level_scene loaded");
+            var farm = new GameObject("LevelSceneObjects").AddComponent<global::LevelSceneObjects>();
             foreach (var name in LevelSceneObjects)
             {
-                Object.Instantiate(Resources.Load<GameObject>("Scenes/Level_scene/" + name)).name = name;
+                var root = Object.Instantiate(Resources.Load<GameObject>("Scenes/Level_scene/" + name));
+                root.name = name;
+                if (name == "CameraController" || name == "Locations" || name == "BuildingZones")
+                {
+                    farm.objects.Add(root);
+                }
             }
             UIMainController.Instance.GetWindow(UIConstants.WINDOW_GAME_UI);
         }
