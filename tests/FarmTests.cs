@@ -187,6 +187,9 @@ namespace Tests
             var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             Assert.True(Program.Click("UIRoot/Windows/GameUI/JournalButton"));
             UnityHost.RunSeconds(1);
+            var slot = GameObject.Find("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Business/Slots/Slot(Clone)").GetComponent<Business.UISlot>();
+            Assert.Equal("Bakery", slot.title.text);
+            Assert.Equal("10", slot.price.text);
             Assert.True(Program.Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Business/Slots/Slot(Clone)/Buy"));
             UnityHost.RunSeconds(1);
             var zone = GameObject.Find("BuildingZones/Zone1").transform;
