@@ -80,6 +80,12 @@ namespace Tests
 
         private void EnterMatch3(params string[] taskWindowClicks)
         {
+            EnterMatch3(1, taskWindowClicks);
+        }
+
+        // A player at the given level (the save's progress), past the first dialogue on the farm.
+        private void EnterMatch3(int level, params string[] taskWindowClicks)
+        {
             Scenes.Register();
             SceneManager.LoadScene(Scenes.GameStart);
             UnityHost.Run(5);
@@ -87,6 +93,7 @@ namespace Tests
             UnityHost.RunSeconds(15);
             Click("UIRoot/Windows/GameUI/Childs/CharacterDialogue/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(5);
+            StorageController.Instance.Progress.Match3Level = level;
             Click("UIRoot/Windows/GameUI/PlayButton");
             UnityHost.RunSeconds(1);
             foreach (var path in taskWindowClicks)
@@ -297,6 +304,51 @@ namespace Tests
             Assert.False(tryAgain.IsWindowVisible());
             Assert.Equal("12", Hud.MovesCountLabel.text);
             Assert.Equal("0/6", Goal(1));
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        [Fact]
+        public void PreLevelBoosterChosenInTheTaskWindowPutsABombOnTheField()
+        {
+            EnterMatch3("Panel/Boosters/BoosterA");
+            Assert.Equal(1, GameController.Instance.GetBoosterCount(BoosterType.Bomb_line));
+            PlayTutorial();
+            UnityHost.RunSeconds(2);
+
+            Assert.Contains(FieldAssistant.main.allChips, chip => chip.GetComponent<BombLine>() != null);
+            Tap(0, 0);
+            Assert.Equal(0, GameController.Instance.GetBoosterCount(BoosterType.Bomb_line));
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        // The HUD's boosters stay off through the first levels' tutorials; a player past them (level 9, no tutorial) uses them.
+        [Fact]
+        public void InLevelBoosterIsBoughtWithCoinsThenTakesTheTappedChip()
+        {
+            EnterMatch3(9);
+            GameController.Instance.AddRewardCoins(1000, CurrencySource.Gift);
+            var lasso = BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso";
+
+            Click(lasso);
+            UnityHost.RunSeconds(1);
+            var buy = Window<UIBuyBoosterWindow>("BuyBooster");
+            Assert.True(buy.IsWindowVisible());
+            Assert.Equal("300", buy.CoinsCount.text);
+            Click("UIRoot/Windows/BuyBooster/Panel/BuyButton");
+            UnityHost.RunSeconds(1);
+            Assert.Equal(700, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal(3, GameController.Instance.GetBoosterCount(BoosterType.Lasso));
+
+            Click(lasso);
+            Assert.True(SessionAssistant.logic.IsBoosterSelected(BoosterType.Lasso));
+            var target = FieldAssistant.main.allSlots.First(slot => slot.GetChip().id == 0);
+            Tap(target.x, target.y);
+            UnityHost.RunSeconds(2);
+
+            Assert.Equal(2, GameController.Instance.GetBoosterCount(BoosterType.Lasso));
+            Assert.False(SessionAssistant.logic.IsBoosterSelected(BoosterType.Lasso));
+            Assert.Equal("1/30", Goal(0));
+            Assert.Equal("20", Hud.MovesCountLabel.text);
             Assert.True(_errors.Count == 0, string.Join("\n", _errors));
         }
     }
