@@ -150,13 +150,16 @@ namespace Tests
         public void TutorialLetsOnlyItsPairBeTappedUntilItsPopupsAreTappedAway()
         {
             EnterMatch3();
-            Assert.True(Window<UIMatch3FUEWindow>("FUEPopup").IsWindowVisible());
+            var popup = Window<UIMatch3FUEWindow>("FUEPopup");
+            Assert.True(popup.IsWindowVisible());
+            Assert.Equal("Tap two or more matching fruits next to each other to blast them!", popup.textElement.text);
 
             Tap(0, 0);
             Assert.Equal("12", Hud.MovesCountLabel.text);
             Tap(3, 3);
             Assert.Equal("11", Hud.MovesCountLabel.text);
             Assert.Equal("2/6", Goal(1));
+            Assert.Equal("Collect all the fruits the task asks for.", popup.textElement.text);
             Tap(0, 0);
             Assert.Equal("11", Hud.MovesCountLabel.text);
 
@@ -164,7 +167,7 @@ namespace Tests
             UnityHost.RunSeconds(3);
             Click("UIRoot/Windows/FUEPopup");
             UnityHost.RunSeconds(3);
-            Assert.False(Window<UIMatch3FUEWindow>("FUEPopup").IsWindowVisible());
+            Assert.False(popup.IsWindowVisible());
             Tap(0, 0);
             Assert.Equal("10", Hud.MovesCountLabel.text);
             Assert.True(_errors.Count == 0, string.Join("\n", _errors));
