@@ -19,7 +19,6 @@ namespace Tests
         public FarmTests()
         {
             UnityHost.Reset();
-            GameStatics.Reset();
             UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
             Application.logMessageReceived += OnLog;
             Facebook.Unity.FB.LogOut();
@@ -31,7 +30,6 @@ namespace Tests
             Application.logMessageReceived -= OnLog;
             _server.Dispose();
             UnityHost.Reset();
-            GameStatics.Reset();
         }
 
         private void OnLog(string condition, string stackTrace, LogType type)
@@ -59,7 +57,6 @@ namespace Tests
             Application.Quit();
             UnityHost.Run(10);
             UnityHost.Reset();
-            GameStatics.Reset();
             EnterFarm();
         }
 
