@@ -247,5 +247,32 @@ namespace Tests
             Assert.Equal(1, saved.Find(x => x.PetKey == "Chicko").FeedTimes);
             Assert.True(_errors.Count == 0, string.Join("\n", _errors));
         }
+
+        // The Play button shows the next match-3 level's tasks; their play button loads the match-3 scene over the farm,
+        // whose objects are hidden meanwhile.
+        [Fact]
+        public void PlayButtonOpensTheLevelTasksAndLoadsTheMatch3OverTheFarm()
+        {
+            EnterFarm();
+            UnityHost.RunSeconds(3);
+            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
+            UnityHost.RunSeconds(5);
+
+            Assert.True(Program.Click("UIRoot/Windows/GameUI/PlayButton"));
+            UnityHost.RunSeconds(1);
+            var tasks = UIMainController.Instance.GetWindow<UIMatch3TaskWindow>("TasksForLevel");
+            Assert.True(tasks.IsWindowVisible());
+            Assert.Equal("Level 1", tasks.LevelNum.text);
+            Assert.True(Program.Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton"));
+            UnityHost.RunSeconds(6);
+
+            Assert.True(SceneManager.GetSceneByName(Scenes.ToyToyScene).isLoaded);
+            Assert.True(SceneManager.GetSceneByName(Scenes.LevelScene).isLoaded);
+            Assert.Equal(Scenes.ToyToyScene, SceneLoader.Instance.CurrentSceneName);
+            Assert.NotNull(GameObject.Find("ToyToyField"));
+            Assert.Null(GameObject.Find("Locations"));
+            Assert.False(UIMainController.Instance.GetWindow("TasksForLevel").IsWindowVisible());
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
     }
 }
