@@ -60,6 +60,20 @@ namespace Tests
             EnterFarm();
         }
 
+        // A new player's first minutes: the first quest's intro dialogue, tapped through.
+        private void EnterFarmPastTheIntro()
+        {
+            EnterFarm();
+            UnityHost.RunSeconds(3);
+            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
+            UnityHost.RunSeconds(5);
+        }
+
+        private void AssertNoExceptions()
+        {
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
         [Fact]
         public void FirstQuestPlaysItsIntroDialogueUntilTheAcceptButtonIsClicked()
         {
@@ -82,16 +96,13 @@ namespace Tests
             Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("q1").Status);
             Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("q2").Status);
             Assert.Equal("Repair the signboard", UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").questNotification.questTitle.text);
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         [Fact]
         public void JournalOpensFromTheJournalButtonAndListsTheQuestsToDo()
         {
-            EnterFarm();
-            UnityHost.RunSeconds(3);
-            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
-            UnityHost.RunSeconds(5);
+            EnterFarmPastTheIntro();
 
             Assert.True(Program.Click("UIRoot/Windows/GameUI/JournalButton"));
             UnityHost.RunSeconds(1);
@@ -103,7 +114,7 @@ namespace Tests
             var price = Assert.Single(element.GetComponentsInChildren<UICurrencyItem>());
             Assert.Equal(SoftCurrencyType.Stars, price.type);
             Assert.Equal("1", price.text.text);
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         // The star comes from a won match-3 level (the level-complete window's reward); the quest costs it and its start
@@ -111,10 +122,7 @@ namespace Tests
         [Fact]
         public void NextQuestPaidWithItsStarRepairsTheSignboard()
         {
-            EnterFarm();
-            UnityHost.RunSeconds(3);
-            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
-            UnityHost.RunSeconds(5);
+            EnterFarmPastTheIntro();
             GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 1 } });
             Assert.True(Program.Click("UIRoot/Windows/GameUI/JournalButton"));
             UnityHost.RunSeconds(1);
@@ -122,7 +130,7 @@ namespace Tests
             Assert.True(Program.Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Quests/List/Elements/q2/ButtonPanel/Price(Clone)"));
             UnityHost.RunSeconds(3);
 
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
             Assert.Equal(0, GameController.Instance.GetCurrency(SoftCurrencyType.Stars));
             Assert.False(UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
             var signboard = GameObject.Find("Locations/L1_Signboard").transform;
@@ -136,7 +144,7 @@ namespace Tests
             Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("q2").Status);
             var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).buildingData.buildings;
             Assert.Equal("L1_Signboard_repaired", Assert.Single(saved).CurrentSkin);
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         // The daily bonus comes once the player is past the third match-3 level: on the first start of a day it opens
@@ -144,10 +152,7 @@ namespace Tests
         [Fact]
         public void DailyBonusOpensOnceADayAndPaysTheDaysReward()
         {
-            EnterFarm();
-            UnityHost.RunSeconds(3);
-            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
-            UnityHost.RunSeconds(5);
+            EnterFarmPastTheIntro();
             for (var level = 0; level < 3; level++)
             {
                 GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward>());
@@ -168,7 +173,7 @@ namespace Tests
             UnityHost.RunSeconds(2);
             Assert.False(UIMainController.Instance.GetWindow("DailyBonus").IsWindowVisible());
             Assert.Equal(coins + 50, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         // A business is bought in the journal's business tab and placed on a free zone of the farm (a tap on it, then the
@@ -176,10 +181,7 @@ namespace Tests
         [Fact]
         public void BusinessBuiltOnTheFarmPaysItsIncomeWhenItsTimeHasPassed()
         {
-            EnterFarm();
-            UnityHost.RunSeconds(3);
-            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
-            UnityHost.RunSeconds(5);
+            EnterFarmPastTheIntro();
             GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Coins, count = 20 } });
             var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             Assert.True(Program.Click("UIRoot/Windows/GameUI/JournalButton"));
@@ -210,7 +212,7 @@ namespace Tests
 
             Assert.Equal(coins - 10 + 5, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.Null(GameObject.Find("UIRoot/Windows/GameUI/BusinessClouds/Cloud(Clone)"));
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         // The chicken's food tab of the journal (opened as the pets' first-time guide opens it): the grain is bought with
@@ -219,10 +221,7 @@ namespace Tests
         public void ChickenIsFedWithGrainBoughtInTheJournal()
         {
             const string feeds = "UIRoot/Windows/GameUI/Childs/Journal/Tabs/ChickoFood";
-            EnterFarm();
-            UnityHost.RunSeconds(3);
-            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
-            UnityHost.RunSeconds(5);
+            EnterFarmPastTheIntro();
             GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Coins, count = 60 } });
             var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             Assert.True(Program.Click("UIRoot/Windows/GameUI/JournalButton"));
@@ -245,7 +244,7 @@ namespace Tests
             Assert.Matches(@"^(01:00:00|00:59:\d\d)$", GameObject.Find(feeds + "/FeedPanel/Timer").GetComponent<TMPro.TMP_Text>().text);
             var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).characterData.feedings;
             Assert.Equal(1, saved.Find(x => x.PetKey == "Chicko").FeedTimes);
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         // The Play button shows the next match-3 level's tasks; their play button loads the match-3 scene over the farm,
@@ -253,10 +252,7 @@ namespace Tests
         [Fact]
         public void PlayButtonOpensTheLevelTasksAndLoadsTheMatch3OverTheFarm()
         {
-            EnterFarm();
-            UnityHost.RunSeconds(3);
-            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
-            UnityHost.RunSeconds(5);
+            EnterFarmPastTheIntro();
 
             Assert.True(Program.Click("UIRoot/Windows/GameUI/PlayButton"));
             UnityHost.RunSeconds(1);
@@ -272,7 +268,7 @@ namespace Tests
             Assert.NotNull(GameObject.Find("ToyToyField"));
             Assert.Null(GameObject.Find("Locations"));
             Assert.False(UIMainController.Instance.GetWindow("TasksForLevel").IsWindowVisible());
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
     }
 }
