@@ -27,7 +27,7 @@ namespace Tests
             UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
             Application.logMessageReceived += OnLog;
             _server = Program.StartGameServer();
-            UnityEngine.Random.seed = 3;
+            UnityEngine.Random.seed = 3; // new chips fall in random colours: one seed, repeatable runs
         }
 
         public void Dispose()
@@ -112,21 +112,6 @@ namespace Tests
             UnityHost.RunSeconds(3);
             Click("UIRoot/Windows/FUEPopup");
             UnityHost.RunSeconds(3);
-        }
-
-        private static string Board()
-        {
-            var s = "";
-            for (int y = 6; y >= 0; y--)
-            {
-                for (int x = 0; x < 7; x++)
-                {
-                    var c = ChipAt(x, y);
-                    s += c == null ? " ." : c.powerup != Chip.PowerupType.None ? " B" : " " + c.id;
-                }
-                s += "\n";
-            }
-            return s;
         }
 
         [Fact]
@@ -352,6 +337,27 @@ namespace Tests
             Assert.False(SessionAssistant.logic.IsBoosterSelected(BoosterType.Lasso));
             Assert.Equal("1/30", Goal(0));
             Assert.Equal("20", Hud.MovesCountLabel.text);
+            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+        }
+
+        [Fact]
+        public void QuitFromTheHudCostsALifeAndReturnsToTheFarm()
+        {
+            EnterMatch3(9);
+            var hearts = GameController.Instance.GetHearts();
+
+            Click(BlastCanvas.Instance.name + "/HUD/SettingsPanel/Quit");
+            UnityHost.RunSeconds(5);
+            Assert.True(Window<UIQuitMatch3Window>("QuitMatch3PopUp").IsWindowVisible());
+            Click("UIRoot/Windows/QuitMatch3PopUp/Panel/CloseButton");
+            UnityHost.RunSeconds(3);
+            Assert.Equal(hearts - 1, GameController.Instance.GetHearts());
+            Click("UIRoot/Windows/TryLevelAgain/Panel/CloseButton");
+            UnityHost.RunSeconds(10);
+
+            Assert.False(SceneManager.GetSceneByName(Scenes.ToyToyScene).isLoaded);
+            Assert.Equal(Scenes.LevelScene, SceneLoader.Instance.CurrentSceneName);
+            Assert.False(Window<UITryLevelAgainWindow>("TryLevelAgain").IsWindowVisible());
             Assert.True(_errors.Count == 0, string.Join("\n", _errors));
         }
     }
