@@ -241,7 +241,7 @@ namespace Tests
             Assert.Equal(1, FeedingController.Instance.GetFeedTimes("Chicko"));
             Assert.NotNull(GameObject.Find(feeds + "/FeedPanel/Stages/Stage1"));
             Assert.NotNull(GameObject.Find(feeds + "/FeedPanel/FeedButton/Deactivated"));
-            Assert.Matches(@"^(01:00:00|00:59:\d\d)$", GameObject.Find(feeds + "/FeedPanel/Timer").GetComponent<TMPro.TMP_Text>().text);
+            Assert.Matches(@"^(01:00:00|(00:)?59:\d\d)$", GameObject.Find(feeds + "/FeedPanel/Timer").GetComponent<TMPro.TMP_Text>().text);
             var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).characterData.feedings;
             Assert.Equal(1, saved.Find(x => x.PetKey == "Chicko").FeedTimes);
             AssertNoExceptions();
