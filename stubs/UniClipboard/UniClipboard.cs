@@ -7,9 +7,4 @@ public static class UniClipboard
     {
         _text = str;
     }
-
-    public static string GetText()
-    {
-        return _text;
-    }
 }

@@ -300,16 +300,6 @@ namespace UnityEngine
             return UnityHost.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return UnityHost.AllGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        }
-
         internal override void DestroyNow()
         {
             if (Destroyed)
