@@ -10,47 +10,8 @@ using Xunit;
 namespace Tests
 {
     // The farm ("Level_scene") entered from the start screen, its bundles and saves from the game server stand-in.
-    public class FarmTests : IDisposable
+    public class FarmTests : StartedGame
     {
-        private const string Dialogue = "UIRoot/Windows/GameUI/Childs/CharacterDialogue";
-        private readonly List<string> _errors = new List<string>();
-        private readonly IDisposable _server;
-
-        public FarmTests()
-        {
-            UnityHost.Reset();
-            UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
-            Application.logMessageReceived += OnLog;
-            Facebook.Unity.FB.LogOut();
-            _server = Program.StartGameServer();
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            _server.Dispose();
-            UnityHost.Reset();
-        }
-
-        private void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception)
-            {
-                _errors.Add(condition + "\n" + stackTrace);
-            }
-        }
-
-        // The start screen's Start button runs the game's own flow: log-in, the initial bundles, SceneLoader loads the farm.
-        private void EnterFarm()
-        {
-            Scenes.Register();
-            SceneManager.LoadScene(Scenes.GameStart);
-            UnityHost.Run(2);
-            Assert.True(Program.Click("UIRoot/Windows/StartScreen/StartButton"));
-            Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
-            UnityHost.Run(5);
-        }
-
         // The player leaves the game; it starts again later with the saves it left (on the device and the game server).
         private void Restart()
         {
@@ -58,20 +19,6 @@ namespace Tests
             UnityHost.Run(10);
             UnityHost.Reset();
             EnterFarm();
-        }
-
-        // A new player's first minutes: the first quest's intro dialogue, tapped through.
-        private void EnterFarmPastTheIntro()
-        {
-            EnterFarm();
-            UnityHost.RunSeconds(3);
-            Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
-            UnityHost.RunSeconds(5);
-        }
-
-        private void AssertNoExceptions()
-        {
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
         }
 
         [Fact]

@@ -16,33 +16,11 @@ namespace Tests
     // Play button, the level's task window and its Play button. Level 1 (st001) is laid out for its tutorial: a pair of
     // colour 1 at (3,3)-(3,4), four of colour 1 at the bottom left, five of colour 2 at the bottom right, small groups of
     // colours 0 and 3 in the top row, the rest in colours 0 and 3 with no group; goals: 6 of colour 1, 5 of colour 2; 12 moves.
-    public class Match3Tests : IDisposable
+    public class Match3Tests : StartedGame
     {
-        private readonly List<string> _errors = new List<string>();
-        private readonly IDisposable _server;
-
         public Match3Tests()
         {
-            UnityHost.Reset();
-            UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
-            Application.logMessageReceived += OnLog;
-            _server = Program.StartGameServer();
             UnityEngine.Random.seed = 3; // new chips fall in random colours: one seed, repeatable runs
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            _server.Dispose();
-            UnityHost.Reset();
-        }
-
-        private void OnLog(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception)
-            {
-                _errors.Add(condition + "\n" + stackTrace);
-            }
         }
 
         private static UILevelProgressPanel Hud
@@ -65,11 +43,6 @@ namespace Tests
             return UIMainController.Instance.GetWindow<T>(name);
         }
 
-        private static void Click(string path)
-        {
-            Assert.True(Program.Click(path), path);
-        }
-
         // A tap at the slot's place on the screen, through the start's input and the field camera.
         private static void Tap(int x, int y)
         {
@@ -86,13 +59,7 @@ namespace Tests
         // A player at the given level (the save's progress), past the first dialogue on the farm.
         private void EnterMatch3(int level, params string[] taskWindowClicks)
         {
-            Scenes.Register();
-            SceneManager.LoadScene(Scenes.GameStart);
-            UnityHost.Run(5);
-            Click("UIRoot/Windows/StartScreen/StartButton");
-            UnityHost.RunSeconds(15);
-            Click("UIRoot/Windows/GameUI/Childs/CharacterDialogue/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(5);
+            EnterFarmPastTheIntro();
             StorageController.Instance.Progress.Match3Level = level;
             Click("UIRoot/Windows/GameUI/PlayButton");
             UnityHost.RunSeconds(1);
@@ -128,7 +95,7 @@ namespace Tests
             Assert.Equal("0/5", Goal(2));
             Assert.Equal(1, ChipAt(0, 0).id);
             Assert.Equal(2, ChipAt(6, 0).id);
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         [Fact]
@@ -155,7 +122,7 @@ namespace Tests
             Assert.False(popup.IsWindowVisible());
             Tap(0, 0);
             Assert.Equal("10", Hud.MovesCountLabel.text);
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         [Fact]
@@ -172,7 +139,7 @@ namespace Tests
             Assert.All(FieldAssistant.main.allSlots, slot => Assert.NotNull(slot.GetChip()));
             Assert.Equal("10", Hud.MovesCountLabel.text);
             Assert.Equal("6/6", Goal(1));
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         [Fact]
@@ -192,7 +159,7 @@ namespace Tests
             Assert.DoesNotContain(FieldAssistant.main.allChips, chip => chip.powerup != Chip.PowerupType.None);
             Assert.True(HUDController.GetEnergyBar().Value > 0f);
             Assert.Equal("9", Hud.MovesCountLabel.text);
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         private void Win()
@@ -214,7 +181,7 @@ namespace Tests
             Assert.Equal("Level complete!", string.Concat(window.CompleteText.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text)));
             Assert.True(GameController.Instance.GetCurrency(SoftCurrencyType.Coins) >= 50);
             Assert.Equal(2, GameController.Instance.GetMatch3Level());
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         [Fact]
@@ -230,7 +197,7 @@ namespace Tests
             Assert.True(GameObject.Find("Locations").activeInHierarchy);
             Assert.False(BlastCanvas.Instance.gameObject.activeSelf);
             Assert.False(Window<UILevelCompleteWindow>("LevelComplete").IsWindowVisible());
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         // Taps groups of the colours no goal asks for (0 and 3) until the moves run out.
@@ -269,7 +236,7 @@ namespace Tests
             var group = FieldAssistant.main.allSlots.First(s => s.FindWayForSlot() != null);
             Tap(group.x, group.y);
             Assert.Equal("4", Hud.MovesCountLabel.text);
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         [Fact]
@@ -292,7 +259,7 @@ namespace Tests
             Assert.False(tryAgain.IsWindowVisible());
             Assert.Equal("12", Hud.MovesCountLabel.text);
             Assert.Equal("0/6", Goal(1));
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         [Fact]
@@ -306,7 +273,7 @@ namespace Tests
             Assert.Contains(FieldAssistant.main.allChips, chip => chip.GetComponent<BombLine>() != null);
             Tap(0, 0);
             Assert.Equal(0, GameController.Instance.GetBoosterCount(BoosterType.Bomb_line));
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         // The HUD's boosters stay off through the first levels' tutorials; a player past them (level 9, no tutorial) uses them.
@@ -337,7 +304,7 @@ namespace Tests
             Assert.False(SessionAssistant.logic.IsBoosterSelected(BoosterType.Lasso));
             Assert.Equal("1/30", Goal(0));
             Assert.Equal("20", Hud.MovesCountLabel.text);
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
 
         [Fact]
@@ -358,7 +325,7 @@ namespace Tests
             Assert.False(SceneManager.GetSceneByName(Scenes.ToyToyScene).isLoaded);
             Assert.Equal(Scenes.LevelScene, SceneLoader.Instance.CurrentSceneName);
             Assert.False(Window<UITryLevelAgainWindow>("TryLevelAgain").IsWindowVisible());
-            Assert.True(_errors.Count == 0, string.Join("\n", _errors));
+            AssertNoExceptions();
         }
     }
 }

@@ -67,7 +67,6 @@ namespace Assets.Scripts.Quests
             Building = 2,
             Complete = 3,
             NotAvailable = Locked,
-            blocked = Locked,
             Waiting = Locked
         }
 
