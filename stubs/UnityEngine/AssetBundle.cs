@@ -58,7 +58,7 @@ namespace UnityEngine
             var path = Find(name);
             if (path == null)
             {
-                return null;
+                return Resources.IsArt(type) ? Resources.Placeholder(type, name) : null;
             }
             var key = type.FullName + ":" + path;
             Object asset;
