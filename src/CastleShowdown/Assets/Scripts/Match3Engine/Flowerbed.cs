@@ -2,33 +2,10 @@ using UnityEngine;
 
 namespace Match3Engine
 {
-    public class Flowerbed : Block
+    public class Flowerbed : ChipConvertBlock
     {
-        public int Id;
-        public int pointsCount = 3;
-        public Transform[] points;
-
-        public override void Initialize()
+        protected override void Convert()
         {
-            base.Initialize();
-            FieldAssistant.main.CacheItem(this);
-        }
-
-        private void OnDestroy()
-        {
-            if (FieldAssistant.main != null)
-            {
-                FieldAssistant.main.RemoveCachedItem(this);
-            }
-        }
-
-        public override void TryCrush()
-        {
-            if (eventCountBorn == SessionAssistant.EventCount)
-            {
-                return;
-            }
-            eventCountBorn = SessionAssistant.EventCount;
             AudioAssistant.Shot("FlowerbedActivate", 0.5f);
             var from = Spawns();
             BoostManager.ApplyChipConvert(from, slot.x, slot.y, Id, from.Length);
