@@ -62,6 +62,15 @@ namespace Host
                     Input.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), argument));
                     UnityHost.Step();
                     break;
+                case "type":
+                    var target = argument.Split(new[] { ' ' }, 2);
+                    var field = GameObject.Find(target[0]);
+                    if (field != null && field.GetComponent<TMPro.TMP_InputField>() != null)
+                    {
+                        field.GetComponent<TMPro.TMP_InputField>().Type(target.Length > 1 ? target[1] : "");
+                    }
+                    UnityHost.Step();
+                    break;
                 case "tree":
                     foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
                     {
@@ -72,7 +81,7 @@ namespace Host
                     Application.Quit();
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tap X Y | key Name | tree | quit");
+                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tap X Y | key Name | type Path/To/InputField Text | tree | quit");
                     break;
             }
         }

@@ -56,6 +56,19 @@ namespace TMPro
                 m_OnValueChanged.Invoke(value);
             }
         }
+
+        // What the player types on the keyboard (the start's "type" command): each character passes onValidateInput.
+        public void Type(string typed)
+        {
+            foreach (var ch in typed)
+            {
+                var accepted = onValidateInput != null ? onValidateInput(text, text.Length, ch) : ch;
+                if (accepted != '\0')
+                {
+                    text += accepted;
+                }
+            }
+        }
     }
 
     public class TMP_Dropdown : Selectable

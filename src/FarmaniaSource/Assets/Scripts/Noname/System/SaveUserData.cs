@@ -12,6 +12,7 @@ public class SaveUserData
     public QuestData questData = new QuestData();
     public CharacterData characterData = new CharacterData();
     public BuildingData buildingData = new BuildingData();
+    public JournalData journalData = new JournalData();
     public SafesData safesData = new SafesData();
     public AdvertisementData advertisementData = new AdvertisementData();
     public ShopData shopData = new ShopData();
@@ -32,6 +33,7 @@ public class SaveUserData
         questData.Update();
         characterData.Update();
         buildingData.Update();
+        journalData.Update();
         safesData.Update();
         advertisementData.Update();
         shopData.Update();
@@ -40,9 +42,11 @@ public class SaveUserData
     // Puts the saved state back into the game; the characters are spawned too when withCharacters is set.
     public void Apply(bool withCharacters)
     {
+        userData.Apply();
         progressData.Apply();
         questData.Apply();
         buildingData.Apply();
+        journalData.Apply();
         safesData.Apply();
         advertisementData.Apply();
         if (withCharacters)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 // The player's own view of the farm: where the camera stood, and (not written to the save) when the save was last synced.
@@ -8,6 +9,8 @@ public class UserData : BaseData
     public Vector3 cameraPosition;
     public float cameraWidth;
     public float cameraHeight;
+    // What the player typed in (a name asked in a cutscene).
+    public List<UserInput> userInput = new List<UserInput>();
 
     [NonSerialized]
     public long lastSaveTime;
@@ -22,6 +25,7 @@ public class UserData : BaseData
 
     public override void Update()
     {
+        userInput = GameController.Instance.GetUserInputDict();
         var camera = CameraController.Instance;
         if (camera == null)
             return;
@@ -29,5 +33,10 @@ public class UserData : BaseData
         cameraPosition = camera.transform.position;
         cameraWidth = camera.cameraVisibleRect.width;
         cameraHeight = camera.cameraVisibleRect.height;
+    }
+
+    public override void Apply()
+    {
+        GameController.Instance.SetUserInputDict(userInput);
     }
 }
