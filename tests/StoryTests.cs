@@ -25,11 +25,11 @@ namespace Tests
             GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = type, count = count } });
         }
 
-        private static void BuyQuest(string id)
+        private static void BuyQuest(string id, string button = "Price(Clone)")
         {
             Click("UIRoot/Windows/GameUI/JournalButton");
             UnityHost.RunSeconds(1);
-            Click(Journal + "/Tabs/Quests/List/Elements/" + id + "/ButtonPanel/Price(Clone)");
+            Click(Journal + "/Tabs/Quests/List/Elements/" + id + "/ButtonPanel/" + button);
             UnityHost.RunSeconds(3);
         }
 
@@ -59,6 +59,46 @@ namespace Tests
             Restart();
             Assert.Equal("Anna", GameController.Instance.GetUserInput("name"));
             Assert.Equal(2, QuestSystem.Instance.GetCurrentChapter().CurrentDayId);
+            AssertNoExceptions();
+        }
+
+        // Day 2 is paid in coins, then in stars: short of them the journal closes (the NotEnoughKeys child of GameUI);
+        // with them the day's end switches to chapter 2 at location 2, whose bundles load while location 1's unload.
+        [Fact]
+        public void DayTwosLastQuestSwitchesToChapterTwoAndLoadsTheNextLocation()
+        {
+            PlayIntoDayTwo("Anna");
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(5);
+            Assert.NotNull(GameObject.Find("Locations/Location1/Meadow").GetComponent<SpriteRenderer>());
+            Assert.Equal(1, GameObject.Find("Locations/Location1/Well").transform.childCount);
+            Assert.Equal(0, GameObject.Find("Locations/Location2/Barn").transform.childCount);
+            Assert.True(AssetBundlesLoader.Instance.IsAssetBundleLoaded("loc2_rep_sprites_hd"));
+
+            GiveCurrency(SoftCurrencyType.Coins, 10);
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            BuyQuest("q4", "Money");
+            Assert.Equal(coins - 10, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(5);
+            Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("q4").Status);
+
+            BuyQuest("q5");
+            Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("q5").Status);
+            Assert.False(UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
+
+            GiveCurrency(SoftCurrencyType.Stars, 2);
+            BuyQuest("q5");
+            UnityHost.RunSeconds(5);
+
+            Assert.Equal("chapter2", QuestSystem.Instance.CurrentChaperId);
+            Assert.Equal("training", QuestSystem.Instance.PrevChaperId);
+            Assert.NotNull(GameObject.Find("Locations/Location2/Valley").GetComponent<SpriteRenderer>());
+            Assert.Equal(1, GameObject.Find("Locations/Location2/Barn").transform.childCount);
+            Assert.Null(GameObject.Find("Locations/Location1/Meadow").GetComponent<SpriteRenderer>());
+            Assert.False(AssetBundlesLoader.Instance.IsAssetBundleLoaded("loc1_def_sprites_hd"));
+            var dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
+            Assert.Equal("Welcome to the valley! A new farm waits for us.", dialogue.dialogueTextElement.text);
             AssertNoExceptions();
         }
     }
