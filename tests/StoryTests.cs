@@ -62,6 +62,26 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // The friend that day 2's cutscene unlocks is kept in the save: after a restart the journal's friends page shows him.
+        [Fact]
+        public void JournalFriendUnlockedByAQuestShowsOnTheFriendsPageAfterARestart()
+        {
+            PlayIntoDayTwo("Anna");
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(5);
+            Restart();
+
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(Journal + "/TabButtons/Friends");
+            var friend = GameObject.Find(Journal + "/Tabs/Friends/Element(Clone)").GetComponent<UIJournalFriend>();
+            Assert.Equal("Bob", friend.textElement.text);
+            Assert.Equal("Bob.png", friend.photoImage.sprite.name);
+            Click(Journal + "/TabButtons/StoryPhotos");
+            Assert.True(GameObject.Find(Journal + "/Tabs/StoryPhotos/Element(Clone)").GetComponent<UIStoryPhoto>().goLocked.activeSelf);
+            AssertNoExceptions();
+        }
+
         // Day 2 is paid in coins, then in stars: short of them the journal closes (the NotEnoughKeys child of GameUI);
         // with them the day's end switches to chapter 2 at location 2, whose bundles load while location 1's unload.
         [Fact]

@@ -71,6 +71,9 @@ public class UIQuestJournalWindow : UIBaseJournalWindow
         }
 
         animalAreaContainer.Init();
+        storyPhotosContainer.Init();
+        journalFriendsContainer.Init();
+        historicalPhotosContainer.Init();
 
         _achievementHighlighting = CreateTabHighlighting(_achievementsTab.transform, _achievementsTabHighlight);
     }
