@@ -82,7 +82,60 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // Day 2 is paid in coins, then in stars: short of them the journal closes (the NotEnoughKeys child of GameUI);
+        // Mending the fence (day 2, paid in coins) unlocks the chicken yard with a reward; its quests are bought in the
+        // journal's animal journal, and the yard on the farm opens AnimalArea, whose play button starts the area's level.
+        [Fact]
+        public void AnimalAreaUnlockedByAQuestPaysItsRewardAndPlaysItsQuestsAndLevel()
+        {
+            PlayIntoDayTwo("Anna");
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(5);
+            GiveCurrency(SoftCurrencyType.Coins, 10);
+            BuyQuest("q4", "Money");
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+
+            var reward = UIMainController.Instance.GetWindow<UIAreaRewardPopup>("AreaRewardPopup");
+            Assert.True(reward.IsWindowVisible());
+            Assert.Equal("20", reward.currencyItem.text.text);
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
+            UnityHost.RunSeconds(5);
+            Assert.Equal(coins + 20, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+
+            Click("Locations/Location1/ChickenYard");
+            UnityHost.RunSeconds(1);
+            var area = UIMainController.Instance.GetWindow<UIAnimalAreaWindow>("AnimalArea");
+            Assert.True(area.IsWindowVisible());
+            Assert.Equal("Chicken yard", area.DayNumberText.text);
+            Assert.Equal("Build a coop", Assert.Single(area.GetComponentsInChildren<UIQuestElement>()).questTitle.text);
+            Click("UIRoot/Windows/AnimalArea/CloseButton");
+            UnityHost.RunSeconds(1);
+
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(Journal + "/TabButtons/AnimalAreas");
+            Click(Journal + "/Tabs/AnimalAreas/Element(Clone)");
+            Assert.Equal("0/10", GameObject.Find(Journal + "/Tabs/AnimalJournal/AnimalPart/Level").GetComponent<TMPro.TMP_Text>().text);
+            Click(Journal + "/Tabs/AnimalJournal/List/Elements/a1/ButtonPanel/Money");
+            UnityHost.RunSeconds(3);
+            Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("a1").Status);
+            Assert.Equal(coins + 15, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+
+            Click("Locations/Location1/ChickenYard");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/AnimalArea/Panel/PlayButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
+            UnityHost.RunSeconds(10);
+            Assert.Equal(Match3Engine.Match3Type.Area, Match3Engine.LevelLoadController.Match3Type);
+            Assert.Equal("15", HUDController.Instance.ProgressPanel.MovesCountLabel.text);
+            AssertNoExceptions();
+        }
+
+        // Day 2 is paid in coins (its event pack's quest too), then in stars: short of them the journal closes (the NotEnoughKeys child of GameUI);
         // with them the day's end switches to chapter 2 at location 2, whose bundles load while location 1's unload.
         [Fact]
         public void DayTwosLastQuestSwitchesToChapterTwoAndLoadsTheNextLocation()
@@ -100,8 +153,17 @@ namespace Tests
             BuyQuest("q4", "Money");
             Assert.Equal(coins - 10, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
             UnityHost.RunSeconds(5);
             Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("q4").Status);
+
+            // The spring event pack's quest shows among the day's quests once the fence is mended.
+            BuyQuest("e1", "Money");
+            Assert.Equal(coins + 5, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal("Spring is here: the flowers are planted!", UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue").dialogueTextElement.text);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
 
             BuyQuest("q5");
             Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("q5").Status);

@@ -23,6 +23,7 @@ public class UIAnimalAreaWindow : UIBaseJournalWindow
 	protected override void CreateWindow()
 	{
 		base.CreateWindow();
+		questJournal.Init(this);
 	}
 
 	public override void OpenWindow ()
