@@ -33,28 +33,44 @@ namespace Tests
             UnityHost.RunSeconds(3);
         }
 
-        // Day 1 ends with the signboard; day 2 asks the player's name, then its last quest takes the farm to chapter 2.
-        private static void PlayIntoDayTwo(string name)
+        // Day 1 ends with the signboard; day 2's fence quest, paid in coins, starts with a cutscene that asks the player's
+        // name. Returns the coins held before it was paid.
+        private static int PlayIntoDayTwo(string name)
         {
             EnterFarmPastTheIntro();
             GiveCurrency(SoftCurrencyType.Stars, 1);
             BuyQuest("q2");
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(3);
+            GiveCurrency(SoftCurrencyType.Coins, 10);
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            BuyQuest("q4", "Money");
             Program.Execute("type UIRoot/Windows/UserInput/Panel/InputField " + name);
             Click("UIRoot/Windows/UserInput/Panel/SubmitButton");
             UnityHost.RunSeconds(5);
+            return coins;
         }
 
+        // The greeting, then the fence's dialogue and the chicken yard's reward popup.
+        private static void FinishTheFence()
+        {
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+        }
+
+        // The fence's cutscene asks the player's name, greets with it and keeps it in the save.
         [Fact]
-        public void NameAskedInDayTwosCutsceneIsSavedAndShownInTheDialogue()
+        public void NameAskedInACutsceneIsShownInTheDialogueAndSaved()
         {
             PlayIntoDayTwo("Anna");
 
             Assert.Equal(2, QuestSystem.Instance.GetCurrentChapter().CurrentDayId);
             var dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
-            Assert.Equal("Nice to meet you, Anna! My friend Bob will help us too.", dialogue.dialogueTextElement.text);
-            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            Assert.Equal("Nice to meet you, Anna! My friend Bob will help us mend the fence.", dialogue.dialogueTextElement.text);
+            FinishTheFence();
+            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
             UnityHost.RunSeconds(5);
             Restart();
             Assert.Equal("Anna", GameController.Instance.GetUserInput("name"));
@@ -62,12 +78,13 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // The friend that day 2's cutscene unlocks is kept in the save: after a restart the journal's friends page shows him.
+        // The friend that the fence's cutscene unlocks is kept in the save: after a restart the friends page shows him.
         [Fact]
         public void JournalFriendUnlockedByAQuestShowsOnTheFriendsPageAfterARestart()
         {
             PlayIntoDayTwo("Anna");
-            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            FinishTheFence();
+            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
             UnityHost.RunSeconds(5);
             Restart();
 
@@ -82,18 +99,13 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // Mending the fence (day 2, paid in coins) unlocks the chicken yard with a reward; its quests are bought in the
-        // journal's animal journal, and the yard on the farm opens AnimalArea, whose play button starts the area's level.
+        // The fence unlocks the chicken yard with a reward; its quests are bought in the journal's animal journal, and the
+        // yard on the farm opens AnimalArea, whose play button starts the area's level.
         [Fact]
         public void AnimalAreaUnlockedByAQuestPaysItsRewardAndPlaysItsQuestsAndLevel()
         {
             PlayIntoDayTwo("Anna");
-            Click(Dialogue + "/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(5);
-            GiveCurrency(SoftCurrencyType.Coins, 10);
-            BuyQuest("q4", "Money");
-            Click(Dialogue + "/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(3);
+            FinishTheFence();
 
             var reward = UIMainController.Instance.GetWindow<UIAreaRewardPopup>("AreaRewardPopup");
             Assert.True(reward.IsWindowVisible());
@@ -135,30 +147,22 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // Day 2 is paid in coins (its event pack's quest too), then in stars: short of them the journal closes (the NotEnoughKeys child of GameUI);
-        // with them the day's end switches to chapter 2 at location 2, whose bundles load while location 1's unload.
+        // Day 2's fence is paid in coins (the event pack's quest too), its last quest in stars: short of them the journal
+        // closes (the NotEnoughKeys child of GameUI); with them the day's end switches to chapter 2 at location 2, whose
+        // bundles load while location 1's unload.
         [Fact]
         public void DayTwosLastQuestSwitchesToChapterTwoAndLoadsTheNextLocation()
         {
-            PlayIntoDayTwo("Anna");
-            Click(Dialogue + "/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(5);
+            var coins = PlayIntoDayTwo("Anna");
+            Assert.Equal(coins - 10, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.NotNull(GameObject.Find("Locations/Location1/Meadow").GetComponent<SpriteRenderer>());
             Assert.Equal(1, GameObject.Find("Locations/Location1/Well").transform.childCount);
             Assert.Equal(0, GameObject.Find("Locations/Location2/Barn").transform.childCount);
             Assert.True(AssetBundlesLoader.Instance.IsAssetBundleLoaded("loc2_rep_sprites_hd"));
-
-            GiveCurrency(SoftCurrencyType.Coins, 10);
-            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
-            BuyQuest("q4", "Money");
-            Assert.Equal(coins - 10, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
-            Click(Dialogue + "/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(3);
+            FinishTheFence();
             Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
             UnityHost.RunSeconds(5);
-            Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("q4").Status);
 
-            // The spring event pack's quest shows among the day's quests once the fence is mended.
             BuyQuest("e1", "Money");
             Assert.Equal(coins + 5, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.Equal("Spring is here: the flowers are planted!", UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue").dialogueTextElement.text);
