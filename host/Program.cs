@@ -102,12 +102,30 @@ namespace Host
             {
                 return;
             }
-            var components = string.Join(", ", t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
+            var components = string.Join(", ", t.GetComponents<Component>().Where(c => !(c is Transform)).Select(Describe));
             Console.WriteLine(new string(' ', depth * 2) + t.name + (components == "" ? "" : " [" + components + "]"));
             foreach (Transform child in t)
             {
                 Print(child, depth + 1);
             }
+        }
+
+        // A component's name and what it shows: a text its text, a toggle whether it is on, a selectable whether it is interactable.
+        private static string Describe(Component c)
+        {
+            var name = c.GetType().Name;
+            var text = c is UnityEngine.UI.Text ? ((UnityEngine.UI.Text)c).text : c is TMPro.TMP_Text ? ((TMPro.TMP_Text)c).text : null;
+            if (text != null)
+            {
+                return name + " \"" + text.Replace("\n", "\\n") + "\"";
+            }
+            var selectable = c as UnityEngine.UI.Selectable;
+            if (selectable == null)
+            {
+                return name;
+            }
+            var toggle = c as UnityEngine.UI.Toggle;
+            return name + " (" + (toggle == null ? "" : toggle.isOn ? "on, " : "off, ") + (selectable.IsInteractable() ? "interactable" : "not interactable") + ")";
         }
     }
 }

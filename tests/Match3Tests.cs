@@ -125,6 +125,39 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // The start's tree prints what the HUD's texts say, so a tap that takes a move shows in it.
+        [Fact]
+        public void TreePrintsTheHudsMovesAndGoalsAsTheyChange()
+        {
+            EnterMatch3();
+            PlayTutorial();
+            var label = Hud.MovesCountLabel;
+            Assert.Contains(label.name + " [" + label.GetType().Name + " \"11\"", Tree());
+
+            Tap(0, 0);
+
+            var tree = Tree();
+            Assert.Contains(label.name + " [" + label.GetType().Name + " \"10\"", tree);
+            Assert.Contains("\"6/6\"", tree);
+            Assert.Matches("Toggle \\((on|off), (not )?interactable\\)|Button \\((not )?interactable\\)", tree);
+        }
+
+        private static string Tree()
+        {
+            var output = Console.Out;
+            var tree = new StringWriter();
+            Console.SetOut(tree);
+            try
+            {
+                Program.Execute("tree");
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            return tree.ToString();
+        }
+
         [Fact]
         public void TappedGroupBlastsTheChipsAboveFallAndNewOnesFillTheTop()
         {
