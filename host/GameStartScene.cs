@@ -1,6 +1,6 @@
 // The "GameStart" scene: the UI root with its start screen, and the objects kept across scenes: the server (Server,
-// GameServerAPI, GameServerUpdater off until the game server starts it), analytics (RanchoBlastAnalyticsController keeps
-// it) and the SceneLoader with the game's audio (Resources/Scenes/GameStart/SceneLoader.prefab). The start screen's
+// GameServerAPI, GameServerUpdater off until the game server starts it), analytics (RanchoBlastAnalyticsController, which keeps
+// it, with its services DevToDev and AppsFlyer, and ABAnalytics) and the SceneLoader with the game's audio (Resources/Scenes/GameStart/SceneLoader.prefab). The start screen's
 // Facebook button runs SceneLoader.StartFacebook, as the scene's button does.
 using Assets.Scripts.Server;
 using RanchoBlastAnalytics;
@@ -20,6 +20,9 @@ namespace Host
             server.AddComponent<GameServerAPI>();
             server.AddComponent<Server>();
             var analytics = new GameObject("Analytics");
+            analytics.AddComponent<DevToDevAnalyticsController>();
+            analytics.AddComponent<AppsFlyerAnalyticsController>();
+            analytics.AddComponent<ABAnalytics>();
             analytics.AddComponent<RanchoBlastAnalyticsController>();
             analytics.AddComponent<UnityAnalyticsController>();
             analytics.AddComponent<AnalyticsController>();

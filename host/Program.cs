@@ -10,6 +10,8 @@ namespace Host
 {
     public static class Program
     {
+        private static string _serverStateFolder;
+
         public static int Main(string[] args)
         {
             var options = args.ToList();
@@ -19,6 +21,13 @@ namespace Host
                 // The Facebook stand-in signs in this user; without it every Facebook log-in is cancelled.
                 Facebook.Unity.FB.SetTestUser(options[facebookUser + 1]);
                 options.RemoveRange(facebookUser, 2);
+            }
+            var serverState = options.IndexOf("--server-state");
+            if (serverState >= 0)
+            {
+                // Two players' runs (persistent-data folders) can share one game server stand-in state.
+                _serverStateFolder = Path.GetFullPath(options[serverState + 1]);
+                options.RemoveRange(serverState, 2);
             }
             UnityHost.PersistentDataPath = options.Count > 0 ? options[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
             StartGameServer();
@@ -86,7 +95,7 @@ namespace Host
             {
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             }
-            var server = GameServerStandIn.GameServerStub.Start(Path.Combine(Application.persistentDataPath, "gameserver"), root == null ? null : Path.Combine(root, "src"));
+            var server = GameServerStandIn.GameServerStub.Start(_serverStateFolder ?? Path.Combine(Application.persistentDataPath, "gameserver"), root == null ? null : Path.Combine(root, "src"));
             Resources.Load<GeneralSettings>("GeneralSettings").ServerBaseUrl = server.BaseUrl;
             return server;
         }

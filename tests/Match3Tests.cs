@@ -217,6 +217,24 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // RanchoBlastAnalyticsController hands its events to the services beside it in GameStart: DevToDev and AppsFlyer.
+        [Fact]
+        public void WonLevelsEventsReachTheAnalyticsServices()
+        {
+            DevToDev.Analytics.Events.Clear();
+            AppsFlyer.Events.Clear();
+
+            Win();
+
+            foreach (var name in new[] { "level_setup", "tutor_mechanics", "level_attempts2", "coins_received" })
+            {
+                Assert.Contains(DevToDev.Analytics.Events, e => e.Key == name);
+                Assert.Contains(AppsFlyer.Events, e => e.Key == name);
+            }
+            Assert.Equal(GameServer.Instance.GetActualId, AppsFlyer.CustomerUserId);
+            AssertNoExceptions();
+        }
+
         [Fact]
         public void ContinueOnLevelCompleteReturnsToTheFarm()
         {

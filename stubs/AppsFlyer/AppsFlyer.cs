@@ -1,4 +1,4 @@
-// Stand-in for the AppsFlyer SDK (AppsFlyer): keeps the debug switch and the customer user id, and records each rich event; nothing is sent.
+// Stand-in for the AppsFlyer SDK (AppsFlyer): keeps the debug switch and the customer user id, and records and prints each rich event; nothing is sent.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,14 +18,12 @@ public static class AppsFlyer
     public static void setCustomerUserID(string id)
     {
         CustomerUserId = id;
+        Debug.Log("[AppsFlyer] setCustomerUserID " + id);
     }
 
     public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
     {
         Events.Add(new KeyValuePair<string, Dictionary<string, string>>(eventName, new Dictionary<string, string>(eventValues)));
-        if (IsDebug)
-        {
-            Debug.Log("[AppsFlyer] " + eventName + " " + string.Join(", ", eventValues));
-        }
+        Debug.Log("[AppsFlyer] " + eventName + " " + string.Join(", ", eventValues));
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the BackOffice SDK (BackOfficeSDK.BackOffice): records each purchase it is told of, logging it when logging is on; nothing is sent.
+// Stand-in for the BackOffice SDK (BackOfficeSDK.BackOffice): records and prints each purchase it is told of; nothing is sent.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,10 +14,7 @@ namespace BackOfficeSDK
         {
             var parameters = new Dictionary<string, object> { { "price", price }, { "currency", currency }, { "productId", productId } };
             Events.Add(new KeyValuePair<string, Dictionary<string, object>>("Purchase", parameters));
-            if (LogEnable)
-            {
-                Debug.Log("[BackOffice] Purchase " + string.Join(", ", parameters));
-            }
+            Debug.Log("[BackOffice] Purchase " + string.Join(", ", parameters));
         }
     }
 }

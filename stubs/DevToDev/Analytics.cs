@@ -1,4 +1,4 @@
-// Stand-in for the devtodev analytics SDK (DevToDev.Analytics): records each event with its parameters, logging it when the log is active; nothing is sent.
+// Stand-in for the devtodev analytics SDK (DevToDev.Analytics): records and prints each event with its parameters; nothing is sent.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,13 +17,31 @@ namespace DevToDev
 
     public static class Analytics
     {
-        private static bool _logActive;
+        private static string _userId;
 
         public static readonly List<KeyValuePair<string, Dictionary<string, object>>> Events = new List<KeyValuePair<string, Dictionary<string, object>>>();
 
+        public static bool IsLogActive { get; private set; }
+
+        public static string UserId
+        {
+            get { return _userId; }
+            set
+            {
+                _userId = value;
+                Debug.Log("[DevToDev] UserId " + value);
+            }
+        }
+
         public static void SetActiveLog(bool isActive)
         {
-            _logActive = isActive;
+            IsLogActive = isActive;
+        }
+
+        public static void CustomEvent(string eventName, Dictionary<string, object> parameters)
+        {
+            Events.Add(new KeyValuePair<string, Dictionary<string, object>>(eventName, new Dictionary<string, object>(parameters)));
+            Debug.Log("[DevToDev] " + eventName + " " + string.Join(", ", parameters));
         }
 
         public static void CurrentLevel(int level)
@@ -63,11 +81,7 @@ namespace DevToDev
             {
                 parameters[(string)namesAndValues[i]] = namesAndValues[i + 1];
             }
-            Events.Add(new KeyValuePair<string, Dictionary<string, object>>(name, parameters));
-            if (_logActive)
-            {
-                Debug.Log("[devtodev] " + name + " " + string.Join(", ", parameters));
-            }
+            CustomEvent(name, parameters);
         }
     }
 }

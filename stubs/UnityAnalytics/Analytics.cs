@@ -1,4 +1,4 @@
-// Stand-in for Unity Analytics (UnityEngine.Analytics.Analytics): records each custom event with its parameters; nothing is sent.
+// Stand-in for Unity Analytics (UnityEngine.Analytics.Analytics): records and prints each custom event with its parameters; nothing is sent.
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
@@ -16,6 +16,7 @@ namespace UnityEngine.Analytics
         {
             var parameters = eventData == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventData);
             Events.Add(new KeyValuePair<string, Dictionary<string, object>>(customEventName, parameters));
+            Debug.Log("[UnityAnalytics] " + customEventName + " " + string.Join(", ", parameters));
         }
     }
 }

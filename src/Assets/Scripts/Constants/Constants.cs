@@ -290,13 +290,36 @@ public static class Constants
 	// Analytics ids of the tutorial mechanics that the match-3 FUEs report by number.
 	public static readonly System.Collections.Generic.Dictionary<int, string> TutorMechanicEventIDs = new System.Collections.Generic.Dictionary<int, string>
 	{
+		{ 1, "Level1_blasttwochips" },
+		{ 2, "Level1_collectallinthetask" },
+		{ 3, "Level1_movesteps" },
+		{ 4, "Level2_blasttolinebomb" },
+		{ 5, "Level2_linebomb" },
+		{ 6, "Level2_cannonbomb" },
+		{ 7, "Level2_hivemechanic" },
+		{ 8, "Level3_blasttocrossbomb" },
+		{ 9, "Level3_crossbomb" },
+		{ 10, "Level4_blasttotornado" },
+		{ 11, "Level4_tornado" },
 		{ 12, "tutorialC4Puzzle" },
 		{ 13, "tutorialOneUnderOfAnother" },
 		{ 14, "boosterLasso" },
 		{ 15, "tutorialHaysack" },
 		{ 16, "tutorialBlister" },
+		{ 17, "Level26_boardsmechanic" },
+		{ 19, "Level41_thornmechanic" },
+		{ 20, "Level56_groundmechanic" },
 		{ 21, "tutorialTransporter" },
 		{ 23, "tutorialStone" },
-		{ 1001, "boosterMowingMachine" }
+		{ 25, "Level206_goodskitremovefruits" },
+		{ 26, "Level252_timermechanic" },
+		{ 27, "Level308_beehivemechanic" },
+		{ 28, "Level308_beehivemechanic_tap" },
+		{ 29, "Level363_slicemechanic" },
+		{ 30, "Level363_slicemechanic_tap" },
+		{ 1001, "boosterMowingMachine" },
+		{ 1002, "boosterBull" },
+		{ 1003, "boosterMole" },
+		{ 1004, "boosterMill" }
 	};
 }

@@ -1,10 +1,23 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 
 namespace RanchoBlastAnalytics
 {
-    public class AppsFlyerAnalyticsController : MonoSingleton<AppsFlyerAnalyticsController>
+    // The AppsFlyer SDK as one of the game's analytics services (beside RanchoBlastAnalyticsController), and its purchase events.
+    public class AppsFlyerAnalyticsController : MonoSingleton<AppsFlyerAnalyticsController>, IAnalyticsController
     {
+        void IAnalyticsController.Init()
+        {
+            AppsFlyer.setIsDebug(ResourceManager.GetGeneralSettings().AppsFlyerLogsEnabled);
+        }
+
+        public void TrackCustomEvent(string eventName, Dictionary<string, object> parameters)
+        {
+            AppsFlyer.trackRichEvent(eventName, parameters.ToDictionary(p => p.Key, p => Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
+        }
+
         public void TrackGameUserId(string id)
         {
             AppsFlyer.setCustomerUserID(id);

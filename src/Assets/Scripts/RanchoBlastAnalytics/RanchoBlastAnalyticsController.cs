@@ -1338,7 +1338,7 @@ namespace RanchoBlastAnalytics
             for (int i = 8; i < 16; i++)
             {
                 var num = i - 8 + 1;
-                parameters.Add(prefix + num, boosters[i]);
+                parameters.Add(prefix + num, i < boosters.Length ? boosters[i] : 0);
             }
         }
 
