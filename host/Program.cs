@@ -20,6 +20,15 @@ namespace Host
                 Facebook.Unity.FB.SetTestUser(options[facebookUser + 1]);
                 options.RemoveRange(facebookUser, 2);
             }
+            if (options.Remove("--debug-tools"))
+            {
+                // The debug switches of GeneralSettings that the shipped settings keep off: cheats (the start screen's
+                // reset and logs tools), debug mode (the on-screen log) and logs (the version display).
+                var settings = Resources.Load<GeneralSettings>("GeneralSettings");
+                settings.IsEnableCheats = true;
+                settings.DebugMode = true;
+                settings.LogsEnabled = true;
+            }
             UnityHost.PersistentDataPath = options.Count > 0 ? options[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
             StartGameServer();
             Scenes.Register();
@@ -51,6 +60,11 @@ namespace Host
                     Console.WriteLine(Click(argument) ? "clicked " + argument : "no active object with a click handler at " + argument);
                     UnityHost.Step();
                     break;
+                case "type":
+                    var field = argument.Split(new[] { ' ' }, 2);
+                    Console.WriteLine(Type(field[0], field.Length > 1 ? field[1] : "") ? "typed into " + field[0] : "no active input field at " + field[0]);
+                    UnityHost.Step();
+                    break;
                 case "tap":
                     var xy = argument.Split(' ');
                     var position = new Vector3(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture), 0f);
@@ -72,7 +86,7 @@ namespace Host
                     Application.Quit();
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tap X Y | key Name | tree | quit");
+                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | type Path/To/Field text | tap X Y | key Name | tree | quit");
                     break;
             }
         }
@@ -93,7 +107,43 @@ namespace Host
 
         public static bool Click(string path)
         {
-            return ExecuteEvents.Execute(GameObject.Find(path), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            return ExecuteEvents.Execute(Find(path), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        }
+
+        // "Path/Name#2" is the second active object of that name under Path (clones share their name).
+        private static GameObject Find(string path)
+        {
+            var hash = path.LastIndexOf('#');
+            if (hash < 0)
+            {
+                return GameObject.Find(path);
+            }
+            var slash = path.LastIndexOf('/', hash);
+            var parent = GameObject.Find(path.Substring(0, slash));
+            var name = path.Substring(slash + 1, hash - slash - 1);
+            return parent == null ? null : parent.transform.Cast<Transform>().Where(t => t.name == name && t.gameObject.activeInHierarchy)
+                .Skip(int.Parse(path.Substring(hash + 1)) - 1).Select(t => t.gameObject).FirstOrDefault();
+        }
+
+        // Typing replaces the field's text with the characters, each passed through its onValidateInput, as TextMeshPro does.
+        public static bool Type(string path, string text)
+        {
+            var go = Find(path);
+            var field = go == null ? null : go.GetComponent<TMPro.TMP_InputField>();
+            if (field == null || !field.IsInteractable())
+            {
+                return false;
+            }
+            field.text = "";
+            foreach (var c in text)
+            {
+                var ch = field.onValidateInput == null ? c : field.onValidateInput(field.text, field.text.Length, c);
+                if (ch != '\0')
+                {
+                    field.text += ch;
+                }
+            }
+            return true;
         }
 
         private static void Print(Transform t, int depth)
@@ -110,14 +160,19 @@ namespace Host
             }
         }
 
-        // A component's name and what it shows: a text its text, a toggle whether it is on, a selectable whether it is interactable.
+        // A component's name and what it shows: a text or input field its text, a sound source the clip it plays, a toggle whether it is on, a selectable whether it is interactable.
         private static string Describe(Component c)
         {
             var name = c.GetType().Name;
-            var text = c is UnityEngine.UI.Text ? ((UnityEngine.UI.Text)c).text : c is TMPro.TMP_Text ? ((TMPro.TMP_Text)c).text : null;
+            var text = c is UnityEngine.UI.Text ? ((UnityEngine.UI.Text)c).text : c is TMPro.TMP_Text ? ((TMPro.TMP_Text)c).text : c is TMPro.TMP_InputField ? ((TMPro.TMP_InputField)c).text : null;
             if (text != null)
             {
                 return name + " \"" + text.Replace("\n", "\\n") + "\"";
+            }
+            var audio = c as AudioSource;
+            if (audio != null)
+            {
+                return name + (audio.isPlaying ? " (playing " + audio.clip.name + ")" : "");
             }
             var selectable = c as UnityEngine.UI.Selectable;
             if (selectable == null)

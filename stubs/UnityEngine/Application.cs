@@ -69,6 +69,12 @@ namespace UnityEngine
 
         public static bool IsQuitting { get; internal set; }
 
+        // No browser or mail client here: the link is printed.
+        public static void OpenURL(string url)
+        {
+            Debug.Write(LogType.Log, "Application.OpenURL " + url);
+        }
+
         public static void Quit()
         {
             if (!IsQuitting)

@@ -51,6 +51,12 @@ namespace UnityEngine
             {
                 return cached;
             }
+            // One asset a path: an asset loaded as its own type is the same object when asked for as a base type.
+            cached = Cache.Where(p => p.Key.EndsWith(":" + path) && p.Value && systemTypeInstance.IsInstanceOfType(p.Value)).Select(p => p.Value).FirstOrDefault();
+            if (cached)
+            {
+                return cached;
+            }
             if (typeof(Component).IsAssignableFrom(systemTypeInstance))
             {
                 var prefab = Load(path, typeof(GameObject)) as GameObject;

@@ -10,7 +10,7 @@ public static class Language
 
     private const string LANGUAGE_FILES_PATH = "Languages/";
 
-    public static List<string> languageFilter = new List<string> { DEFAULT_LANGUAGE };
+    public static List<string> languageFilter = new List<string> { DEFAULT_LANGUAGE, "RU" };
 
     private static LanguageFile _file;
 

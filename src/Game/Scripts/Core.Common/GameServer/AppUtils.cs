@@ -62,7 +62,7 @@ public static class AppUtils
 
     public static void OpenLinkInNewTab(string url)
     {
-        Debug.Log("[AppUtils] Open " + url);
+        Application.OpenURL(url);
     }
 
     public static void ShowInviteButton()
