@@ -40,6 +40,7 @@ public class SaveUserData
     // Puts the saved state back into the game; the characters are spawned too when withCharacters is set.
     public void Apply(bool withCharacters)
     {
+        userData.Apply();
         progressData.Apply();
         questData.Apply();
         buildingData.Apply();

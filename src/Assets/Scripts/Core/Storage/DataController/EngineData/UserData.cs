@@ -1,13 +1,16 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
-// The player's own view of the farm: where the camera stood, and (not written to the save) when the save was last synced.
+// The player's own view of the farm: where the camera stood, the texts the player typed (names), and (not written to the
+// save) when the save was last synced.
 [Serializable]
 public class UserData : BaseData
 {
     public Vector3 cameraPosition;
     public float cameraWidth;
     public float cameraHeight;
+    public List<UserInput> userInput = new List<UserInput>();
 
     [NonSerialized]
     public long lastSaveTime;
@@ -22,6 +25,7 @@ public class UserData : BaseData
 
     public override void Update()
     {
+        userInput = GameController.Instance.GetUserInputDict();
         var camera = CameraController.Instance;
         if (camera == null)
             return;
@@ -29,5 +33,10 @@ public class UserData : BaseData
         cameraPosition = camera.transform.position;
         cameraWidth = camera.cameraVisibleRect.width;
         cameraHeight = camera.cameraVisibleRect.height;
+    }
+
+    public override void Apply()
+    {
+        GameController.Instance.SetUserInputDict(userInput);
     }
 }
