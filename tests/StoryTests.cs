@@ -12,14 +12,6 @@ namespace Tests
     {
         private const string Journal = "UIRoot/Windows/GameUI/Childs/Journal";
 
-        private static void Restart()
-        {
-            Application.Quit();
-            UnityHost.Run(10);
-            UnityHost.Reset();
-            EnterFarm();
-        }
-
         private static void GiveCurrency(SoftCurrencyType type, int count)
         {
             GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = type, count = count } });

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The player's own view of the farm: where the camera stood, and (not written to the save) when the save was last synced.
+// The player's own view of the farm: where the camera stood, the texts the player typed (names), and (not written to the
+// save) when the save was last synced.
 [Serializable]
 public class UserData : BaseData
 {
     public Vector3 cameraPosition;
     public float cameraWidth;
     public float cameraHeight;
-    // What the player typed in (a name asked in a cutscene).
     public List<UserInput> userInput = new List<UserInput>();
 
     [NonSerialized]
