@@ -20,6 +20,13 @@ namespace Host
                 Facebook.Unity.FB.SetTestUser(options[facebookUser + 1]);
                 options.RemoveRange(facebookUser, 2);
             }
+            var googlePlayPlayer = options.IndexOf("--google-play-player");
+            if (googlePlayPlayer >= 0)
+            {
+                // The Google Play stand-in signs in this player; without it every Google Play sign-in fails.
+                GooglePlayGames.PlayGamesPlatform.SetTestPlayer(options[googlePlayPlayer + 1]);
+                options.RemoveRange(googlePlayPlayer, 2);
+            }
             UnityHost.PersistentDataPath = options.Count > 0 ? options[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
             StartGameServer();
             Scenes.Register();

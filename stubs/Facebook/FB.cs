@@ -41,7 +41,7 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
         }
 
-        // For the start or a test: a friend of the test user who plays the game (no picture: a silhouette).
+        // For the start or a test: a friend of the test user, listed among the friends and the invitable friends (no picture: a silhouette).
         public static void AddTestFriend(string id, string name, string pictureUrl)
         {
             var picture = new Dictionary<string, object> { { "url", pictureUrl ?? "" }, { "is_silhouette", string.IsNullOrEmpty(pictureUrl) } };
@@ -157,7 +157,7 @@ namespace Facebook.Unity
                 return Error("An active access token must be used to query information about the current user.");
             }
             var permissions = AccessToken.CurrentAccessToken.Permissions.ToList();
-            if (path == "me/friends" && method == HttpMethod.GET)
+            if ((path == "me/friends" || path == "me/invitable_friends") && method == HttpMethod.GET)
             {
                 return Data(permissions.Contains("user_friends") ? _friends : new List<Dictionary<string, object>>());
             }

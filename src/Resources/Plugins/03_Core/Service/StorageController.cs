@@ -58,7 +58,11 @@ namespace Assets.Scripts.Core
             SavesData = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false);
 
             if(SavesData == null)
+            {
+                // A new player's local saves are a fresh save, with every block the game reads.
                 SavesData = new SaveUserData();
+                GlobalStorageController.Instance.LocalStorage.SaveUserProgress(SavesData);
+            }
 
             if (ResourceManager.GetGeneralSettings().DebugMode)
                 Debug.Log("[StorageController.ReadAll] _busy: " + _busy);

@@ -4,6 +4,7 @@ public class UIInvitePopup : UIPopupWindow
 {
     public override void OpenWindow()
     {
+        base.OpenWindow();
     }
 
     public override void CloseWindow()

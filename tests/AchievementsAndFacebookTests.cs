@@ -1,0 +1,159 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Core;
+using Facebook.Unity;
+using GooglePlayGames;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // Achievements (the unlocked popup, the journal's tab, Google Play), the Facebook sign-in and invite windows, sharing a screenshot.
+    public class AchievementsAndFacebookTests : StartedGame
+    {
+        private const string Journal = "UIRoot/Windows/GameUI/Childs/Journal";
+        private readonly List<string> _log = new List<string>();
+
+        public AchievementsAndFacebookTests()
+        {
+            Application.logMessageReceived += (condition, stackTrace, type) => _log.Add(condition);
+        }
+
+        // The journal's invite element opens the invite popup; a player who never signed in is asked to, in FacebookSignIn.
+        private static void SignInFromTheJournalsInvite()
+        {
+            EnterFarmPastTheIntro();
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(Journal + "/Tabs/Quests/InviteFriend");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/InvitePopup/Panel/InviteButton");
+            UnityHost.RunSeconds(1);
+            Assert.True(UIMainController.Instance.GetWindow("FacebookSignIn").IsWindowVisible());
+            Click("UIRoot/Windows/FacebookSignIn/Panel/LoginButton");
+            UnityHost.RunSeconds(1);
+        }
+
+        [Fact]
+        public void NewPlayersFacebookStartReachesTheFarmWithTheFacebookAchievement()
+        {
+            FB.SetTestUser("1001");
+            Scenes.Register();
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.GameStart);
+            UnityHost.Run(2);
+            Click("UIRoot/Windows/StartScreen/FacebookButton");
+            Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
+            UnityHost.RunSeconds(3);
+
+            Assert.True(Achievements.Instance.GetOrCreateAchievement(AchievementId.ConnectFacebook).Complete);
+            Assert.True(UIMainController.Instance.GetWindow("CharacterDialogue").IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void FacebookSignInUnlocksTheAchievementWhosePopupIsTappedAwayAndWhoseRewardIsClaimedOnce()
+        {
+            FB.SetTestUser("1001");
+            SignInFromTheJournalsInvite();
+
+            Assert.Equal(100, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            var popup = UIMainController.Instance.GetWindow<UIAchievementUnlockedPopup>("AchievementUnlockedPopup");
+            Assert.True(popup.IsWindowVisible());
+            Assert.Equal("Social farmer", popup.AchievementTitleText.text);
+            Click("UIRoot/Windows/AchievementUnlockedPopup");
+            UnityHost.RunSeconds(1);
+            Assert.False(popup.IsWindowVisible());
+
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(Journal + "/TabButtons/Achievements");
+            UnityHost.RunSeconds(3);
+            var elements = UIMainController.Instance.GetWindow("Journal").GetComponentsInChildren<UIAchievementElement>();
+            Assert.Equal(17, elements.Length);
+            var facebook = elements.Single(e => e.Id == AchievementId.ConnectFacebook);
+            Assert.Equal(0, facebook.transform.GetSiblingIndex());
+            Assert.Equal("Completed: 1/17", UIMainController.Instance.GetWindow<UIQuestJournalWindow>("Journal").GetComponentsInChildren<TMPro.TMP_Text>().First(t => t.name == "Completed").text);
+            var claim = Journal + "/Tabs/Achievements/Scroll/List/AchievementElement(Clone)/GetRewardButton";
+            Click(claim);
+            UnityHost.RunSeconds(3);
+            Assert.False(GameObject.Find(claim) != null && GameObject.Find(claim).GetComponent<UnityEngine.UI.Button>().interactable);
+            facebook.OnGetRewardButtonClick();
+            UnityHost.RunSeconds(3);
+
+            Assert.Equal(new[] { "achvConnectFacebook" }, StorageController.Instance.Progress.Mails);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void CancelledSignInChangesNothing()
+        {
+            SignInFromTheJournalsInvite();
+
+            Assert.False(FacebookActions.IsFacebookLoggedIn());
+            Assert.False(UIMainController.Instance.GetWindow("BackForFb").IsWindowVisible());
+            Assert.False(UIMainController.Instance.HasWindow("AchievementUnlockedPopup"));
+            Assert.False(Achievements.Instance.GetOrCreateAchievement(AchievementId.ConnectFacebook).Complete);
+            Assert.Equal(0, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.False(StorageController.Instance.Progress.EverLoginToFacebook);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void InviteGoesToTheFriendNamedAtTheStartAndCountsForTheInviteAchievement()
+        {
+            FB.SetTestUser("1001");
+            FB.AddTestFriend("2002", "Ann", "");
+            SignInFromTheJournalsInvite();
+            Click("UIRoot/Windows/AchievementUnlockedPopup");
+            UnityHost.RunSeconds(1);
+
+            UIMainController.Instance.GetWindow<UIInviteFriendsPopUp>(UIConstants.POPUP_INVITE_FRIENDS).OpenPopup(x => { });
+            UnityHost.RunSeconds(1);
+            var friend = Assert.Single(UIMainController.Instance.GetWindow("InviteFriendsPopup").GetComponentsInChildren<UIFriend>());
+            Assert.Equal("Ann", friend.nameTextElement.text);
+            Click("UIRoot/Windows/InviteFriendsPopup/Panel/InviteButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(1, Achievements.Instance.GetOrCreateAchievement(AchievementId.InviteFriend).Progress);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void GooglePlayButtonSignsInThenShowsTheAchievements()
+        {
+            PlayGamesPlatform.SetTestPlayer("g-1001");
+            EnterFarmPastTheIntro();
+
+            Click("UIRoot/Windows/GameUI/Top/GpButton");
+            Assert.True(GplayServices.Connected);
+            Click("UIRoot/Windows/GameUI/Top/GpButton");
+
+            Assert.Contains("[Play Games] ShowAchievementsUI", _log);
+            AssertNoExceptions();
+        }
+
+        // The chapter reward popup's share path: the screenshot taken from the farm's camera, the popup, Facebook's photo post.
+        [Fact]
+        public void LocationScreenshotIsSharedToFacebook()
+        {
+            FB.SetTestUser("1001");
+            EnterFarmPastTheIntro();
+            var sharing = MonoSingleton<SharingManager>.Instance;
+            Texture2D screenShot = null;
+            sharing.StartCoroutine(sharing.GetScreenShot(sharing.settings.GetItem(SharingManager.SharingType.Location).imagePath, CameraController.Instance.MainCamera, true, t => screenShot = t, false));
+            UnityHost.Run(3);
+            Assert.Equal(Screen.width, screenShot.width);
+            var popup = UIMainController.Instance.GetWindow<UILocationScreenshotPopup>("LocationScreenPopup");
+            popup.OpenPopup(x => { }, screenShot);
+            UnityHost.RunSeconds(1);
+
+            Click("UIRoot/Windows/LocationScreenPopup/Panel/ShareButton");
+            UnityHost.RunSeconds(2);
+
+            Assert.Contains(_log, line => line.StartsWith("[PostImage] me/photos Successful!"));
+            Assert.False(popup.IsWindowVisible());
+            AssertNoExceptions();
+        }
+    }
+}
