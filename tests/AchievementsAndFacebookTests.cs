@@ -99,6 +99,31 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // The reminder after a won level (GameController.CheckForLevelCompletedReminders): the sign-in window with its reward, and
+        // once it is closed, the HUD's Facebook button.
+        [Fact]
+        public void FacebookReminderOpensAtItsLevelAndLeavesTheHudButtonThatSignsIn()
+        {
+            FB.SetTestUser("1001");
+            EnterFarmPastTheIntro();
+            StorageController.Instance.Progress.Match3Level = 2;
+
+            GameController.Instance.CheckForLevelCompletedReminders();
+            UnityHost.RunSeconds(1);
+            Assert.Equal("100", GameObject.Find("UIRoot/Windows/FacebookSignIn/Panel/Reward/Text").GetComponent<TMPro.TMP_Text>().text);
+            Click("UIRoot/Windows/FacebookSignIn/Panel/CloseButton");
+            UnityHost.RunSeconds(1);
+            Assert.False(UIMainController.Instance.GetWindow("FacebookSignIn").IsWindowVisible());
+            Assert.True(GameObject.Find("UIRoot/Windows/GameUI/Top/FbLoginButton").GetComponent<UnityEngine.UI.Button>().enabled);
+            Click("UIRoot/Windows/GameUI/Top/FbLoginButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.True(FacebookActions.IsFacebookLoggedIn());
+            Assert.Equal(100, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            AssertNoExceptions();
+            Assert.False(GameObject.Find("UIRoot/Windows/GameUI/Top/FbLoginButton"));
+        }
+
         [Fact]
         public void InviteGoesToTheFriendNamedAtTheStartAndCountsForTheInviteAchievement()
         {
