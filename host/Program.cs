@@ -10,6 +10,8 @@ namespace Host
 {
     public static class Program
     {
+        private static string _serverStateFolder;
+
         public static int Main(string[] args)
         {
             var options = args.ToList();
@@ -26,6 +28,13 @@ namespace Host
                 // The Google Play stand-in signs in this player; without it every Google Play sign-in fails.
                 GooglePlayGames.PlayGamesPlatform.SetTestPlayer(options[googlePlayPlayer + 1]);
                 options.RemoveRange(googlePlayPlayer, 2);
+            }
+            var serverState = options.IndexOf("--server-state");
+            if (serverState >= 0)
+            {
+                // Two players' runs (persistent-data folders) can share one game server stand-in state.
+                _serverStateFolder = Path.GetFullPath(options[serverState + 1]);
+                options.RemoveRange(serverState, 2);
             }
             UnityHost.PersistentDataPath = options.Count > 0 ? options[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
             StartGameServer();
@@ -93,7 +102,7 @@ namespace Host
             {
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             }
-            var server = GameServerStandIn.GameServerStub.Start(Path.Combine(Application.persistentDataPath, "gameserver"), root == null ? null : Path.Combine(root, "src"));
+            var server = GameServerStandIn.GameServerStub.Start(_serverStateFolder ?? Path.Combine(Application.persistentDataPath, "gameserver"), root == null ? null : Path.Combine(root, "src"));
             Resources.Load<GeneralSettings>("GeneralSettings").ServerBaseUrl = server.BaseUrl;
             return server;
         }
@@ -109,12 +118,30 @@ namespace Host
             {
                 return;
             }
-            var components = string.Join(", ", t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
+            var components = string.Join(", ", t.GetComponents<Component>().Where(c => !(c is Transform)).Select(Describe));
             Console.WriteLine(new string(' ', depth * 2) + t.name + (components == "" ? "" : " [" + components + "]"));
             foreach (Transform child in t)
             {
                 Print(child, depth + 1);
             }
+        }
+
+        // A component's name and what it shows: a text its text, a toggle whether it is on, a selectable whether it is interactable.
+        private static string Describe(Component c)
+        {
+            var name = c.GetType().Name;
+            var text = c is UnityEngine.UI.Text ? ((UnityEngine.UI.Text)c).text : c is TMPro.TMP_Text ? ((TMPro.TMP_Text)c).text : null;
+            if (text != null)
+            {
+                return name + " \"" + text.Replace("\n", "\\n") + "\"";
+            }
+            var selectable = c as UnityEngine.UI.Selectable;
+            if (selectable == null)
+            {
+                return name;
+            }
+            var toggle = c as UnityEngine.UI.Toggle;
+            return name + " (" + (toggle == null ? "" : toggle.isOn ? "on, " : "off, ") + (selectable.IsInteractable() ? "interactable" : "not interactable") + ")";
         }
     }
 }
