@@ -20,7 +20,7 @@ namespace Tests
             UnityHost.Reset();
             UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
             Application.logMessageReceived += OnLog;
-            Facebook.Unity.FB.LogOut();
+            Facebook.Unity.FB.SetTestUser(null);
             _server = Program.StartGameServer();
         }
 
