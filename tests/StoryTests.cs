@@ -160,6 +160,9 @@ namespace Tests
             Assert.Equal("Spring is here: the flowers are planted!", UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue").dialogueTextElement.text);
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(60);
+            Assert.Equal("L1_Signboard_repaired", GameController.Instance.Locations.GetBuildingByName("L1_Signboard").CurrentSkin);
 
             BuyQuest("q5");
             Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("q5").Status);
@@ -177,6 +180,17 @@ namespace Tests
             Assert.False(AssetBundlesLoader.Instance.IsAssetBundleLoaded("loc1_def_sprites_hd"));
             var dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
             Assert.Equal("Welcome to the valley! A new farm waits for us.", dialogue.dialogueTextElement.text);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+
+            // The valley's tutorial opens the journal and points at the friends' tab; the cutscene then closes the journal.
+            Assert.True(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+            Click("UIRoot/Windows/GameFUE/FUEObjects/FUEObjectJournalFriends(Clone)/Stage1/FriendsTabButton");
+            UnityHost.RunSeconds(2);
+            Assert.False(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+            var journal = UIMainController.Instance.GetWindow("Journal");
+            Assert.True(journal.transform.Find("TabButtons/Friends").GetComponent<UnityEngine.UI.Toggle>().isOn);
+            Assert.False(journal.IsWindowVisible());
             AssertNoExceptions();
         }
     }
