@@ -12,15 +12,6 @@ namespace Tests
     // The farm ("Level_scene") entered from the start screen, its bundles and saves from the game server stand-in.
     public class FarmTests : StartedGame
     {
-        // The player leaves the game; it starts again later with the saves it left (on the device and the game server).
-        private void Restart()
-        {
-            Application.Quit();
-            UnityHost.Run(10);
-            UnityHost.Reset();
-            EnterFarm();
-        }
-
         [Fact]
         public void FirstQuestPlaysItsIntroDialogueUntilTheAcceptButtonIsClicked()
         {

@@ -44,7 +44,7 @@ namespace Tests
         }
 
         // A tap at the slot's place on the screen, through the start's input and the field camera.
-        private static void Tap(int x, int y)
+        internal static void Tap(int x, int y)
         {
             var p = FieldCamera.WorldToScreenPoint(FieldAssistant.main.GetSlot(x, y).transform.position);
             Program.Execute(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));

@@ -60,6 +60,15 @@ namespace Tests
             UnityHost.Run(5);
         }
 
+        // The player leaves the game; it starts again later with the saves it left (on the device and the game server).
+        protected static void Restart()
+        {
+            Application.Quit();
+            UnityHost.Run(10);
+            UnityHost.Reset();
+            EnterFarm();
+        }
+
         // A new player's first minutes: the first quest's intro dialogue, tapped through.
         protected static void EnterFarmPastTheIntro()
         {

@@ -30,5 +30,6 @@ public class UINoLevelsTrySafesPopup : UIPopupWindow {
 	/// </summary>
 	public void OnButtonPlayClick()
 	{
+		CloseWindow(new PopupCallbackParameters { CallbackType = PopupCallbackType.Accepted });
 	}
 }
