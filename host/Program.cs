@@ -20,10 +20,12 @@ namespace Host
                 Facebook.Unity.FB.SetTestUser(options[facebookUser + 1]);
                 options.RemoveRange(facebookUser, 2);
             }
+            // The level editor's scene instead of the game's start.
+            var creator = options.Remove("--creator");
             UnityHost.PersistentDataPath = options.Count > 0 ? options[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
             StartGameServer();
             Scenes.Register();
-            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.GameStart);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(creator ? Scenes.Creator : Scenes.GameStart);
             UnityHost.Run(2);
             string line;
             while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
@@ -62,6 +64,10 @@ namespace Host
                     Input.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), argument));
                     UnityHost.Step();
                     break;
+                case "editor":
+                    Scenes.EditorMenu(argument);
+                    UnityHost.Step();
+                    break;
                 case "tree":
                     foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
                     {
@@ -72,7 +78,7 @@ namespace Host
                     Application.Quit();
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tap X Y | key Name | tree | quit");
+                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tap X Y | key Name | editor clear|load N|save N|play N | tree | quit");
                     break;
             }
         }

@@ -14,6 +14,7 @@ namespace Host
             UnityHost.RegisterScene(GameStart, BuildGameStart);
             UnityHost.RegisterScene(LevelScene, BuildLevelScene);
             UnityHost.RegisterScene(ToyToyScene, BuildToyToyScene);
+            UnityHost.RegisterScene(Creator, BuildCreator);
         }
     }
 }
