@@ -1,6 +1,6 @@
 // The level editor's scene, "Creator" (an editor scene in Unity): the field with CreatorFieldAssistant, the action buttons,
-// the match-3 scene's pools, the field camera; and the editor's menu (Clear, Load, Save, play-test), which the Unity editor calls, as typed commands.
-using Match3Engine;
+// the match-3 scene's pools, the field camera; and the editor's menu (Clear, Load, Save, play-test), which the Unity editor
+// calls, as typed commands.
 using Match3Engine.Creator;
 using UnityEngine;
 using UnityEngine.SceneManagement;
