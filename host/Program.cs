@@ -45,10 +45,12 @@ namespace Host
                 settings.DebugMode = true;
                 settings.LogsEnabled = true;
             }
+            // The level editor's scene instead of the game's start.
+            var creator = options.Remove("--creator");
             UnityHost.PersistentDataPath = options.Count > 0 ? options[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
             StartGameServer();
             Scenes.Register();
-            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.GameStart);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(creator ? Scenes.Creator : Scenes.GameStart);
             UnityHost.Run(2);
             string line;
             while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
@@ -92,6 +94,10 @@ namespace Host
                     Input.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), argument));
                     UnityHost.Step();
                     break;
+                case "editor":
+                    Scenes.EditorMenu(argument);
+                    UnityHost.Step();
+                    break;
                 case "tree":
                     foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
                     {
@@ -102,7 +108,7 @@ namespace Host
                     Application.Quit();
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | type Path/To/Field text | tap X Y | key Name | tree | quit");
+                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | type Path/To/Field text | tap X Y | key Name | editor clear|load N|save N|play N | tree | quit");
                     break;
             }
         }
