@@ -167,6 +167,9 @@ namespace Tests
             BuyQuest("q5");
             Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("q5").Status);
             Assert.False(UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
+            Assert.True(UIMainController.Instance.GetWindow("NotEnoughKeys").IsWindowVisible());
+            Click("UIRoot/Windows/GameUI/Childs/NotEnoughKeys/Panel/CloseButton");
+            UnityHost.RunSeconds(1);
 
             GiveCurrency(SoftCurrencyType.Stars, 2);
             BuyQuest("q5");
