@@ -20,6 +20,21 @@ namespace Host
                 Facebook.Unity.FB.SetTestUser(options[facebookUser + 1]);
                 options.RemoveRange(facebookUser, 2);
             }
+            int facebookFriend;
+            while ((facebookFriend = options.IndexOf("--facebook-friend")) >= 0)
+            {
+                // A friend of that user who plays the game (repeatable; the id is also the name shown).
+                Facebook.Unity.FB.AddTestFriend(options[facebookFriend + 1], options[facebookFriend + 1], null);
+                options.RemoveRange(facebookFriend, 2);
+            }
+            var adVideo = options.IndexOf("--ad-video");
+            if (adVideo >= 0)
+            {
+                // The ad stand-in holds a rewarded video that this placement may show (without it no ad is shown).
+                IronSource.LoadRewardedVideoForTests();
+                IronSource.UncapPlacementForTests(options[adVideo + 1]);
+                options.RemoveRange(adVideo, 2);
+            }
             UnityHost.PersistentDataPath = options.Count > 0 ? options[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
             StartGameServer();
             Scenes.Register();

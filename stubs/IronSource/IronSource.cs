@@ -1,4 +1,4 @@
-// Stand-in for the ironSource ads SDK (IronSource.Agent, IronSourceEvents): no advertising id, no rewarded video loaded and every placement capped, unless a test says otherwise.
+// Stand-in for the ironSource ads SDK (IronSource.Agent, IronSourceEvents): no advertising id, no rewarded video loaded and every placement capped, unless the start or a test says otherwise.
 using System;
 using System.Collections.Generic;
 
@@ -13,13 +13,13 @@ public class IronSource
         get { return _agent; }
     }
 
-    // For a test only: this rewarded-video placement may show ads.
+    // For the start or a test: this rewarded-video placement may show ads.
     public static void UncapPlacementForTests(string placementName)
     {
         _agent._uncapped.Add(placementName);
     }
 
-    // For a test only: a rewarded video is loaded; it is used up when shown.
+    // For the start or a test: a rewarded video is loaded; it is used up when shown.
     public static void LoadRewardedVideoForTests()
     {
         _agent._videoLoaded = true;
