@@ -184,6 +184,7 @@ public class GameController : MonoSingleton<GameController>
 
 
         AbsenceTimeInMinutes = (DateTimeUtils.GetCurrentTime() - StorageController.Instance.GetLastSessionTime()) * 0.016666668f;
+        StartCoroutine(CheckForReturnBonus());
 
         SimpleMonoSingleton<MessagesManager>.Instance.Init();
 

@@ -1,0 +1,155 @@
+using System.IO;
+using Facebook.Unity;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // Lives (the HUD's hearts, GetMoreLives, LivesPopup), friends' lives through the game server stand-in, reward mail and rewarded ads.
+    public class LivesAndMailTests : StartedGame
+    {
+        private const string Hearts = "UIRoot/Windows/GameUI/Top/Hearts";
+
+        private static T Window<T>(string name) where T : UIBaseWindow
+        {
+            return UIMainController.Instance.GetWindow<T>(name);
+        }
+
+        private static int Coins
+        {
+            get { return GameController.Instance.GetCurrency(SoftCurrencyType.Coins); }
+        }
+
+        private static void Restart()
+        {
+            Application.Quit();
+            UnityHost.Run(10);
+            UnityHost.Reset();
+            EnterFarm();
+        }
+
+        // With full hearts the hearts button opens LivesPopup; with one lost, GetMoreLives, whose buy button refills the
+        // hearts for oneHeartPrice coins.
+        [Fact]
+        public void HeartsButtonOpensLivesPopupWhenFullAndGetMoreLivesBuysTheHeartsForCoins()
+        {
+            EnterFarmPastTheIntro();
+            Click(Hearts);
+            UnityHost.Run(5);
+            Assert.True(Window<UILivesPopup>("LivesPopup").IsWindowVisible());
+            Assert.Equal("Next life in:", Window<UILivesPopup>("LivesPopup").GetComponentInChildren<TMPro.TMP_Text>().text);
+            Click("UIRoot/Windows/LivesPopup/Panel/CloseButton");
+
+            GameController.Instance.RemoveOneHeart();
+            GameController.Instance.AddRewardCoins(1000, CurrencySource.None);
+            var coins = Coins;
+            Click(Hearts);
+            UnityHost.Run(5);
+            Assert.Equal("900", GameObject.Find("UIRoot/Windows/GetMoreLives/Panel/BuyMoreButton/Price").GetComponent<TMPro.TMP_Text>().text);
+            Click("UIRoot/Windows/GetMoreLives/Panel/BuyMoreButton");
+            UnityHost.Run(5);
+
+            Assert.Equal(5, GameController.Instance.GetHearts());
+            Assert.Equal(coins - 900, Coins);
+            Assert.False(Window<UIMoreLivesPopUp>("GetMoreLives").IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        // Player 1001 sends a life to friend 2002 from GetMoreLives; 2002, starting later on the same game server, accepts
+        // it from the inbox that the HUD's mail button opens, and gets the life.
+        [Fact(Skip = "A Facebook log-in on the farm opens AchievementUnlockedPopup, which issue 14 completes")]
+        public void LifeSentToAFriendIsAcceptedFromTheFriendsInbox()
+        {
+            FB.SetTestUser("1001");
+            FB.AddTestFriend("2002", "Ann", null);
+            EnterFarmPastTheIntro();
+            FacebookActions.LoginToFbWithInternetChecking();
+            UnityHost.RunSeconds(2);
+            GameController.Instance.RemoveOneHeart();
+            Click(Hearts);
+            UnityHost.Run(5);
+            Click("UIRoot/Windows/GetMoreLives/Panel/SendLivesButton");
+            UnityHost.Run(5);
+            Assert.Equal("Ann", GameObject.Find("UIRoot/Windows/SendLivesPopup/Panel/Friends").GetComponentInChildren<TMPro.TMP_Text>().text);
+            Click("UIRoot/Windows/SendLivesPopup/Panel/SendButton");
+            UnityHost.RunSeconds(2);
+
+            // The friend's device: a new player on the same game server.
+            Application.Quit();
+            UnityHost.Run(10);
+            File.Delete(Path.Combine(Application.persistentDataPath, "data.json"));
+            File.Delete(Path.Combine(Application.persistentDataPath, "playerprefs.json"));
+            UnityHost.Reset();
+            FB.SetTestUser("2002");
+            FB.AddTestFriend("1001", "Bob", null);
+            EnterFarmPastTheIntro();
+            FacebookActions.LoginToFbWithInternetChecking();
+            UnityHost.RunSeconds(25);
+            GameController.Instance.RemoveOneHeart();
+            Click("UIRoot/Windows/GameUI/Notifications/Mail");
+            UnityHost.RunSeconds(2);
+            var inbox = Window<UILivesInboxPopup>("LivesInboxPopup");
+            Assert.Single(inbox.Requests);
+            Assert.Equal("Bob", inbox.Requests[0].Sender.Name);
+            Click("UIRoot/Windows/LivesInboxPopup/Panel/Requests/Request(Clone)");
+            UnityHost.RunSeconds(2);
+
+            Assert.Equal(5, GameController.Instance.GetHearts());
+            Assert.False(inbox.IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        // Back after four days away, the MissingFor3Days mail opens; its gift button pays its coins once, and saved.
+        [Fact]
+        public void ReturnAfterDaysAwayOpensTheReturnBonusMailWhoseRewardsArePaidOnce()
+        {
+            EnterFarmPastTheIntro();
+            Application.Quit();
+            UnityHost.Run(10);
+            var saves = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false);
+            saves.progressData.SaveTime -= 4 * DateTimeUtils.SECONDS_IN_DAY;
+            GlobalStorageController.Instance.LocalStorage.SaveUserProgress(saves);
+            UnityHost.Reset();
+            EnterFarm();
+            UnityHost.RunSeconds(3);
+
+            var popup = Window<UIMissingForNDaysPopup>("MissingForNDaysPopup");
+            Assert.True(popup.IsWindowVisible());
+            var coins = Coins;
+            Click("UIRoot/Windows/GameUI/Popups/MissingForNDaysPopup/Panel/GiftButton");
+            UnityHost.RunSeconds(2);
+            Assert.False(popup.IsWindowVisible());
+            Assert.Equal(coins + 300, Coins);
+
+            Restart();
+            UnityHost.RunSeconds(3);
+            Assert.False(UIMainController.Instance.HasWindow("MissingForNDaysPopup"));
+            Assert.Equal(coins + 300, Coins);
+            AssertNoExceptions();
+        }
+
+        // GetMoreLives' ad button stays hidden with no video; with one held it shows, and the watched ad pays a life.
+        [Fact]
+        public void LifeForAnAdIsPaidOnlyWhenAVideoIsHeld()
+        {
+            EnterFarmPastTheIntro();
+            GameController.Instance.RemoveOneHeart();
+            Click(Hearts);
+            UnityHost.Run(5);
+            Assert.Null(GameObject.Find("UIRoot/Windows/GetMoreLives/Panel/Advertisement/Button"));
+            Click("UIRoot/Windows/GetMoreLives/Panel/CloseButton");
+            UnityHost.Run(5);
+
+            IronSource.LoadRewardedVideoForTests();
+            IronSource.UncapPlacementForTests("get_more_lives");
+            Click(Hearts);
+            UnityHost.Run(5);
+            Click("UIRoot/Windows/GetMoreLives/Panel/Advertisement/Button");
+            UnityHost.Run(5);
+
+            Assert.Equal(5, GameController.Instance.GetHearts());
+            AssertNoExceptions();
+        }
+    }
+}
