@@ -29,6 +29,16 @@ namespace Tests
             EnterFarm();
         }
 
+        // A Facebook user with one friend who plays, signed in from the farm.
+        private static void EnterFarmSignedInToFacebook(string user, string friend, string friendName)
+        {
+            FB.SetTestUser(user);
+            FB.AddTestFriend(friend, friendName, null);
+            EnterFarmPastTheIntro();
+            FacebookActions.LoginToFbWithInternetChecking();
+            UnityHost.RunSeconds(2);
+        }
+
         // With full hearts the hearts button opens LivesPopup; with one lost, GetMoreLives, whose buy button refills the
         // hearts for oneHeartPrice coins.
         [Fact]
@@ -61,11 +71,7 @@ namespace Tests
         [Fact(Skip = "A Facebook log-in on the farm opens AchievementUnlockedPopup, which issue 14 completes")]
         public void LifeSentToAFriendIsAcceptedFromTheFriendsInbox()
         {
-            FB.SetTestUser("1001");
-            FB.AddTestFriend("2002", "Ann", null);
-            EnterFarmPastTheIntro();
-            FacebookActions.LoginToFbWithInternetChecking();
-            UnityHost.RunSeconds(2);
+            EnterFarmSignedInToFacebook("1001", "2002", "Ann");
             GameController.Instance.RemoveOneHeart();
             Click(Hearts);
             UnityHost.Run(5);
@@ -81,10 +87,7 @@ namespace Tests
             File.Delete(Path.Combine(Application.persistentDataPath, "data.json"));
             File.Delete(Path.Combine(Application.persistentDataPath, "playerprefs.json"));
             UnityHost.Reset();
-            FB.SetTestUser("2002");
-            FB.AddTestFriend("1001", "Bob", null);
-            EnterFarmPastTheIntro();
-            FacebookActions.LoginToFbWithInternetChecking();
+            EnterFarmSignedInToFacebook("2002", "1001", "Bob");
             UnityHost.RunSeconds(25);
             GameController.Instance.RemoveOneHeart();
             Click("UIRoot/Windows/GameUI/Notifications/Mail");
