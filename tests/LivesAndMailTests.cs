@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using Facebook.Unity;
 using Host;
@@ -129,6 +130,33 @@ namespace Tests
             UnityHost.RunSeconds(3);
             Assert.False(UIMainController.Instance.HasWindow("MissingForNDaysPopup"));
             Assert.Equal(coins + 300, Coins);
+            AssertNoExceptions();
+        }
+
+        // The signboard's quest leaves a mail in the HUD's inbox; claimed there, it pays its coins once and leaves the saved mail list.
+        [Fact]
+        public void QuestsMailClaimedFromTheInboxPaysOnceAndLeavesTheSavedMails()
+        {
+            EnterFarmPastTheIntro();
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 1 } });
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Quests/List/Elements/q2/ButtonPanel/Price(Clone)");
+            UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(2);
+            Assert.Equal(new[] { "AliceGift" }, GameController.Instance.GetMailIds());
+
+            var coins = Coins;
+            Click("UIRoot/Windows/GameUI/Notifications/Mail");
+            UnityHost.RunSeconds(2);
+            Click("UIRoot/Windows/LivesInboxPopup/Panel/Requests/Request(Clone)");
+            UnityHost.RunSeconds(2);
+
+            Assert.Equal(coins + 200, Coins);
+            Assert.Empty(GameController.Instance.GetMailIds());
+            Assert.Empty(GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).progressData.Mails);
+            Assert.False(GameObject.Find("UIRoot/Windows/GameUI/Notifications/Mail"));
             AssertNoExceptions();
         }
 
