@@ -22,14 +22,6 @@ namespace Tests
             get { return GameController.Instance.GetCurrency(SoftCurrencyType.Coins); }
         }
 
-        private static void Restart()
-        {
-            Application.Quit();
-            UnityHost.Run(10);
-            UnityHost.Reset();
-            EnterFarm();
-        }
-
         // A Facebook user with one friend who plays, signed in from the farm.
         private static void EnterFarmSignedInToFacebook(string user, string friend, string friendName)
         {
