@@ -37,6 +37,13 @@ namespace Host
                 IronSource.UncapPlacementForTests(options[adVideo + 1]);
                 options.RemoveRange(adVideo, 2);
             }
+            var googlePlayPlayer = options.IndexOf("--google-play-player");
+            if (googlePlayPlayer >= 0)
+            {
+                // The Google Play stand-in signs in this player; without it every Google Play sign-in fails.
+                GooglePlayGames.PlayGamesPlatform.SetTestPlayer(options[googlePlayPlayer + 1]);
+                options.RemoveRange(googlePlayPlayer, 2);
+            }
             var serverState = options.IndexOf("--server-state");
             if (serverState >= 0)
             {

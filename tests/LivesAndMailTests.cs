@@ -61,7 +61,7 @@ namespace Tests
 
         // Player 1001 sends a life to friend 2002 from GetMoreLives; 2002, starting later on the same game server, accepts
         // it from the inbox that the HUD's mail button opens, and gets the life.
-        [Fact(Skip = "A Facebook log-in on the farm opens AchievementUnlockedPopup, which issue 14 completes")]
+        [Fact]
         public void LifeSentToAFriendIsAcceptedFromTheFriendsInbox()
         {
             EnterFarmSignedInToFacebook("1001", "2002", "Ann");
