@@ -33,8 +33,6 @@ namespace GameServerStandIn
         public string ServerKey = "YOUR_SERVER_KEY";
         // A/B test groups handed to every account at log-in.
         public List<string> AbGroups = new List<string>();
-        // Special offers as "offers.list" answers them: {"segments": [...], "list": [...]}.
-        public string Offers = "{\"segments\":[],\"list\":[]}";
         // Newest and least build numbers the server allows ("versions"); 0: any.
         public int Version;
         public int LeastVersion;
@@ -160,7 +158,7 @@ namespace GameServerStandIn
                     case "link.login":
                         return Login(data);
                     case "offers.list":
-                        return Ok(JObject.Parse(Offers));
+                        return Ok(JObject.Parse(File.ReadAllText(Path.Combine(_assetsRoot, "Assets", "Resources", "SpecialOffers.txt"))));
                     case "log":
                         return Ok(null);
                 }

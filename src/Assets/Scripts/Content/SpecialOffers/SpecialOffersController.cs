@@ -132,7 +132,7 @@ public class SpecialOffersController
 
 		StoreSpecialOffer[] offers = _specialOffers.Values
 			.Where(x => x.IsAvailableOnLocation(location))
-			.Select(x => x as StoreSpecialOffer)
+			.OfType<StoreSpecialOffer>()
 			.ToArray();
 
 		Array.Sort(offers, _comparer);
