@@ -34,6 +34,7 @@ namespace Shop
         {
             ActionManager.Instance.ReadFromScriptableObject(cutsceneObjectName, new Quest(), true);
             ActionManager.Instance.Start();
+            Complete();
         }
     }
 

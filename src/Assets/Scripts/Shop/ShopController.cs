@@ -52,6 +52,8 @@ public class ShopController : MonoSingleton<ShopController>
 	{
 		this.shopPacksStorage = MonoSingleton<AssetBundlesLoader>.Instance.GetShopSettings(null,"ShopSettings");
 		isOn = shopPacksStorage.isOn;
+		// The shop's switch in its settings is what opens its journal tabs: the pets and the decor.
+		isAvailableChickoTab = isAvailableDecorTab = isOn;
 	}
 
 	private void InitShopItems()
