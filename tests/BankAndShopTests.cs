@@ -1,0 +1,162 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Core;
+using Host;
+using Shop;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // The bank, the journal's soft-currency shops and the special offers, reached from the farm as a player reaches them.
+    public class BankAndShopTests : StartedGame
+    {
+        private const string Journal = "UIRoot/Windows/GameUI/Childs/Journal";
+
+        private static UIBankPopup Bank
+        {
+            get { return UIMainController.Instance.GetWindow<UIBankPopup>("BankPopup"); }
+        }
+
+        private static int Coins
+        {
+            get { return GameController.Instance.GetCurrency(SoftCurrencyType.Coins); }
+        }
+
+        private static string Text(string path)
+        {
+            return GameObject.Find(path).GetComponent<TMP_Text>().text;
+        }
+
+        private static void OpenJournalTab(string tab)
+        {
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(Journal + "/TabButtons/" + tab);
+            UnityHost.RunSeconds(1);
+        }
+
+        // The products come from StoreProductsData through IapController; the billing stand-in answers unpaid.
+        [Fact]
+        public void CoinsButtonOpensTheBankWhosePurchaseAnswersUnpaid()
+        {
+            EnterFarmPastTheIntro();
+
+            Click("UIRoot/Windows/GameUI/Top/CoinsButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.True(Bank.IsWindowVisible());
+            var products = Bank.productsContainer.GetComponentsInChildren<UIProduct>();
+            Assert.Equal(new[] { "100", "550", "1 200" }, products.Select(p => p.coinsTextElement.text));
+            var coins = Coins;
+            Click("UIRoot/Windows/BankPopup/Panel/Scroll/Content/Products/Product(Clone)/BuyButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(coins, Coins);
+            Assert.Equal(0, StorageController.Instance.IAPHistory.GetTotalDepositsCount());
+            Assert.False(UIMainController.Instance.GetWindow("WaitBackground").IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        // A decor bought with too few coins opens the bank; with enough it takes its price, places its skin on the farm
+        // and stays bought after a restart.
+        [Fact]
+        public void DecorFromTheJournalShopIsPaidPlacedAndSaved()
+        {
+            EnterFarmPastTheIntro();
+            OpenJournalTab("Shop");
+            var decor = Journal + "/Tabs/Shop/Decor/Element(Clone)";
+            Assert.Equal("Flowerbed", Text(decor + "/Title"));
+            Assert.Equal("30", Text(decor + "/Unlocked/Price/Text"));
+            var fountain = GameObject.Find(Journal + "/Tabs/Shop/Decor").transform.GetChild(1);
+            Assert.True(fountain.Find("Locked").gameObject.activeSelf);
+            Assert.False(fountain.Find("Unlocked").gameObject.activeSelf);
+
+            Click(decor + "/Unlocked/Price");
+            UnityHost.RunSeconds(1);
+            Assert.True(Bank.IsWindowVisible());
+            Assert.Equal(Status.unlocked, ShopController.Instance.GetShopItemByKey("Flowerbed").status);
+            Click("UIRoot/Windows/BankPopup/Panel/CloseButton");
+            UnityHost.RunSeconds(1);
+
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Coins, count = 100 } });
+            Click(decor + "/Unlocked/Price");
+            UnityHost.RunSeconds(2);
+
+            Assert.Equal(70, Coins);
+            Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Flowerbed").status);
+            Assert.Equal("L1_Flowerbed_flowers", GameController.Instance.Locations.GetBuildingByName("L1_Flowerbed").CurrentSkin);
+            Application.Quit();
+            UnityHost.Run(10);
+            UnityHost.Reset();
+            EnterFarm();
+            Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Flowerbed").status);
+            Assert.Equal(70, Coins);
+            AssertNoExceptions();
+        }
+
+        // The pets tab: a pet's shop opens from its item, and the pet bought comes to the farm.
+        [Fact]
+        public void PetBoughtInThePetsTabComesToTheFarm()
+        {
+            EnterFarmPastTheIntro();
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Coins, count = 60 } });
+            OpenJournalTab("Pets");
+
+            Click(Journal + "/Tabs/Pets/Pets/Available");
+            UnityHost.RunSeconds(1);
+            Assert.True(GameObject.Find(Journal + "/Tabs/Pets/Pets/Applied").activeSelf);
+            Assert.Null(GameObject.Find(Journal + "/Tabs/Pets/AnimalsShop"));
+            Click(Journal + "/Tabs/Pets/PetsShop/List/Element(Clone)/Unlocked/Price");
+            UnityHost.RunSeconds(2);
+
+            Assert.Equal(10, Coins);
+            Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Dog").status);
+            Assert.NotNull(GameController.Instance.GetCharacterByName("Dog"));
+            AssertNoExceptions();
+        }
+
+        // The game server stand-in serves the offers of SpecialOffers.txt: the farm shows the sale notification, which opens
+        // the bank with the offer; buying it goes through IapController and answers unpaid.
+        [Fact]
+        public void SpecialOfferShowsItsNotificationAndOpensInTheBank()
+        {
+            EnterFarmPastTheIntro();
+            var notification = "UIRoot/Windows/GameUI/Notifications/Sale/salenotification(Clone)";
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find(notification) != null, 300));
+            Assert.Equal("50%", Text(notification + "/Percent"));
+
+            Click(notification);
+            UnityHost.RunSeconds(1);
+
+            Assert.True(Bank.IsWindowVisible());
+            var offer = "UIRoot/Windows/BankPopup/Panel/Scroll/Content/Offers/DefaultBankOffer(Clone)";
+            Assert.Equal("Starter pack", Text(offer + "/Title"));
+            Assert.Equal("200", Text(offer + "/Coins/Text"));
+            Assert.Equal("x1", Text(offer + "/Boosters/Reward(Clone)/Amount"));
+            var coins = Coins;
+            Click(offer + "/BuyButton");
+            UnityHost.RunSeconds(1);
+            Assert.Equal(coins, Coins);
+            Assert.Equal(0, GameController.Instance.GetBoosterCount(BoosterType.Bomb_line));
+            Assert.Equal(0, StorageController.Instance.IAPHistory.GetTotalDepositsCount());
+            AssertNoExceptions();
+        }
+
+        // The third day of the daily bonus gives a booster, which flies to its place with its icon from GameIconsSettings.
+        [Fact]
+        public void DailyBonusBoosterDayAddsTheBooster()
+        {
+            EnterFarmPastTheIntro();
+            DailyBonus.Instance.CheckDailyBonus(0, 2, DateTimeUtils.GetCurrentTime() - DateTimeUtils.SECONDS_IN_DAY);
+            UnityHost.RunSeconds(1);
+
+            Click("UIRoot/Windows/DailyBonus/Panel/CollectButton");
+            UnityHost.RunSeconds(3);
+
+            Assert.Equal(1, GameController.Instance.GetBoosterCount(BoosterType.Bomb_line));
+            AssertNoExceptions();
+        }
+    }
+}
