@@ -29,6 +29,15 @@ namespace Tests
             return GameObject.Find(path).GetComponent<TMP_Text>().text;
         }
 
+        // The player leaves the game and starts it again with the saves it left.
+        private static void Restart()
+        {
+            Application.Quit();
+            UnityHost.Run(10);
+            UnityHost.Reset();
+            EnterFarm();
+        }
+
         private static void OpenJournalTab(string tab)
         {
             Click("UIRoot/Windows/GameUI/JournalButton");
@@ -87,16 +96,14 @@ namespace Tests
             Assert.Equal(70, Coins);
             Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Flowerbed").status);
             Assert.Equal("L1_Flowerbed_flowers", GameController.Instance.Locations.GetBuildingByName("L1_Flowerbed").CurrentSkin);
-            Application.Quit();
-            UnityHost.Run(10);
-            UnityHost.Reset();
-            EnterFarm();
+            Restart();
             Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Flowerbed").status);
+            Assert.Equal("L1_Flowerbed_flowers", GameController.Instance.Locations.GetBuildingByName("L1_Flowerbed").CurrentSkin);
             Assert.Equal(70, Coins);
             AssertNoExceptions();
         }
 
-        // The pets tab: a pet's shop opens from its item, and the pet bought comes to the farm.
+        // The pets tab: a pet's shop opens from its item, and the pet bought comes to the farm and stays after a restart.
         [Fact]
         public void PetBoughtInThePetsTabComesToTheFarm()
         {
@@ -112,6 +119,9 @@ namespace Tests
             UnityHost.RunSeconds(2);
 
             Assert.Equal(10, Coins);
+            Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Dog").status);
+            Assert.NotNull(GameController.Instance.GetCharacterByName("Dog"));
+            Restart();
             Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Dog").status);
             Assert.NotNull(GameController.Instance.GetCharacterByName("Dog"));
             AssertNoExceptions();
