@@ -29,15 +29,6 @@ namespace Tests
             return GameObject.Find(path).GetComponent<TMP_Text>().text;
         }
 
-        // The player leaves the game and starts it again with the saves it left.
-        private static void Restart()
-        {
-            Application.Quit();
-            UnityHost.Run(10);
-            UnityHost.Reset();
-            EnterFarm();
-        }
-
         private static void OpenJournalTab(string tab)
         {
             Click("UIRoot/Windows/GameUI/JournalButton");
