@@ -37,9 +37,10 @@ namespace Tests
             UnityHost.RunSeconds(1);
         }
 
-        // The products come from StoreProductsData through IapController; the billing stand-in answers unpaid.
+        // The products come from StoreProductsData through IapController; the billing stand-in answers unpaid, and only a
+        // purchase that the test approves pays the product's coins.
         [Fact]
-        public void CoinsButtonOpensTheBankWhosePurchaseAnswersUnpaid()
+        public void CoinsButtonOpensTheBankWhosePurchasePaysOnlyWhenApproved()
         {
             EnterFarmPastTheIntro();
 
@@ -56,6 +57,12 @@ namespace Tests
             Assert.Equal(coins, Coins);
             Assert.Equal(0, StorageController.Instance.IAPHistory.GetTotalDepositsCount());
             Assert.False(UIMainController.Instance.GetWindow("WaitBackground").IsWindowVisible());
+
+            UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchaseForTests("coins_pack_1");
+            Click("UIRoot/Windows/BankPopup/Panel/Scroll/Content/Products/Product(Clone)/BuyButton");
+            UnityHost.RunSeconds(2);
+            Assert.Equal(coins + 100, Coins);
+            Assert.Equal(1, StorageController.Instance.IAPHistory.GetTotalDepositsCount());
             AssertNoExceptions();
         }
 
