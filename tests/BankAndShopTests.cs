@@ -66,6 +66,28 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // A booster bought in the match-3 with too few coins opens the bank (level 9: past the tutorials that keep the HUD's
+        // boosters off).
+        [Fact]
+        public void BoosterBoughtWithTooFewCoinsOpensTheBank()
+        {
+            EnterFarmPastTheIntro();
+            StorageController.Instance.Progress.Match3Level = 9;
+            Click("UIRoot/Windows/GameUI/PlayButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
+            UnityHost.RunSeconds(10);
+
+            Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/BuyBooster/Panel/BuyButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.True(Bank.IsWindowVisible());
+            Assert.Equal(0, GameController.Instance.GetBoosterCount(BoosterType.Lasso));
+            AssertNoExceptions();
+        }
+
         // A decor bought with too few coins opens the bank; with enough it takes its price, places its skin on the farm
         // and stays bought after a restart.
         [Fact]
