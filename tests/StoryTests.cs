@@ -175,7 +175,7 @@ namespace Tests
             BuyQuest("q5");
             UnityHost.RunSeconds(5);
 
-            Assert.Equal("chapter2", QuestSystem.Instance.CurrentChaperId);
+            Assert.Equal("2", QuestSystem.Instance.CurrentChaperId);
             Assert.Equal("training", QuestSystem.Instance.PrevChaperId);
             Assert.NotNull(GameObject.Find("Locations/Location2/Valley").GetComponent<SpriteRenderer>());
             Assert.Equal(1, GameObject.Find("Locations/Location2/Barn").transform.childCount);
@@ -184,6 +184,16 @@ namespace Tests
             var dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
             Assert.Equal("Welcome to the valley! A new farm waits for us.", dialogue.dialogueTextElement.text);
             Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+
+            // The new chapter's first day and the finished location pay their reward mails; the location's screenshot follows.
+            coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Click("UIRoot/Windows/GameUI/Popups/MultiRewardPopup/Panel/CollectButton");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/GameUI/Popups/ChapterCompleteRewardPopup/ContinueButton");
+            UnityHost.RunSeconds(6);
+            Assert.Equal(coins + 1050, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Click("UIRoot/Windows/LocationScreenPopup/Panel/ContinueButton");
             UnityHost.RunSeconds(3);
 
             // The valley's tutorial opens the journal and points at the friends' tab; the cutscene then closes the journal.
