@@ -44,10 +44,6 @@ namespace GameServerStandIn
             Directory.CreateDirectory(stateFolder);
             _stateFile = Path.Combine(stateFolder, "gameserver.json");
             _assetsRoot = assetsRoot;
-            if (File.Exists(_stateFile))
-            {
-                _state = JsonConvert.DeserializeObject<State>(File.ReadAllText(_stateFile));
-            }
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -151,6 +147,7 @@ namespace GameServerStandIn
             var data = string.IsNullOrWhiteSpace(text) ? new JObject() : JToken.Parse(text) as JObject ?? new JObject();
             lock (_lock)
             {
+                Load();
                 switch (op)
                 {
                     case "versions":
@@ -403,10 +400,19 @@ namespace GameServerStandIn
             }
         }
 
+        // The state as stored: another run on the same state folder (a second device of the player) may have changed it.
+        private void Load()
+        {
+            if (File.Exists(_stateFile))
+            {
+                _state = JsonConvert.DeserializeObject<State>(File.ReadAllText(_stateFile));
+            }
+        }
+
         // Written aside, then moved over the state: a program that ends while an answer is stored keeps the last state.
         private void Store()
         {
-            File.WriteAllText(_stateFile + ".new", JsonConvert.SerializeObject(_state));
+            File.WriteAllText(_stateFile + ".new", JsonConvert.SerializeObject(_state, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
             File.Move(_stateFile + ".new", _stateFile, true);
         }
 
