@@ -22,6 +22,21 @@ namespace Host
                 Facebook.Unity.FB.SetTestUser(options[facebookUser + 1]);
                 options.RemoveRange(facebookUser, 2);
             }
+            int facebookFriend;
+            while ((facebookFriend = options.IndexOf("--facebook-friend")) >= 0)
+            {
+                // A friend of that user who plays the game (repeatable; the id is also the name shown).
+                Facebook.Unity.FB.AddTestFriend(options[facebookFriend + 1], options[facebookFriend + 1], null);
+                options.RemoveRange(facebookFriend, 2);
+            }
+            var adVideo = options.IndexOf("--ad-video");
+            if (adVideo >= 0)
+            {
+                // The ad stand-in holds a rewarded video that this placement may show (without it no ad is shown).
+                IronSource.LoadRewardedVideoForTests();
+                IronSource.UncapPlacementForTests(options[adVideo + 1]);
+                options.RemoveRange(adVideo, 2);
+            }
             var googlePlayPlayer = options.IndexOf("--google-play-player");
             if (googlePlayPlayer >= 0)
             {
@@ -45,10 +60,12 @@ namespace Host
                 settings.DebugMode = true;
                 settings.LogsEnabled = true;
             }
+            // The level editor's scene instead of the game's start.
+            var creator = options.Remove("--creator");
             UnityHost.PersistentDataPath = options.Count > 0 ? options[0] : Path.Combine(Directory.GetCurrentDirectory(), "persistent");
             StartGameServer();
             Scenes.Register();
-            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.GameStart);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(creator ? Scenes.Creator : Scenes.GameStart);
             UnityHost.Run(2);
             string line;
             while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
@@ -92,6 +109,10 @@ namespace Host
                     Input.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), argument));
                     UnityHost.Step();
                     break;
+                case "editor":
+                    Scenes.EditorMenu(argument);
+                    UnityHost.Step();
+                    break;
                 case "tree":
                     foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
                     {
@@ -102,7 +123,7 @@ namespace Host
                     Application.Quit();
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | type Path/To/Field text | tap X Y | key Name | tree | quit");
+                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | type Path/To/Field text | tap X Y | key Name | editor clear|load N|save N|play N | tree | quit");
                     break;
             }
         }
