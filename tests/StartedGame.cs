@@ -21,6 +21,7 @@ namespace Tests
             UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
             Application.logMessageReceived += OnLog;
             Facebook.Unity.FB.SetTestUser(null);
+            GooglePlayGames.PlayGamesPlatform.SetTestPlayer(null);
             _server = Program.StartGameServer();
         }
 
