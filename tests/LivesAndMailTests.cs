@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Facebook.Unity;
@@ -77,8 +78,7 @@ namespace Tests
             // The friend's device: a new player on the same game server.
             Application.Quit();
             UnityHost.Run(10);
-            File.Delete(Path.Combine(Application.persistentDataPath, "data.json"));
-            File.Delete(Path.Combine(Application.persistentDataPath, "playerprefs.json"));
+            UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
             UnityHost.Reset();
             EnterFarmSignedInToFacebook("2002", "1001", "Bob");
             UnityHost.RunSeconds(25);
