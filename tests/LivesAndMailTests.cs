@@ -33,10 +33,10 @@ namespace Tests
             UnityHost.RunSeconds(2);
         }
 
-        // With full hearts the hearts button opens LivesPopup; with one lost, GetMoreLives, whose buy button refills the
-        // hearts for oneHeartPrice coins.
+        // With full hearts the hearts button opens LivesPopup; with one lost, GetMoreLives, whose buy button opens the bank
+        // with too few coins (GetMoreLives comes back when it closes), else refills the hearts for oneHeartPrice coins.
         [Fact]
-        public void HeartsButtonOpensLivesPopupWhenFullAndGetMoreLivesBuysTheHeartsForCoins()
+        public void HeartsButtonOpensLivesPopupWhenFullAndGetMoreLivesBuysTheHeartsForCoinsOrOpensTheBank()
         {
             EnterFarmPastTheIntro();
             Click(Hearts);
@@ -46,11 +46,20 @@ namespace Tests
             Click("UIRoot/Windows/LivesPopup/Panel/CloseButton");
 
             GameController.Instance.RemoveOneHeart();
-            GameController.Instance.AddRewardCoins(1000, CurrencySource.None);
-            var coins = Coins;
+            Assert.True(Coins < 900);
             Click(Hearts);
             UnityHost.Run(5);
             Assert.Equal("900", GameObject.Find("UIRoot/Windows/GetMoreLives/Panel/BuyMoreButton/Price").GetComponent<TMPro.TMP_Text>().text);
+            Click("UIRoot/Windows/GetMoreLives/Panel/BuyMoreButton");
+            UnityHost.Run(5);
+            Assert.True(Window<UIBankPopup>("BankPopup").IsWindowVisible());
+            Assert.Equal(4, GameController.Instance.GetHearts());
+            Click("UIRoot/Windows/BankPopup/Panel/CloseButton");
+            UnityHost.Run(5);
+
+            GameController.Instance.AddRewardCoins(1000, CurrencySource.None);
+            var coins = Coins;
+            Assert.True(Window<UIMoreLivesPopUp>("GetMoreLives").IsWindowVisible());
             Click("UIRoot/Windows/GetMoreLives/Panel/BuyMoreButton");
             UnityHost.Run(5);
 
