@@ -88,6 +88,7 @@ namespace Tests
         [Fact]
         public void CancelledSignInChangesNothing()
         {
+            FB.SetTestUser(null);
             SignInFromTheJournalsInvite();
 
             Assert.False(FacebookActions.IsFacebookLoggedIn());
