@@ -20,7 +20,7 @@ namespace Tests
             UnityHost.Reset();
             UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
             Application.logMessageReceived += OnLog;
-            Facebook.Unity.FB.LogOut();
+            Facebook.Unity.FB.SetTestUser(null);
             _server = Program.StartGameServer();
         }
 
@@ -58,6 +58,15 @@ namespace Tests
             Click("UIRoot/Windows/StartScreen/StartButton");
             Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
             UnityHost.Run(5);
+        }
+
+        // The player leaves the game; it starts again later with the saves it left (on the device and the game server).
+        protected static void Restart()
+        {
+            Application.Quit();
+            UnityHost.Run(10);
+            UnityHost.Reset();
+            EnterFarm();
         }
 
         // A new player's first minutes: the first quest's intro dialogue, tapped through.
