@@ -8,7 +8,7 @@ namespace Host
     {
         private static readonly string[] LevelSceneObjects =
         {
-            "GameController", "CameraController", "QuestSystem", "ActionManager", "DailyBonus", "Locations", "BuildingZones"
+            "GameController", "CameraController", "QuestSystem", "ActionManager", "DailyBonus", "Locations", "BuildingZones", "ParticleController"
         };
 
         private static void BuildLevelScene()
