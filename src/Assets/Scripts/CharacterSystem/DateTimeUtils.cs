@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 public static class DateTimeUtils
 {
@@ -6,15 +7,23 @@ public static class DateTimeUtils
 
     private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
+    // The device clock read at the start; the time since follows the player's clock (Time.realtimeSinceStartup).
+    private static DateTime _startTime = DateTime.UtcNow;
+
+    private static DateTime UtcNow
+    {
+        get { return _startTime.AddSeconds(Time.realtimeSinceStartup); }
+    }
+
     // Unix time in seconds. The device clock is the only clock here, so deviceTime changes nothing.
     public static int GetCurrentTime(bool deviceTime = false)
     {
-        return DateTimeToUnixTime(DateTime.UtcNow);
+        return DateTimeToUnixTime(UtcNow);
     }
 
     public static long GetCurrentTimeInMs()
     {
-        return (long)(DateTime.UtcNow - Epoch).TotalMilliseconds;
+        return (long)(UtcNow - Epoch).TotalMilliseconds;
     }
 
     public static int DateTimeToUnixTime(DateTime time)

@@ -46,10 +46,24 @@ namespace Business
                 Debug.Log(items);
         }
 
+        // The saved businesses on their zones; after a match-3 trip the farm's buildings are still there and take the new items.
         public void loadBuildings()
         {
-            if (ResourceManager.GetGeneralSettings().DebugMode)
-                Debug.LogWarning("smth went wrong");
+            StorageController.Instance.SavesData.businessData.Apply();
+            var placed = Object.FindObjectsOfType<BusinessBuilding>();
+            foreach (var item in items)
+            {
+                if (item.state != BusinessItem.State.Built)
+                    continue;
+
+                var building = System.Array.Find(placed, b => b.item != null && b.item.name == item.name);
+                if (building == null)
+                    building = Object.Instantiate(item.businessBuildingPrefab).GetComponent<BusinessBuilding>();
+                item.businessBuilding = building;
+                building.item = item;
+                building.SetBuildZone(FindBuildZoneByID(item.buildZoneID));
+                building.SetVisible();
+            }
         }
 
         public BusinessItem GetItemWithName(string name)

@@ -12,6 +12,7 @@ public class SaveUserData
     public QuestData questData = new QuestData();
     public CharacterData characterData = new CharacterData();
     public BuildingData buildingData = new BuildingData();
+    public BusinessData businessData = new BusinessData();
     public SafesData safesData = new SafesData();
     public AdvertisementData advertisementData = new AdvertisementData();
     public ShopData shopData = new ShopData();
@@ -32,6 +33,7 @@ public class SaveUserData
         questData.Update();
         characterData.Update();
         buildingData.Update();
+        businessData.Update();
         safesData.Update();
         advertisementData.Update();
         shopData.Update();

@@ -72,10 +72,10 @@ namespace Business
 
                 //Set listeners
                 var itCopy = it;
-                newSlot.buyBtn.onClick.AddListener(() => newSlot.Buy(itCopy));
-                newSlot.moveBtn.onClick.AddListener(() => newSlot.Move(itCopy));
-                newSlot.incomeBtn.onClick.AddListener(() => newSlot.MakeAction(itCopy));
-                newSlot.reBuildBtn.onClick.AddListener(() => newSlot.ReBuild(itCopy));
+                newSlot.buyBtn.onClick.AddListener(() => newSlot.Buy(newSlot.item));
+                newSlot.moveBtn.onClick.AddListener(() => newSlot.Move(newSlot.item));
+                newSlot.incomeBtn.onClick.AddListener(() => newSlot.MakeAction(newSlot.item));
+                newSlot.reBuildBtn.onClick.AddListener(() => newSlot.ReBuild(newSlot.item));
 
                 newSlot.item = it;
                 if (_slotsList == null)
@@ -141,6 +141,8 @@ namespace Business
 
             foreach (var slot in _slotsList)
             {
+                // BuildManager.Init (after a match-3 trip) makes new items: the slot follows its business there.
+                slot.item = MonoSingleton<GameController>.Instance.BuildManager.GetItemWithName(slot.item.name);
                 slot.UpdateSlotInfo();
             }
         }
