@@ -40,6 +40,38 @@ namespace Tests
             return UnityEngine.Analytics.Analytics.Events.Count(e => e.Key == "OnBusinessAction" && e.Value.Values.Contains(name));
         }
 
+        // A new player past the intro: the journal step opens the journal and starts the quest there; the quest done, the
+        // chicken's step opens the journal with the chicken's food tab on, then points at the pets tab.
+        [Fact]
+        public void TutorialLeadsANewPlayerToTheJournalAndToTheChickensFood()
+        {
+            const string fue = "UIRoot/Windows/GameFUE/FUEObjects/";
+            EnterFarmPastTheIntro();
+            var window = UIMainController.Instance.GetWindow<UIGameFUEWindow>("GameFUE");
+            Assert.True(window.IsWindowVisible());
+            Assert.Equal("Your journal lists what the farm needs. Open it!", window.textElement.text);
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 1 } });
+
+            Click(fue + "open_journal(Clone)/Stage1/JournalButton");
+            UnityHost.RunSeconds(1);
+            Assert.True(UIMainController.Instance.GetWindow("Journal").IsWindowCompletelyOpen());
+            Assert.Null(GameObject.Find(fue + "open_journal(Clone)/Stage1"));
+            Click(fue + "open_journal(Clone)/Stage2/StartQuestButton");
+            UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(2);
+
+            Assert.Equal(Assets.Scripts.Quests.Quest.State.Complete, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q2").Status);
+            Assert.True(window.IsWindowVisible());
+            Assert.Equal("Chicko is hungry. Open the journal!", window.textElement.text);
+            Click(fue + "open_feed_chicko(Clone)/Stage1/JournalButton");
+            UnityHost.RunSeconds(1);
+            Assert.True(UIMainController.Instance.GetWindow("Journal").IsWindowCompletelyOpen());
+            Assert.True(GameObject.Find("UIRoot/Windows/GameUI/Childs/Journal/TabButtons/ChickoFood").GetComponent<UnityEngine.UI.Toggle>().interactable);
+            Assert.NotNull(GameObject.Find(fue + "open_feed_chicko(Clone)/Stage2/PetsTab"));
+            AssertNoExceptions();
+        }
+
         // Daily coins pay at once and once a day; timed action after its time; daily action once; the ads business shows a
         // video (the ad stand-in's loaded one) and its reward, a life.
         [Fact]
