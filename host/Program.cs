@@ -58,6 +58,24 @@ namespace Host
                     Input.FeedTouch(new Touch { position = position, phase = TouchPhase.Began });
                     UnityHost.Step();
                     break;
+                case "press":
+                    var press = argument.Split(' ');
+                    var at = new Vector3(float.Parse(press[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(press[1], System.Globalization.CultureInfo.InvariantCulture), 0f);
+                    for (var frame = 0; frame < int.Parse(press[2]); frame++)
+                    {
+                        if (frame == 0)
+                        {
+                            Input.FeedMouseDown(0, at);
+                        }
+                        else
+                        {
+                            Input.FeedMouseHeld(0, at);
+                        }
+                        Input.FeedTouch(new Touch { position = at, phase = frame == 0 ? TouchPhase.Began : TouchPhase.Stationary });
+                        UnityHost.Step();
+                    }
+                    UnityHost.Step();
+                    break;
                 case "key":
                     Input.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), argument));
                     UnityHost.Step();
@@ -72,7 +90,7 @@ namespace Host
                     Application.Quit();
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tap X Y | key Name | tree | quit");
+                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | tap X Y | press X Y FRAMES | key Name | tree | quit");
                     break;
             }
         }

@@ -72,6 +72,99 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        private static void Tap(GameObject target, int frames = 1)
+        {
+            var screen = Camera.main.WorldToScreenPoint(target.transform.position);
+            Program.Execute(FormattableString.Invariant($"{(frames > 1 ? "press" : "tap")} {screen.x} {screen.y}{(frames > 1 ? " " + frames : "")}"));
+        }
+
+        private static UICustomizeBuildingElement Skin(string name)
+        {
+            return UIMainController.Instance.GetWindow("CustomizeBuilding").GetComponentsInChildren<UICustomizeBuildingElement>().First(e => e.SkinOption.Name == name);
+        }
+
+        // The signboard repaired (q2), the next quest paints it: a free skin is picked, then the paint dries for an hour.
+        private static Building StartPaintingTheSignboard()
+        {
+            EnterFarmPastTheIntro();
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 2 } });
+            foreach (var quest in new[] { "q2", "q3" })
+            {
+                Click("UIRoot/Windows/GameUI/JournalButton");
+                UnityHost.RunSeconds(1);
+                Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Quests/List/Elements/" + quest + "/ButtonPanel/Price(Clone)");
+                UnityHost.RunSeconds(3);
+                if (quest == "q2")
+                {
+                    Click(Dialogue + "/DialoguePanel/AcceptButton");
+                    UnityHost.RunSeconds(2);
+                }
+            }
+            Assert.True(UIMainController.Instance.GetWindow("CustomizeBuilding").IsWindowVisible());
+            Skin("L1_Signboard_wood").acceptButton.onClick.Invoke();
+            UnityHost.RunSeconds(1);
+            return GameController.Instance.Locations.GetBuildingByName("L1_Signboard");
+        }
+
+        // The timed build: a tap on the building shows the speed-up, paid with coins; a tap on the finished building
+        // completes the quest; a long press on it opens its customisation, where a skin is bought with coins and saved.
+        [Fact]
+        public void TimedBuildIsSpedUpWithCoinsThenCustomisedWithABoughtSkin()
+        {
+            var signboard = StartPaintingTheSignboard();
+            EarnCoins(300);
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Assert.Equal(Building.State.Building, signboard.CurrentState);
+            Assert.Equal("L1_Signboard_wood", signboard.CurrentSkin);
+
+            Tap(signboard.Object.gameObject);
+            UnityHost.RunSeconds(1);
+            var popup = UIMainController.Instance.GetWindow<UISpeedUpPopup>("SpeedUpPopup");
+            Assert.True(popup.IsWindowVisible());
+            Assert.Equal("60", popup.skipPriceTextElement.text);
+            Click("UIRoot/Windows/SpeedUpPopup/Panel/AcceptButton");
+            UnityHost.RunSeconds(1);
+            Assert.Equal(coins - 60, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal(Building.State.WaitingForButton, signboard.CurrentState);
+            Tap(signboard.Object.gameObject);
+            UnityHost.RunSeconds(2);
+            Assert.Equal(Assets.Scripts.Quests.Quest.State.Complete, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").Status);
+            Assert.Equal(Building.State.Customizeable, signboard.CurrentState);
+
+            Tap(signboard.Object.gameObject, 40);
+            UnityHost.RunSeconds(1);
+            Assert.True(UIMainController.Instance.GetWindow("CustomizeBuilding").IsWindowVisible());
+            Skin("L1_Signboard_painted").button.onClick.Invoke();
+            UnityHost.RunSeconds(2);
+            Assert.Equal("200", Skin("L1_Signboard_painted").Hint.priceTextElement.text);
+            Skin("L1_Signboard_painted").acceptButton.onClick.Invoke();
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(coins - 60 - 200, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal("L1_Signboard_painted", signboard.CurrentSkin);
+            Assert.True(GameObject.Find("Locations/L1_Signboard/L1_Signboard_painted").activeSelf);
+            var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).buildingData.buildings.Single();
+            Assert.Equal("L1_Signboard_painted", saved.CurrentSkin);
+            AssertNoExceptions();
+        }
+
+        // With fewer coins than the speed-up's price the timer keeps running.
+        [Fact]
+        public void SpeedUpWithTooFewCoinsLeavesTheTimer()
+        {
+            var signboard = StartPaintingTheSignboard();
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Assert.True(coins < 60);
+            Tap(signboard.Object.gameObject);
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/SpeedUpPopup/Panel/AcceptButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(coins, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal(Building.State.Building, signboard.CurrentState);
+            Assert.True(Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").GetRemainingTime() > 3500);
+        }
+
         // Daily coins pay at once and once a day; timed action after its time; daily action once; the ads business shows a
         // video (the ad stand-in's loaded one) and its reward, a life.
         [Fact]

@@ -72,6 +72,13 @@ namespace UnityEngine
             ButtonsHeld.Add(button);
         }
 
+        /// <summary>Fed by the start: a mouse button still held down (pressed on an earlier frame) for the next frame.</summary>
+        public static void FeedMouseHeld(int button, Vector3 position)
+        {
+            mousePosition = position;
+            ButtonsHeld.Add(button);
+        }
+
         public static void FeedTouch(Touch touch)
         {
             Touches.Add(touch);
