@@ -165,6 +165,44 @@ namespace Tests
             Assert.True(Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").GetRemainingTime() > 3500);
         }
 
+        // The journal's wardrobe dresses the horse: a skin bought with coins, put on, kept after a restart; the horse's food
+        // tab lists its feed.
+        [Fact]
+        public void HorseGetsASkinFromTheWardrobeSaved()
+        {
+            const string journal = "UIRoot/Windows/GameUI/Childs/Journal/";
+            const string skin = journal + "Tabs/Wardrobe/Skins/Element(Clone)/";
+            EnterFarmPastTheIntro();
+            EarnCoins(200);
+            // Nothing in the game turns these tabs on (the horse's tutorial step needs the full game's shop list).
+            Shop.ShopController.Instance.isAvailableWardobeTab = true;
+            Shop.ShopController.Instance.isAvailableHorseFeed = true;
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(journal + "TabButtons/Wardrobe");
+            UnityHost.Step();
+
+            Assert.Equal("150", GameObject.Find(skin + "Unlocked/Price/Text").GetComponent<TMPro.TMP_Text>().text);
+            Click(skin + "Unlocked/Price");
+            Assert.Equal(coins - 150, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Click(skin + "Bought/Apply");
+            UnityHost.Step();
+            Assert.NotNull(GameObject.Find(skin + "Applied"));
+            Assert.True(CharactersCustomizationController.Instance.IsSkinApplied("HorseBrown"));
+            Click(journal + "TabButtons/HorseFood");
+            UnityHost.Step();
+            Assert.Equal("100", GameObject.Find(journal + "Tabs/HorseFood/Feeds/Element(Clone)/Unlocked/Price/Text").GetComponent<TMPro.TMP_Text>().text);
+
+            Application.Quit();
+            UnityHost.Run(10);
+            UnityHost.Reset();
+            EnterFarm();
+            Assert.True(CharactersCustomizationController.Instance.IsSkinApplied("HorseBrown"));
+            Assert.Equal(Shop.Status.bought, Shop.ShopController.Instance.GetShopItemByKey("HorseBrown").status);
+            AssertNoExceptions();
+        }
+
         // Daily coins pay at once and once a day; timed action after its time; daily action once; the ads business shows a
         // video (the ad stand-in's loaded one) and its reward, a life.
         [Fact]

@@ -13,5 +13,17 @@ namespace Shop
         {
             MonoSingleton<CharactersCustomizationController>.Instance.ApplySkin(customizeKey);
         }
+
+        // The skin's picture in the wardrobe: the sprite at the item's icon path in its bundle.
+        public override Sprite GetIconSprite()
+        {
+            return AssetBundlesLoader.Instance.GetBundleAsset<Sprite>(iconPrefabBundleName, iconPrefabPath);
+        }
+
+        // A skin has no purchase cutscene: once affordable it is paid for and owned at once.
+        public override void ShowCutsene()
+        {
+            Complete();
+        }
     }
 }
