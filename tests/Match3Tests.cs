@@ -125,6 +125,39 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // The start's tree prints what the HUD's texts say, so a tap that takes a move shows in it.
+        [Fact]
+        public void TreePrintsTheHudsMovesAndGoalsAsTheyChange()
+        {
+            EnterMatch3();
+            PlayTutorial();
+            var label = Hud.MovesCountLabel;
+            Assert.Contains(label.name + " [" + label.GetType().Name + " \"11\"", Tree());
+
+            Tap(0, 0);
+
+            var tree = Tree();
+            Assert.Contains(label.name + " [" + label.GetType().Name + " \"10\"", tree);
+            Assert.Contains("\"6/6\"", tree);
+            Assert.Matches("Toggle \\((on|off), (not )?interactable\\)|Button \\((not )?interactable\\)", tree);
+        }
+
+        private static string Tree()
+        {
+            var output = Console.Out;
+            var tree = new StringWriter();
+            Console.SetOut(tree);
+            try
+            {
+                Program.Execute("tree");
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            return tree.ToString();
+        }
+
         [Fact]
         public void TappedGroupBlastsTheChipsAboveFallAndNewOnesFillTheTop()
         {
@@ -181,6 +214,24 @@ namespace Tests
             Assert.Equal("Level complete!", string.Concat(window.CompleteText.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text)));
             Assert.True(GameController.Instance.GetCurrency(SoftCurrencyType.Coins) >= 50);
             Assert.Equal(2, GameController.Instance.GetMatch3Level());
+            AssertNoExceptions();
+        }
+
+        // RanchoBlastAnalyticsController hands its events to the services beside it in GameStart: DevToDev and AppsFlyer.
+        [Fact]
+        public void WonLevelsEventsReachTheAnalyticsServices()
+        {
+            DevToDev.Analytics.Events.Clear();
+            AppsFlyer.Events.Clear();
+
+            Win();
+
+            foreach (var name in new[] { "level_setup", "tutor_mechanics", "level_attempts2", "coins_received" })
+            {
+                Assert.Contains(DevToDev.Analytics.Events, e => e.Key == name);
+                Assert.Contains(AppsFlyer.Events, e => e.Key == name);
+            }
+            Assert.Equal(GameServer.Instance.GetActualId, AppsFlyer.CustomerUserId);
             AssertNoExceptions();
         }
 

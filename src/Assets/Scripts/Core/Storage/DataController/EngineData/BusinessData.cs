@@ -23,7 +23,7 @@ public class BusinessData : BaseData
 
     public override void Update()
     {
-        var buildManager = GameController.Instance.BuildManager;
+        var buildManager = GameController.HasInstance ? GameController.Instance.BuildManager : null;
         if (buildManager == null || buildManager.items == null)
             return;
 
