@@ -38,6 +38,9 @@ namespace Tests
             FB.SetTestUser("1001");
             EnterFarmThroughFacebook();
             Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
+            UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(5);
             StorageController.Instance.Progress.Match3Level = 5;
             Quit();
 
