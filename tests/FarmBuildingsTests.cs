@@ -145,6 +145,19 @@ namespace Tests
             Assert.True(GameObject.Find("Locations/L1_Signboard/L1_Signboard_painted").activeSelf);
             var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).buildingData.buildings.Single();
             Assert.Equal("L1_Signboard_painted", saved.CurrentSkin);
+
+            // Two levels on, the next start shows the customisation's tutorial step.
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward>());
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward>());
+            Application.Quit();
+            UnityHost.Run(10);
+            UnityHost.Reset();
+            EnterFarm();
+            Assert.Equal(Building.State.Customizeable, GameController.Instance.Locations.GetBuildingByName("L1_Signboard").CurrentState);
+            Assert.Equal("Hold your finger on the signboard to give it a new look.", UIMainController.Instance.GetWindow<UIGameFUEWindow>("GameFUE").textElement.text);
+            Click("UIRoot/Windows/GameFUE/FUEObjects/customization(Clone)/Stage1/CustomizeButton");
+            UnityHost.RunSeconds(1);
+            Assert.False(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
             AssertNoExceptions();
         }
 
