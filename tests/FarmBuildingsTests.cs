@@ -41,9 +41,9 @@ namespace Tests
         }
 
         // A new player past the intro: the journal step opens the journal and starts the quest there; the quest done, the
-        // chicken's step opens the journal with the chicken's food tab on, then points at the pets tab.
+        // chicken's step leads through the journal's pets to its food tab, where the grain is picked and given.
         [Fact]
-        public void TutorialLeadsANewPlayerToTheJournalAndToTheChickensFood()
+        public void TutorialLeadsANewPlayerToTheJournalAndToFeedingTheChicken()
         {
             const string fue = "UIRoot/Windows/GameFUE/FUEObjects/";
             EnterFarmPastTheIntro();
@@ -64,11 +64,17 @@ namespace Tests
             Assert.Equal(Assets.Scripts.Quests.Quest.State.Complete, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q2").Status);
             Assert.True(window.IsWindowVisible());
             Assert.Equal("Chicko is hungry. Open the journal!", window.textElement.text);
-            Click(fue + "open_feed_chicko(Clone)/Stage1/JournalButton");
+            foreach (var step in new[] { "Stage1/JournalButton", "Stage2/PetsTab", "Stage3/Chicko", "Stage4/Gift", "Stage5/FoodTab", "Stage6/Feed" })
+            {
+                Click(fue + "open_feed_chicko(Clone)/" + step);
+                UnityHost.RunSeconds(1);
+            }
+            Assert.True(GameObject.Find("UIRoot/Windows/GameUI/Childs/Journal/Tabs/ChickoFood").activeInHierarchy);
+            Click(fue + "open_feed_chicko(Clone)/Stage7/FeedButton");
             UnityHost.RunSeconds(1);
-            Assert.True(UIMainController.Instance.GetWindow("Journal").IsWindowCompletelyOpen());
-            Assert.True(GameObject.Find("UIRoot/Windows/GameUI/Childs/Journal/TabButtons/ChickoFood").GetComponent<UnityEngine.UI.Toggle>().interactable);
-            Assert.NotNull(GameObject.Find(fue + "open_feed_chicko(Clone)/Stage2/PetsTab"));
+
+            Assert.Equal(1, FeedingController.Instance.GetFeedTimes("Chicko"));
+            Assert.False(window.IsWindowVisible());
             AssertNoExceptions();
         }
 
