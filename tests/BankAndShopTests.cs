@@ -72,11 +72,7 @@ namespace Tests
         public void BoosterBoughtWithTooFewCoinsOpensTheBank()
         {
             EnterFarmPastTheIntro();
-            StorageController.Instance.Progress.Match3Level = 9;
-            Click("UIRoot/Windows/GameUI/PlayButton");
-            UnityHost.RunSeconds(1);
-            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
-            UnityHost.RunSeconds(10);
+            PlayLevel(9);
 
             Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso");
             UnityHost.RunSeconds(1);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Core;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -155,10 +154,7 @@ namespace Tests
             // Two levels on, the next start shows the customisation's tutorial step.
             GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward>());
             GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward>());
-            Application.Quit();
-            UnityHost.Run(10);
-            UnityHost.Reset();
-            EnterFarm();
+            Restart();
             Assert.Equal(Building.State.Customizeable, GameController.Instance.Locations.GetBuildingByName("L1_Signboard").CurrentState);
             Assert.Equal("Hold your finger on the signboard to give it a new look.", UIMainController.Instance.GetWindow<UIGameFUEWindow>("GameFUE").textElement.text);
             Click("UIRoot/Windows/GameFUE/FUEObjects/customization(Clone)/Stage1/CustomizeButton");
@@ -213,10 +209,7 @@ namespace Tests
             UnityHost.Step();
             Assert.Equal("100", GameObject.Find(journal + "Tabs/HorseFood/Feeds/Element(Clone)/Unlocked/Price/Text").GetComponent<TMPro.TMP_Text>().text);
 
-            Application.Quit();
-            UnityHost.Run(10);
-            UnityHost.Reset();
-            EnterFarm();
+            Restart();
             Assert.True(CharactersCustomizationController.Instance.IsSkinApplied("HorseBrown"));
             Assert.Equal(Shop.Status.bought, Shop.ShopController.Instance.GetShopItemByKey("HorseBrown").status);
             AssertNoExceptions();
@@ -270,11 +263,7 @@ namespace Tests
             EarnCoins(100);
             var bakery = (Business.TimedBusinessItem)Build("Bakery", "Zone1");
             var startTime = bakery.startTime;
-            StorageController.Instance.Progress.Match3Level = 9;
-            Click("UIRoot/Windows/GameUI/PlayButton");
-            UnityHost.RunSeconds(1);
-            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
-            UnityHost.RunSeconds(10);
+            PlayLevel(9);
             Click(BlastCanvas.Instance.name + "/HUD/SettingsPanel/Quit");
             UnityHost.RunSeconds(5);
             Click("UIRoot/Windows/QuitMatch3PopUp/Panel/CloseButton");
@@ -290,10 +279,7 @@ namespace Tests
             Assert.Equal(Business.BusinessItem.State.Built, cafe.state);
             Assert.Equal(GameObject.Find("BuildingZones/Zone2").transform.position, cafe.businessBuilding.transform.position);
 
-            Application.Quit();
-            UnityHost.Run(10);
-            UnityHost.Reset();
-            EnterFarm();
+            Restart();
             bakery = (Business.TimedBusinessItem)GameController.Instance.BuildManager.GetItemWithName("Bakery");
             Assert.Equal(Business.BusinessItem.State.Built, bakery.state);
             Assert.Equal(startTime, bakery.startTime);

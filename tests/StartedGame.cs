@@ -70,6 +70,16 @@ namespace Tests
             EnterFarm();
         }
 
+        // The player, at the given level (the save's progress), plays it from the farm's Play button and the level's tasks.
+        protected static void PlayLevel(int level)
+        {
+            Assets.Scripts.Core.StorageController.Instance.Progress.Match3Level = level;
+            Click("UIRoot/Windows/GameUI/PlayButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
+            UnityHost.RunSeconds(10);
+        }
+
         // A new player's first minutes: the first quest's intro dialogue, tapped through.
         protected static void EnterFarmPastTheIntro()
         {
