@@ -145,6 +145,9 @@ namespace Tests
         [Fact]
         public void DayTwosLastQuestSwitchesToChapterTwoAndLoadsTheNextLocation()
         {
+            Facebook.Unity.FB.SetTestUser("1001");
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
             var coins = PlayIntoDayTwo("Anna");
             Assert.Equal(coins - 10, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.NotNull(GameObject.Find("Locations/Location1/Meadow").GetComponent<SpriteRenderer>());
@@ -186,15 +189,19 @@ namespace Tests
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(3);
 
-            // The new chapter's first day and the finished location pay their reward mails; the location's screenshot follows.
+            // The new chapter's first day and the finished location pay their reward mails; the location's screenshot follows,
+            // shared as a Facebook photo.
             coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             Click("UIRoot/Windows/GameUI/Popups/MultiRewardPopup/Panel/CollectButton");
             UnityHost.RunSeconds(3);
             Click("UIRoot/Windows/GameUI/Popups/ChapterCompleteRewardPopup/ContinueButton");
             UnityHost.RunSeconds(6);
             Assert.Equal(coins + 1050, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
-            Click("UIRoot/Windows/LocationScreenPopup/Panel/ContinueButton");
+            var screenshot = UIMainController.Instance.GetWindow<UILocationScreenshotPopup>("LocationScreenPopup");
+            Assert.Equal(Screen.width, screenshot.mailImage.sprite.texture.width);
+            Click("UIRoot/Windows/LocationScreenPopup/Panel/ShareButton");
             UnityHost.RunSeconds(3);
+            Assert.Contains(log, line => line.StartsWith("[PostImage] me/photos Successful!"));
 
             // The valley's tutorial opens the journal and points at the friends' tab; the cutscene then closes the journal.
             Assert.True(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());

@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // The farm's buildings and businesses, its tutorial and customisation, played from the start.
+    public class FarmBuildingsTests : StartedGame
+    {
+        private static void EarnCoins(int count)
+        {
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Coins, count = count } });
+        }
+
+        // Bought in the journal's business tab, placed on a zone by a tap on it and the build panel's confirm.
+        private static Business.BusinessItem Build(string name, string zone)
+        {
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            UnityEngine.Object.FindObjectsOfType<Business.UISlot>().First(s => s.item.name == name).buyBtn.onClick.Invoke();
+            UnityHost.RunSeconds(1);
+            var screen = Camera.main.WorldToScreenPoint(GameObject.Find("BuildingZones/" + zone).transform.position);
+            Program.Execute(FormattableString.Invariant($"tap {screen.x} {screen.y}"));
+            Click("UIRoot/Windows/BuildWindow/ConfirmButton");
+            UnityHost.RunSeconds(1);
+            return GameController.Instance.BuildManager.GetItemWithName(name);
+        }
+
+        private static Business.UIBusinessCloud Cloud(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Business.UIBusinessCloud>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.item != null && c.item.name == name);
+        }
+
+        private static int Actions(string name)
+        {
+            return UnityEngine.Analytics.Analytics.Events.Count(e => e.Key == "OnBusinessAction" && e.Value.Values.Contains(name));
+        }
+
+        // A new player past the intro: the journal step opens the journal and starts the quest there; the quest done, the
+        // chicken's step leads through the journal's pets to its food tab, where the grain is picked and given.
+        [Fact]
+        public void TutorialLeadsANewPlayerToTheJournalAndToFeedingTheChicken()
+        {
+            const string fue = "UIRoot/Windows/GameFUE/FUEObjects/";
+            EnterFarmPastTheIntro();
+            var window = UIMainController.Instance.GetWindow<UIGameFUEWindow>("GameFUE");
+            Assert.True(window.IsWindowVisible());
+            Assert.Equal("Your journal lists what the farm needs. Open it!", window.textElement.text);
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 1 } });
+
+            Click(fue + "open_journal(Clone)/Stage1/JournalButton");
+            UnityHost.RunSeconds(1);
+            Assert.True(UIMainController.Instance.GetWindow("Journal").IsWindowCompletelyOpen());
+            Assert.Null(GameObject.Find(fue + "open_journal(Clone)/Stage1"));
+            Click(fue + "open_journal(Clone)/Stage2/StartQuestButton");
+            UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(2);
+
+            Assert.Equal(Assets.Scripts.Quests.Quest.State.Complete, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q2").Status);
+            Assert.True(window.IsWindowVisible());
+            Assert.Equal("Chicko is hungry. Open the journal!", window.textElement.text);
+            foreach (var step in new[] { "Stage1/JournalButton", "Stage2/PetsTab", "Stage3/Chicko", "Stage4/Gift", "Stage5/FoodTab", "Stage6/Feed" })
+            {
+                Click(fue + "open_feed_chicko(Clone)/" + step);
+                UnityHost.RunSeconds(1);
+            }
+            Assert.True(GameObject.Find("UIRoot/Windows/GameUI/Childs/Journal/Tabs/ChickoFood").activeInHierarchy);
+            Click(fue + "open_feed_chicko(Clone)/Stage7/FeedButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(1, FeedingController.Instance.GetFeedTimes("Chicko"));
+            Assert.False(window.IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        private static void Tap(GameObject target, int frames = 1)
+        {
+            var screen = Camera.main.WorldToScreenPoint(target.transform.position);
+            Program.Execute(FormattableString.Invariant($"{(frames > 1 ? "press" : "tap")} {screen.x} {screen.y}{(frames > 1 ? " " + frames : "")}"));
+        }
+
+        private static UICustomizeBuildingElement Skin(string name)
+        {
+            return UIMainController.Instance.GetWindow("CustomizeBuilding").GetComponentsInChildren<UICustomizeBuildingElement>().First(e => e.SkinOption.Name == name);
+        }
+
+        // The signboard repaired (q2), the next quest paints it: a free skin is picked, then the paint dries for an hour.
+        private static Building StartPaintingTheSignboard()
+        {
+            EnterFarmPastTheIntro();
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 2 } });
+            foreach (var quest in new[] { "q2", "q3" })
+            {
+                Click("UIRoot/Windows/GameUI/JournalButton");
+                UnityHost.RunSeconds(1);
+                Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Quests/List/Elements/" + quest + "/ButtonPanel/Price(Clone)");
+                UnityHost.RunSeconds(3);
+                if (quest == "q2")
+                {
+                    Click(Dialogue + "/DialoguePanel/AcceptButton");
+                    UnityHost.RunSeconds(2);
+                }
+            }
+            Assert.True(UIMainController.Instance.GetWindow("CustomizeBuilding").IsWindowVisible());
+            Skin("L1_Signboard_wood").acceptButton.onClick.Invoke();
+            UnityHost.RunSeconds(1);
+            return GameController.Instance.Locations.GetBuildingByName("L1_Signboard");
+        }
+
+        // The timed build: a tap on the building shows the speed-up, paid with coins; a tap on the finished building
+        // completes the quest; a long press on it opens its customisation, where a skin is bought with coins and saved.
+        [Fact]
+        public void TimedBuildIsSpedUpWithCoinsThenCustomisedWithABoughtSkin()
+        {
+            var signboard = StartPaintingTheSignboard();
+            EarnCoins(300);
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Assert.Equal(Building.State.Building, signboard.CurrentState);
+            Assert.Equal("L1_Signboard_wood", signboard.CurrentSkin);
+
+            Tap(signboard.Object.gameObject);
+            UnityHost.RunSeconds(1);
+            var popup = UIMainController.Instance.GetWindow<UISpeedUpPopup>("SpeedUpPopup");
+            Assert.True(popup.IsWindowVisible());
+            Assert.Equal("60", popup.skipPriceTextElement.text);
+            Click("UIRoot/Windows/SpeedUpPopup/Panel/AcceptButton");
+            UnityHost.RunSeconds(1);
+            Assert.Equal(coins - 60, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal(Building.State.WaitingForButton, signboard.CurrentState);
+            Tap(signboard.Object.gameObject);
+            UnityHost.RunSeconds(2);
+            Assert.Equal(Assets.Scripts.Quests.Quest.State.Complete, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").Status);
+            Assert.Equal(Building.State.Customizeable, signboard.CurrentState);
+
+            Tap(signboard.Object.gameObject, 40);
+            UnityHost.RunSeconds(1);
+            Assert.True(UIMainController.Instance.GetWindow("CustomizeBuilding").IsWindowVisible());
+            Skin("L1_Signboard_painted").button.onClick.Invoke();
+            UnityHost.RunSeconds(2);
+            Assert.Equal("200", Skin("L1_Signboard_painted").Hint.priceTextElement.text);
+            Skin("L1_Signboard_painted").acceptButton.onClick.Invoke();
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(coins - 60 - 200, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal("L1_Signboard_painted", signboard.CurrentSkin);
+            Assert.True(GameObject.Find("Locations/L1_Signboard/L1_Signboard_painted").activeSelf);
+            var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).buildingData.buildings.Single();
+            Assert.Equal("L1_Signboard_painted", saved.CurrentSkin);
+
+            // Two levels on, the next start shows the customisation's tutorial step.
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward>());
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward>());
+            Restart();
+            Assert.Equal(Building.State.Customizeable, GameController.Instance.Locations.GetBuildingByName("L1_Signboard").CurrentState);
+            Assert.Equal("Hold your finger on the signboard to give it a new look.", UIMainController.Instance.GetWindow<UIGameFUEWindow>("GameFUE").textElement.text);
+            Click("UIRoot/Windows/GameFUE/FUEObjects/customization(Clone)/Stage1/CustomizeButton");
+            UnityHost.RunSeconds(1);
+            Assert.False(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        // With fewer coins than the speed-up's price the timer keeps running.
+        [Fact]
+        public void SpeedUpWithTooFewCoinsLeavesTheTimer()
+        {
+            var signboard = StartPaintingTheSignboard();
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Assert.True(coins < 60);
+            Tap(signboard.Object.gameObject);
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/SpeedUpPopup/Panel/AcceptButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(coins, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal(Building.State.Building, signboard.CurrentState);
+            Assert.True(Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").GetRemainingTime() > 3500);
+        }
+
+        // The journal's wardrobe dresses the horse: a skin bought with coins, put on, kept after a restart; the horse's food
+        // tab lists its feed.
+        [Fact]
+        public void HorseGetsASkinFromTheWardrobeSaved()
+        {
+            const string journal = "UIRoot/Windows/GameUI/Childs/Journal/";
+            const string skin = journal + "Tabs/Wardrobe/Skins/Element(Clone)/";
+            EnterFarmPastTheIntro();
+            EarnCoins(200);
+            // Nothing in the game turns these tabs on (the horse's tutorial step needs the full game's shop list).
+            Shop.ShopController.Instance.isAvailableWardobeTab = true;
+            Shop.ShopController.Instance.isAvailableHorseFeed = true;
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(journal + "TabButtons/Wardrobe");
+            UnityHost.Step();
+
+            Assert.Equal("150", GameObject.Find(skin + "Unlocked/Price/Text").GetComponent<TMPro.TMP_Text>().text);
+            Click(skin + "Unlocked/Price");
+            Assert.Equal(coins - 150, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Click(skin + "Bought/Apply");
+            UnityHost.Step();
+            Assert.NotNull(GameObject.Find(skin + "Applied"));
+            Assert.True(CharactersCustomizationController.Instance.IsSkinApplied("HorseBrown"));
+            Click(journal + "TabButtons/HorseFood");
+            UnityHost.Step();
+            Assert.Equal("100", GameObject.Find(journal + "Tabs/HorseFood/Feeds/Element(Clone)/Unlocked/Price/Text").GetComponent<TMPro.TMP_Text>().text);
+
+            Restart();
+            Assert.True(CharactersCustomizationController.Instance.IsSkinApplied("HorseBrown"));
+            Assert.Equal(Shop.Status.bought, Shop.ShopController.Instance.GetShopItemByKey("HorseBrown").status);
+            AssertNoExceptions();
+        }
+
+        // Daily coins pay at once and once a day; timed action after its time; daily action once; the ads business shows a
+        // video (the ad stand-in's loaded one) and its reward, a life.
+        [Fact]
+        public void EachKindOfBusinessIsBuiltAndPaysAsItsCodeDoes()
+        {
+            EnterFarmPastTheIntro();
+            EarnCoins(100);
+
+            Build("Cafe", "Zone2");
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Assert.Equal("8", Cloud("Cafe").info.text);
+            Cloud("Cafe").Action();
+            UnityHost.RunSeconds(1);
+            Assert.Equal(coins + 8, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Null(Cloud("Cafe"));
+            Assert.False(GameController.Instance.BuildManager.GetItemWithName("Cafe").Ready());
+
+            Build("Carousel", "Zone3");
+            Assert.Null(Cloud("Carousel"));
+            UnityHost.RunSeconds(300);
+            Cloud("Carousel").Action();
+            Assert.Equal(1, Actions("Carousel"));
+
+            Build("Market", "Zone4");
+            Cloud("Market").Action();
+            Assert.Equal(1, Actions("Market"));
+
+            Build("Billboard", "Zone5");
+            Assert.Null(Cloud("Billboard"));
+            GameController.Instance.TrySubstractHeart();
+            var hearts = GameController.Instance.GetHearts();
+            IronSource.LoadRewardedVideoForTests();
+            UnityHost.Run(2);
+            Cloud("Billboard").Action();
+            UnityHost.RunSeconds(1);
+            Assert.Equal(hearts + 1, GameController.Instance.GetHearts());
+            Assert.Null(Cloud("Billboard"));
+            AssertNoExceptions();
+        }
+
+        // A business stays built with its timer after a match-3 trip and after a restart; one bought after the trip is built.
+        [Fact]
+        public void BusinessesStayBuiltAfterAMatch3TripAndARestart()
+        {
+            EnterFarmPastTheIntro();
+            EarnCoins(100);
+            var bakery = (Business.TimedBusinessItem)Build("Bakery", "Zone1");
+            var startTime = bakery.startTime;
+            PlayLevel(9);
+            Click(BlastCanvas.Instance.name + "/HUD/SettingsPanel/Quit");
+            UnityHost.RunSeconds(5);
+            Click("UIRoot/Windows/QuitMatch3PopUp/Panel/CloseButton");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/TryLevelAgain/Panel/CloseButton");
+            UnityHost.RunSeconds(10);
+
+            bakery = (Business.TimedBusinessItem)GameController.Instance.BuildManager.GetItemWithName("Bakery");
+            Assert.Equal(Business.BusinessItem.State.Built, bakery.state);
+            Assert.Equal(startTime, bakery.startTime);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Business.BusinessBuilding>(), b => b.item == bakery);
+            var cafe = Build("Cafe", "Zone2");
+            Assert.Equal(Business.BusinessItem.State.Built, cafe.state);
+            Assert.Equal(GameObject.Find("BuildingZones/Zone2").transform.position, cafe.businessBuilding.transform.position);
+
+            Restart();
+            bakery = (Business.TimedBusinessItem)GameController.Instance.BuildManager.GetItemWithName("Bakery");
+            Assert.Equal(Business.BusinessItem.State.Built, bakery.state);
+            Assert.Equal(startTime, bakery.startTime);
+            Assert.Equal(GameObject.Find("BuildingZones/Zone1").transform.position, bakery.businessBuilding.transform.position);
+            Assert.Equal(Business.BusinessItem.State.Built, GameController.Instance.BuildManager.GetItemWithName("Cafe").state);
+            AssertNoExceptions();
+        }
+    }
+}
