@@ -82,6 +82,11 @@ namespace Tests
             UnityHost.RunSeconds(3);
 
             Assert.Equal(new[] { "achvConnectFacebook" }, StorageController.Instance.Progress.Mails);
+            Click("UIRoot/Windows/GameUI/Notifications/Mail");
+            UnityHost.RunSeconds(2);
+            Click("UIRoot/Windows/LivesInboxPopup/Panel/Requests/Request(Clone)");
+            UnityHost.RunSeconds(2);
+            Assert.Equal(200, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             AssertNoExceptions();
         }
 
