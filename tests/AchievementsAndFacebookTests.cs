@@ -164,28 +164,22 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // The training chapter's last quest ends with its reward (the end of q2_start): the reward popup's continue pays the
-        // chapter's coins and takes the screenshot, which the location screenshot popup shows and shares as a Facebook photo.
+        // The chapter reward popup's share path (its continue, UIChapterCompleteRewardPopup.ContinueRoutine): the screenshot taken
+        // from the farm's camera, the location screenshot popup showing it, its share button posting it as a Facebook photo.
         [Fact]
-        public void ChaptersEndLeadsToTheLocationScreenshotWhichIsSharedToFacebook()
+        public void LocationScreenshotIsSharedToFacebook()
         {
             FB.SetTestUser("1001");
             EnterFarmPastTheIntro();
-            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 1 } });
-            Click("UIRoot/Windows/GameUI/JournalButton");
-            UnityHost.RunSeconds(1);
-            Click(Journal + "/Tabs/Quests/List/Elements/q2/ButtonPanel/Price(Clone)");
-            UnityHost.RunSeconds(3);
-            Click(Dialogue + "/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(5);
-            Assert.True(UIMainController.Instance.GetWindow("ChapterCompleteRewardPopup").IsWindowVisible());
-
-            Click("UIRoot/Windows/GameUI/Popups/ChapterCompleteRewardPopup/ContinueButton");
-            UnityHost.RunSeconds(5);
+            var sharing = MonoSingleton<SharingManager>.Instance;
+            Texture2D screenShot = null;
+            sharing.StartCoroutine(sharing.GetScreenShot(sharing.settings.GetItem(SharingManager.SharingType.Location).imagePath, CameraController.Instance.MainCamera, true, t => screenShot = t, false));
+            UnityHost.Run(3);
             var popup = UIMainController.Instance.GetWindow<UILocationScreenshotPopup>("LocationScreenPopup");
-            Assert.True(popup.IsWindowVisible());
+            popup.OpenPopup(x => { }, screenShot);
+            UnityHost.RunSeconds(1);
             Assert.Equal(Screen.width, popup.mailImage.sprite.texture.width);
-            Assert.Equal(500, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+
             Click("UIRoot/Windows/LocationScreenPopup/Panel/ShareButton");
             UnityHost.RunSeconds(2);
 

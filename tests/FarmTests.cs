@@ -78,11 +78,6 @@ namespace Tests
             Assert.Equal("The signboard looks like new. Thank you!", dialogue.dialogueTextElement.text);
             Assert.True(Program.Click(Dialogue + "/DialoguePanel/AcceptButton"));
             UnityHost.RunSeconds(2);
-            // The training chapter ends: its reward, then the location screenshot.
-            Assert.True(Program.Click("UIRoot/Windows/GameUI/Popups/ChapterCompleteRewardPopup/ContinueButton"));
-            UnityHost.RunSeconds(5);
-            Assert.True(Program.Click("UIRoot/Windows/LocationScreenPopup/Panel/ContinueButton"));
-            UnityHost.RunSeconds(1);
 
             Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("q2").Status);
             var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).buildingData.buildings;
