@@ -54,20 +54,62 @@ namespace Tests
             return s;
         }
 
-        [Theory]
-        [InlineData(2)]
-        [InlineData(3)]
-        [InlineData(4)]
-        [InlineData(5)]
-        [InlineData(6)]
-        [InlineData(7)]
-        [InlineData(8)]
-        public void Explore(int level)
+        // Plays as a player: a tutorial's popup shows what to tap (its open slots), else it is tapped away; then the biggest group.
+        private void Play(int maxTaps = 60)
+        {
+            var popup = UIMainController.Instance.GetWindow<UIMatch3FUEWindow>("FUEPopup");
+            var complete = UIMainController.Instance.GetWindow<UILevelCompleteWindow>("LevelComplete");
+            var refused = new System.Collections.Generic.HashSet<Slot>();
+            for (int i = 0; i < maxTaps && !complete.IsWindowVisible(); i++)
+            {
+                var slots = FieldAssistant.main.allSlots.Where(s => s.GetChip() != null && s.GetComponent<Collider2D>().enabled && !refused.Contains(s)).ToList();
+                if (popup.IsWindowVisible() && (slots.Count == 0 || slots.Count == FieldAssistant.main.allSlots.Count(s => s.GetChip() != null)))
+                {
+                    _out.WriteLine("popup: " + popup.textElement.text);
+                    Program.Click("UIRoot/Windows/FUEPopup");
+                    UnityHost.RunSeconds(3);
+                    continue;
+                }
+                var target = slots.Where(s => s.GetChip().GetComponent<BombBase>() != null).FirstOrDefault()
+                    ?? slots.Where(s => s.GetChip().GetComponent<CannonBomb>() == null).OrderByDescending(s => (s.FindWayForSlot() ?? new System.Collections.Generic.List<Slot>()).Count).FirstOrDefault();
+                if (target == null)
+                {
+                    _out.WriteLine("wait; energy " + HUDController.GetEnergyBar().Value + " cannon bombs " + FieldAssistant.main.allCannonBombs.Count);
+                    UnityHost.RunSeconds(2);
+                    continue;
+                }
+                _out.WriteLine("tap " + target.x + "," + target.y + " moves " + HUDController.Instance.ProgressPanel.MovesCountLabel.text + (popup.IsWindowVisible() ? " popup: " + popup.textElement.text : ""));
+                var moves = SessionAssistant.MovesCount;
+                Tap(target.x, target.y);
+                if (moves == SessionAssistant.MovesCount)
+                {
+                    refused.Add(target);
+                    _out.WriteLine("refused; animate " + SessionAssistant.Instance.animate + " matching " + SessionAssistant.Instance.matching + " gravity " + SessionAssistant.Instance.gravity);
+                }
+                else
+                {
+                    refused.Clear();
+                }
+            }
+            _out.WriteLine(string.Join(", ", SessionAssistant.logic.GetMainTaskList().Select(t => t.TargetId + ":" + t.Collected + "/" + t.Need)));
+            UnityHost.RunSeconds(10);
+            _out.WriteLine(Board());
+        }
+
+        [Fact]
+        public void Explore()
+        {
+            ExploreLevel(int.Parse(Environment.GetEnvironmentVariable("LV") ?? "2"));
+        }
+
+        private void ExploreLevel(int level)
         {
             EnterLevel(level);
             var popup = UIMainController.Instance.GetWindow<UIMatch3FUEWindow>("FUEPopup");
             _out.WriteLine("moves " + HUDController.Instance.ProgressPanel.MovesCountLabel.text + " popup " + popup.IsWindowVisible() + " " + popup.textElement.text);
             _out.WriteLine(Board());
+            Play();
+            _out.WriteLine("complete " + UIMainController.Instance.GetWindow<UILevelCompleteWindow>("LevelComplete").IsWindowVisible());
             AssertNoExceptions();
         }
     }

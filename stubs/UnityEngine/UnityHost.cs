@@ -59,17 +59,18 @@ namespace UnityEngine
                     Lifecycle.Call(b, "Update");
                 }
             }
-            // As in Unity, an Invoke runs on a disabled behaviour and on an inactive object too.
-            foreach (var b in Objects.ToArray().SelectMany(g => g.Components.OfType<MonoBehaviour>()).ToList())
-            {
-                RunInvocations(b);
-            }
+            // Coroutines and Invokes share Unity's delayed calls: a coroutine resumes before an Invoke due in the same frame.
             foreach (var b in behaviours.Where(b => b.Coroutines.Count > 0))
             {
                 foreach (var c in b.Coroutines.ToArray())
                 {
                     c.Tick(false);
                 }
+            }
+            // As in Unity, an Invoke runs on a disabled behaviour and on an inactive object too.
+            foreach (var b in Objects.ToArray().SelectMany(g => g.Components.OfType<MonoBehaviour>()).ToList())
+            {
+                RunInvocations(b);
             }
             foreach (var op in Operations.ToArray())
             {
