@@ -72,6 +72,13 @@ namespace Tests
                 }
                 var target = slots.Where(s => s.GetChip().GetComponent<BombBase>() != null).FirstOrDefault()
                     ?? slots.Where(s => s.GetChip().GetComponent<CannonBomb>() == null).OrderByDescending(s => (s.FindWayForSlot() ?? new System.Collections.Generic.List<Slot>()).Count).FirstOrDefault();
+                if (target == null && Match3Engine.FUEController.fueInProgress != null && !Match3Engine.FUEController.fueInProgress.IsEnded)
+                {
+                    _out.WriteLine("lasso button");
+                    Program.Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso");
+                    UnityHost.RunSeconds(2);
+                    continue;
+                }
                 if (target == null)
                 {
                     _out.WriteLine("wait; energy " + HUDController.GetEnergyBar().Value + " cannon bombs " + FieldAssistant.main.allCannonBombs.Count);
