@@ -63,6 +63,12 @@ namespace Tests
             for (int i = 0; i < maxTaps && !complete.IsWindowVisible(); i++)
             {
                 var slots = FieldAssistant.main.allSlots.Where(s => s.GetChip() != null && s.GetComponent<Collider2D>().enabled && !refused.Contains(s)).ToList();
+                if (Match3Engine.FUEController.fueInProgress is Level7FUEController && !SessionAssistant.logic.IsBoosterSelected(BoosterType.Lasso) && popup.IsWindowVisible() && popup.textElement.text.StartsWith("Tap the lasso"))
+                {
+                    _out.WriteLine("lasso: " + Program.Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso"));
+                    UnityHost.RunSeconds(3);
+                    continue;
+                }
                 if (popup.IsWindowVisible() && (slots.Count == 0 || slots.Count == FieldAssistant.main.allSlots.Count(s => s.GetChip() != null)))
                 {
                     _out.WriteLine("popup: " + popup.textElement.text);
@@ -71,6 +77,8 @@ namespace Tests
                     continue;
                 }
                 var target = slots.Where(s => s.GetChip().GetComponent<BombBase>() != null).FirstOrDefault()
+                    ?? slots.Where(s => (s.FindWayForSlot() ?? new System.Collections.Generic.List<Slot>()).Any(t => t.GetChip() != null && t.GetChip().chipType == "Lizard")).FirstOrDefault()
+                    ?? slots.Where(s => FieldAssistant.main.allSlots.Any(t => t.x == s.x && t.y > s.y && t.GetChip() != null && t.GetChip().chipType == "Toy") && (s.FindWayForSlot() ?? new System.Collections.Generic.List<Slot>()).Count > 1).FirstOrDefault()
                     ?? slots.Where(s => s.GetChip().GetComponent<CannonBomb>() == null).OrderByDescending(s => (s.FindWayForSlot() ?? new System.Collections.Generic.List<Slot>()).Count).FirstOrDefault();
                 if (target == null && Match3Engine.FUEController.fueInProgress != null && !Match3Engine.FUEController.fueInProgress.IsEnded)
                 {

@@ -219,6 +219,7 @@ namespace Match3Engine
                 popup = UIMainController.Instance.LoadWindowByPrefab(prefab.GetComponent<UIBaseWindow>(), true) as UIMatch3FUEWindow;
 
             _currPopup = popup;
+            popup.CancelInvoke("CloseWindow");
             popup.OpenWindow();
 
             popup.GetComponent<RectTransform>().SetAsLastSibling();
