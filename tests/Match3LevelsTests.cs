@@ -1,130 +1,211 @@
-using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Assets.Scripts.Core;
 using Host;
 using Match3Engine;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
+    // Levels 2 to 9 as a new player reaches them, and the windows of the ways to lose that they bring: a time limit (level 8),
+    // a lizard that escapes (level 7), a timer bomb that goes off (level 5).
     public class Match3LevelsTests : StartedGame
     {
-        private readonly ITestOutputHelper _out;
-
-        public Match3LevelsTests(ITestOutputHelper output)
+        public Match3LevelsTests()
         {
-            _out = output;
             UnityEngine.Random.seed = 3;
         }
 
-        private static void Tap(int x, int y)
+        private static T Window<T>(string name) where T : UIBaseWindow
         {
-            var p = FieldCamera.WorldToScreenPoint(FieldAssistant.main.GetSlot(x, y).transform.position);
+            return UIMainController.Instance.GetWindow<T>(name);
+        }
+
+        private static List<Slot> Group(Slot slot)
+        {
+            return (slot.FindWayForSlot() ?? new List<Slot>()).Where(s => s.GetChip() != null).ToList();
+        }
+
+        private static bool Holds(Slot slot, string chipType)
+        {
+            return Group(slot).Concat(new[] { slot }).Any(s => s.GetChip() != null && s.GetChip().chipType == chipType);
+        }
+
+        // Taps the smallest group that does not hold the given kind of chip, and reports whether it took a move.
+        private static bool TapGroupWithout(string chipType)
+        {
+            var moves = SessionAssistant.MovesCount;
+            Tap(FieldAssistant.main.allSlots.Where(s => s.GetChip() != null && Group(s).Count > 1 && !Holds(s, chipType) && s.GetChip().GetComponent<BombBase>() == null)
+                .OrderBy(s => Group(s).Count).First());
+            return moves != SessionAssistant.MovesCount;
+        }
+
+        // A blast in or next to a lock, blister, haystack, stone, honey or goods kit breaks it.
+        private static bool Breaks(Slot slot)
+        {
+            return Group(slot).Any(s => Enumerable.Range(0, 4).Select(i => FieldAssistant.main.GetSlot(s.x + s.straightSidesOffsets[i, 0], s.y + s.straightSidesOffsets[i, 1])).Concat(new[] { s })
+                .Any(n => n != null && n.GetComponentsInChildren<MonoBehaviour>().Any(m => m is Lock || m is Blister || m is Block || m is Honey || m is GoodsKit)));
+        }
+
+        private static void Tap(Slot slot)
+        {
+            var p = FieldCamera.WorldToScreenPoint(slot.transform.position);
             Program.Execute(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
             UnityHost.RunSeconds(2);
         }
 
-        private void EnterLevel(int level)
+        private static void PlayFromTheFarm()
         {
-            EnterFarmPastTheIntro();
-            StorageController.Instance.Progress.Match3Level = level;
-            GameController.Instance.FUE.ScheduleFUE("match3_fue_level" + level);
             Click("UIRoot/Windows/GameUI/PlayButton");
             UnityHost.RunSeconds(1);
             Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
             UnityHost.RunSeconds(10);
         }
 
-        private string Board()
+        // A player at the given level, past the first dialogue on the farm (its tutorial not scheduled).
+        private static void EnterLevel(int level)
         {
-            var s = "";
-            for (int y = 6; y >= 0; y--)
-            {
-                for (int x = 0; x < 7; x++)
-                {
-                    var slot = FieldAssistant.main.GetSlot(x, y);
-                    var c = slot == null ? null : slot.GetChip();
-                    s += c == null ? " ." : " " + c.id;
-                }
-                s += "\n";
-            }
-            return s;
+            EnterFarmPastTheIntro();
+            StorageController.Instance.Progress.Match3Level = level;
+            PlayFromTheFarm();
         }
 
-        // Plays as a player: a tutorial's popup shows what to tap (its open slots), else it is tapped away; then the biggest group.
-        private void Play(int maxTaps = 60)
+        // Plays as a player: a tutorial's popup is followed (its open slots tapped, the lasso picked, the popup tapped away),
+        // then a bomb, a group that holds a lizard or lies under a toy, else the biggest group, until the level is won.
+        private static void Win()
         {
-            var popup = UIMainController.Instance.GetWindow<UIMatch3FUEWindow>("FUEPopup");
-            var complete = UIMainController.Instance.GetWindow<UILevelCompleteWindow>("LevelComplete");
-            var refused = new System.Collections.Generic.HashSet<Slot>();
-            for (int i = 0; i < maxTaps && !complete.IsWindowVisible(); i++)
+            var popup = Window<UIMatch3FUEWindow>("FUEPopup");
+            var lasso = BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso";
+            var refused = new HashSet<Slot>();
+            for (int i = 0; i < 80 && !Window<UILevelCompleteWindow>("LevelComplete").IsWindowVisible(); i++)
             {
-                var slots = FieldAssistant.main.allSlots.Where(s => s.GetChip() != null && s.GetComponent<Collider2D>().enabled && !refused.Contains(s)).ToList();
-                if (Match3Engine.FUEController.fueInProgress is Level7FUEController && !SessionAssistant.logic.IsBoosterSelected(BoosterType.Lasso) && popup.IsWindowVisible() && popup.textElement.text.StartsWith("Tap the lasso"))
+                var all = FieldAssistant.main.allSlots.Where(s => s.GetChip() != null).ToList();
+                var open = all.Where(s => s.GetComponent<Collider2D>().enabled && !refused.Contains(s)).ToList();
+                var fue = Match3Engine.FUEController.fueInProgress;
+                var needed = SessionAssistant.logic.GetMainTaskList().Where(t => t.Collected < t.Need).Select(t => t.TargetId).ToList();
+                if (fue is Level7FUEController && popup.IsWindowVisible() && !SessionAssistant.logic.IsBoosterSelected(BoosterType.Lasso))
                 {
-                    _out.WriteLine("lasso: " + Program.Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso"));
-                    UnityHost.RunSeconds(3);
-                    continue;
+                    Click(lasso);
                 }
-                if (popup.IsWindowVisible() && (slots.Count == 0 || slots.Count == FieldAssistant.main.allSlots.Count(s => s.GetChip() != null)))
+                else if (popup.IsWindowVisible() && (open.Count == 0 || open.Count == all.Count))
                 {
-                    _out.WriteLine("popup: " + popup.textElement.text);
                     Program.Click("UIRoot/Windows/FUEPopup");
-                    UnityHost.RunSeconds(3);
-                    continue;
                 }
-                var target = slots.Where(s => s.GetChip().GetComponent<BombBase>() != null).FirstOrDefault()
-                    ?? slots.Where(s => (s.FindWayForSlot() ?? new System.Collections.Generic.List<Slot>()).Any(t => t.GetChip() != null && t.GetChip().chipType == "Lizard")).FirstOrDefault()
-                    ?? slots.Where(s => FieldAssistant.main.allSlots.Any(t => t.x == s.x && t.y > s.y && t.GetChip() != null && t.GetChip().chipType == "Toy") && (s.FindWayForSlot() ?? new System.Collections.Generic.List<Slot>()).Count > 1).FirstOrDefault()
-                    ?? slots.Where(s => s.GetChip().GetComponent<CannonBomb>() == null).OrderByDescending(s => (s.FindWayForSlot() ?? new System.Collections.Generic.List<Slot>()).Count).FirstOrDefault();
-                if (target == null && Match3Engine.FUEController.fueInProgress != null && !Match3Engine.FUEController.fueInProgress.IsEnded)
+                var target = open.FirstOrDefault(s => s.GetChip().GetComponent<BombBase>() != null)
+                    ?? open.FirstOrDefault(s => Holds(s, "Lizard") || Holds(s, "TimerBomb"))
+                    ?? open.FirstOrDefault(s => Group(s).Count > 1 && all.Any(t => t.x == s.x && t.y > s.y && t.GetChip().chipType == "Toy"))
+                    ?? open.Where(s => s.GetChip().GetComponent<CannonBomb>() == null).OrderByDescending(s => Group(s).Count > 1 && (needed.Contains(s.GetChip().id) || needed.Any(id => id >= 16) && Breaks(s)))
+                        .ThenByDescending(s => Group(s).Count).FirstOrDefault();
+                if (target == null || popup.IsWindowVisible() && open.Count == all.Count)
                 {
-                    _out.WriteLine("lasso button");
-                    Program.Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso");
                     UnityHost.RunSeconds(2);
                     continue;
                 }
-                if (target == null)
-                {
-                    _out.WriteLine("wait; energy " + HUDController.GetEnergyBar().Value + " cannon bombs " + FieldAssistant.main.allCannonBombs.Count);
-                    UnityHost.RunSeconds(2);
-                    continue;
-                }
-                _out.WriteLine("tap " + target.x + "," + target.y + " moves " + HUDController.Instance.ProgressPanel.MovesCountLabel.text + (popup.IsWindowVisible() ? " popup: " + popup.textElement.text : ""));
                 var moves = SessionAssistant.MovesCount;
-                Tap(target.x, target.y);
+                Tap(target);
                 if (moves == SessionAssistant.MovesCount)
                 {
                     refused.Add(target);
-                    _out.WriteLine("refused; animate " + SessionAssistant.Instance.animate + " matching " + SessionAssistant.Instance.matching + " gravity " + SessionAssistant.Instance.gravity);
                 }
                 else
                 {
                     refused.Clear();
                 }
             }
-            _out.WriteLine(string.Join(", ", SessionAssistant.logic.GetMainTaskList().Select(t => t.TargetId + ":" + t.Collected + "/" + t.Need)));
             UnityHost.RunSeconds(10);
-            _out.WriteLine(Board());
         }
 
         [Fact]
-        public void Explore()
+        public void LevelsOneToNineFollowEachOtherFromThePlayButtonEachWithItsTutorial()
         {
-            ExploreLevel(int.Parse(Environment.GetEnvironmentVariable("LV") ?? "2"));
+            EnterFarmPastTheIntro();
+            for (int level = 1; level <= 9; level++)
+            {
+                PlayFromTheFarm();
+                var hud = HUDController.Instance.ProgressPanel;
+                Assert.Equal(level.ToString(), hud.LevelNumLabel.text);
+                Assert.Equal(level == 8 ? "01:00" : level == 1 ? "12" : level == 9 ? "20" : "30", level == 8 ? hud.TimeLeftLabel.text : hud.MovesCountLabel.text);
+                Assert.NotEmpty(SessionAssistant.logic.GetMainTaskList());
+                Assert.Equal(level < 9, Window<UIMatch3FUEWindow>("FUEPopup").IsWindowVisible());
+
+                Win();
+
+                Assert.True(Window<UILevelCompleteWindow>("LevelComplete").IsWindowVisible(), "level " + level);
+                Click("UIRoot/Windows/LevelComplete/ContinueButton");
+                var unlocked = Window<UIBoosterUnlockedWindow>("BoosterUnlocked");
+                UnityHost.RunUntil(() => unlocked.IsWindowVisible() || !SceneManager.GetSceneByName(Scenes.ToyToyScene).isLoaded, 600);
+                Assert.Equal(level == 6, unlocked.IsWindowVisible());
+                if (level == 6)
+                {
+                    Assert.Equal("New booster unlocked: Lasso!", unlocked.BoosterName.text);
+                    Click("UIRoot/Windows/BoosterUnlocked/Panel/ContinueButton");
+                }
+                UnityHost.RunSeconds(10);
+                Assert.Equal(Scenes.LevelScene, SceneLoader.Instance.CurrentSceneName);
+                Assert.Equal(level + 1, GameController.Instance.GetMatch3Level());
+            }
+            AssertNoExceptions();
         }
 
-        private void ExploreLevel(int level)
+        [Fact]
+        public void TimedLevelLeftAloneOpensTimeUpWhoseCoinsBuyMoreTime()
         {
-            EnterLevel(level);
-            var popup = UIMainController.Instance.GetWindow<UIMatch3FUEWindow>("FUEPopup");
-            _out.WriteLine("moves " + HUDController.Instance.ProgressPanel.MovesCountLabel.text + " popup " + popup.IsWindowVisible() + " " + popup.textElement.text);
-            _out.WriteLine(Board());
-            Play();
-            _out.WriteLine("complete " + UIMainController.Instance.GetWindow<UILevelCompleteWindow>("LevelComplete").IsWindowVisible());
+            EnterLevel(8);
+            GameController.Instance.AddRewardCoins(1000, CurrencySource.Gift);
+            Tap(FieldAssistant.main.allSlots.Where(s => s.GetChip() != null).OrderByDescending(s => Group(s).Count).First());
+            UnityHost.RunSeconds(65);
+
+            var window = Window<UITimeUpWindow>("TimeUp");
+            Assert.True(window.IsWindowVisible());
+            Assert.Equal("300", window.CoinsCount.text);
+            Assert.Equal("+30 sec", window.MovesInBonusCount.text);
+            Click("UIRoot/Windows/TimeUp/Panel/PlayButton");
+            UnityHost.RunSeconds(3);
+
+            Assert.False(window.IsWindowVisible());
+            Assert.Equal(700, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.True(SessionAssistant.logic.TimeLeft > 20);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void LizardThatClimbsOutOfTheFieldOpensLizardRunAway()
+        {
+            EnterLevel(7);
+            var window = Window<UILizardRunAwayWindow>("LizardRunAway");
+            for (int i = 0; i < 12 && !window.IsWindowVisible(); i++)
+            {
+                TapGroupWithout("Lizard");
+            }
+
+            Assert.True(window.IsWindowVisible());
+            Assert.Equal("300", window.CoinsCount.text);
+            var hearts = GameController.Instance.GetHearts();
+            Click("UIRoot/Windows/LizardRunAway/Panel/CloseButton");
+            UnityHost.RunSeconds(3);
+            Assert.Equal(hearts - 1, GameController.Instance.GetHearts());
+            Assert.True(Window<UITryLevelAgainWindow>("TryLevelAgain").IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TimerBombThatReachesZeroEndsTheLevel()
+        {
+            EnterLevel(5);
+            var bomb = FieldAssistant.main.allSlots.Select(s => s.GetChip()).First(c => c != null && c.GetComponent<TimerBomb>() != null).GetComponent<TimerBomb>();
+            Assert.Equal(6, bomb.MovesLeft);
+            Assert.True(TapGroupWithout("TimerBomb"));
+            Assert.Equal(5, bomb.MovesLeft);
+            for (int i = 0; i < 8 && !Window<UIOutOfMovesWindow>("OutOfMoves").IsWindowVisible(); i++)
+            {
+                TapGroupWithout("TimerBomb");
+            }
+
+            Assert.True(Window<UIOutOfMovesWindow>("OutOfMoves").IsWindowVisible());
+            Assert.True(SessionAssistant.MovesCount > 0);
             AssertNoExceptions();
         }
     }

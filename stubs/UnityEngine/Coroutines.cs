@@ -92,7 +92,8 @@ namespace UnityEngine
             if (seconds != null)
             {
                 var until = Time.time + seconds.Seconds;
-                _waiting = () => Time.time < until - 1e-5f;
+                // Resumes in the frame nearest to its time, so float sums of the fixed frame step do not push it a frame late.
+                _waiting = () => Time.time < until - UnityHost.FrameTime * 0.5f;
             }
             else if (other != null)
             {

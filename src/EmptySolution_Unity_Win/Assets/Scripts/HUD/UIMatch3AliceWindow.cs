@@ -17,7 +17,7 @@ public class UIMatch3AliceWindow : UIBaseWindow
         {
             if(!showAlice.gameObject.activeSelf)
             {
-                showAlice.GetComponentInChildren<UISpineAnimation>().triggerOnEnable = trigger;
+                showAlice.GetComponentInChildren<UISpineAnimation>(true).triggerOnEnable = trigger;
             }
             else
             {
