@@ -33,8 +33,6 @@ namespace GameServerStandIn
         public string ServerKey = "YOUR_SERVER_KEY";
         // A/B test groups handed to every account at log-in.
         public List<string> AbGroups = new List<string>();
-        // Special offers as "offers.list" answers them: {"segments": [...], "list": [...]}.
-        public string Offers = "{\"segments\":[],\"list\":[]}";
         // Newest and least build numbers the server allows ("versions"); 0: any.
         public int Version;
         public int LeastVersion;
@@ -46,10 +44,6 @@ namespace GameServerStandIn
             Directory.CreateDirectory(stateFolder);
             _stateFile = Path.Combine(stateFolder, "gameserver.json");
             _assetsRoot = assetsRoot;
-            if (File.Exists(_stateFile))
-            {
-                _state = JsonConvert.DeserializeObject<State>(File.ReadAllText(_stateFile));
-            }
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -153,6 +147,7 @@ namespace GameServerStandIn
             var data = string.IsNullOrWhiteSpace(text) ? new JObject() : JToken.Parse(text) as JObject ?? new JObject();
             lock (_lock)
             {
+                Load();
                 switch (op)
                 {
                     case "versions":
@@ -160,7 +155,7 @@ namespace GameServerStandIn
                     case "link.login":
                         return Login(data);
                     case "offers.list":
-                        return Ok(JObject.Parse(Offers));
+                        return Ok(JObject.Parse(File.ReadAllText(Path.Combine(_assetsRoot, "Assets", "Resources", "SpecialOffers.txt"))));
                     case "log":
                         return Ok(null);
                 }
@@ -405,10 +400,19 @@ namespace GameServerStandIn
             }
         }
 
+        // The state as stored: another run on the same state folder (a second device of the player) may have changed it.
+        private void Load()
+        {
+            if (File.Exists(_stateFile))
+            {
+                _state = JsonConvert.DeserializeObject<State>(File.ReadAllText(_stateFile));
+            }
+        }
+
         // Written aside, then moved over the state: a program that ends while an answer is stored keeps the last state.
         private void Store()
         {
-            File.WriteAllText(_stateFile + ".new", JsonConvert.SerializeObject(_state));
+            File.WriteAllText(_stateFile + ".new", JsonConvert.SerializeObject(_state, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
             File.Move(_stateFile + ".new", _stateFile, true);
         }
 
