@@ -22,8 +22,7 @@ namespace Tests
             UnityHost.RunSeconds(1);
             UnityEngine.Object.FindObjectsOfType<Business.UISlot>().First(s => s.item.name == name).buyBtn.onClick.Invoke();
             UnityHost.RunSeconds(1);
-            var screen = Camera.main.WorldToScreenPoint(GameObject.Find("BuildingZones/" + zone).transform.position);
-            Program.Execute(FormattableString.Invariant($"tap {screen.x} {screen.y}"));
+            Tap(GameObject.Find("BuildingZones/" + zone));
             Click("UIRoot/Windows/BuildWindow/ConfirmButton");
             UnityHost.RunSeconds(1);
             return GameController.Instance.BuildManager.GetItemWithName(name);
@@ -80,6 +79,8 @@ namespace Tests
         private static void Tap(GameObject target, int frames = 1)
         {
             var screen = Camera.main.WorldToScreenPoint(target.transform.position);
+            Assert.InRange(screen.x, 0, Screen.width);
+            Assert.InRange(screen.y, 0, Screen.height);
             Program.Execute(FormattableString.Invariant($"{(frames > 1 ? "press" : "tap")} {screen.x} {screen.y}{(frames > 1 ? " " + frames : "")}"));
         }
 
@@ -189,8 +190,7 @@ namespace Tests
             const string skin = journal + "Tabs/Wardrobe/Skins/Element(Clone)/";
             EnterFarmPastTheIntro();
             EarnCoins(200);
-            // Nothing in the game turns these tabs on (the horse's tutorial step needs the full game's shop list).
-            Shop.ShopController.Instance.isAvailableWardobeTab = true;
+            // The horse's food tab comes with the horse's tutorial step, which needs the full game's shop list.
             Shop.ShopController.Instance.isAvailableHorseFeed = true;
             var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             Click("UIRoot/Windows/GameUI/JournalButton");

@@ -52,8 +52,8 @@ public class ShopController : MonoSingleton<ShopController>
 	{
 		this.shopPacksStorage = MonoSingleton<AssetBundlesLoader>.Instance.GetShopSettings(null,"ShopSettings");
 		isOn = shopPacksStorage.isOn;
-		// The shop's switch in its settings is what opens its journal tabs: the pets and the decor.
-		isAvailableChickoTab = isAvailableDecorTab = isOn;
+		// The shop's switch in its settings is what opens its journal tabs: the pets, the decor, the wardrobe and the horse's.
+		isAvailableChickoTab = isAvailableDecorTab = isAvailableWardobeTab = isAvailableHorseTab = isOn;
 	}
 
 	private void InitShopItems()
