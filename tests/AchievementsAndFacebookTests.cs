@@ -88,6 +88,7 @@ namespace Tests
         [Fact]
         public void CancelledSignInChangesNothing()
         {
+            FB.SetTestUser(null);
             SignInFromTheJournalsInvite();
 
             Assert.False(FacebookActions.IsFacebookLoggedIn());
@@ -155,29 +156,6 @@ namespace Tests
             Click("UIRoot/Windows/GameUI/Top/GpButton");
 
             Assert.Contains("[Play Games] ShowAchievementsUI", _log);
-            AssertNoExceptions();
-        }
-
-        // The chapter reward popup's share path: the screenshot taken from the farm's camera, the popup, Facebook's photo post.
-        [Fact]
-        public void LocationScreenshotIsSharedToFacebook()
-        {
-            FB.SetTestUser("1001");
-            EnterFarmPastTheIntro();
-            var sharing = MonoSingleton<SharingManager>.Instance;
-            Texture2D screenShot = null;
-            sharing.StartCoroutine(sharing.GetScreenShot(sharing.settings.GetItem(SharingManager.SharingType.Location).imagePath, CameraController.Instance.MainCamera, true, t => screenShot = t, false));
-            UnityHost.Run(3);
-            Assert.Equal(Screen.width, screenShot.width);
-            var popup = UIMainController.Instance.GetWindow<UILocationScreenshotPopup>("LocationScreenPopup");
-            popup.OpenPopup(x => { }, screenShot);
-            UnityHost.RunSeconds(1);
-
-            Click("UIRoot/Windows/LocationScreenPopup/Panel/ShareButton");
-            UnityHost.RunSeconds(2);
-
-            Assert.Contains(_log, line => line.StartsWith("[PostImage] me/photos Successful!"));
-            Assert.False(popup.IsWindowVisible());
             AssertNoExceptions();
         }
     }

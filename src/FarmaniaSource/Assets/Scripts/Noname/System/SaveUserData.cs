@@ -12,6 +12,7 @@ public class SaveUserData
     public QuestData questData = new QuestData();
     public CharacterData characterData = new CharacterData();
     public BuildingData buildingData = new BuildingData();
+    public JournalData journalData = new JournalData();
     public BusinessData businessData = new BusinessData();
     public SafesData safesData = new SafesData();
     public AdvertisementData advertisementData = new AdvertisementData();
@@ -33,6 +34,7 @@ public class SaveUserData
         questData.Update();
         characterData.Update();
         buildingData.Update();
+        journalData.Update();
         businessData.Update();
         safesData.Update();
         advertisementData.Update();
@@ -46,6 +48,7 @@ public class SaveUserData
         progressData.Apply();
         questData.Apply();
         buildingData.Apply();
+        journalData.Apply();
         safesData.Apply();
         advertisementData.Apply();
         if (withCharacters)

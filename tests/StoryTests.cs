@@ -1,0 +1,217 @@
+using System.Collections.Generic;
+using Assets.Scripts.Quests;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // The story past the first day: days, chapters and the next location, the name asked in a cutscene, the journal's
+    // pages, the event and animal-area packs.
+    public class StoryTests : StartedGame
+    {
+        private const string Journal = "UIRoot/Windows/GameUI/Childs/Journal";
+
+        private static void GiveCurrency(SoftCurrencyType type, int count)
+        {
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = type, count = count } });
+        }
+
+        private static void BuyQuest(string id, string button = "Price(Clone)")
+        {
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(Journal + "/Tabs/Quests/List/Elements/" + id + "/ButtonPanel/" + button);
+            UnityHost.RunSeconds(3);
+        }
+
+        // Day 1 ends with the signboard; day 2's fence quest, paid in coins, starts with a cutscene that asks the player's
+        // name. Returns the coins held before it was paid.
+        private static int PlayIntoDayTwo(string name)
+        {
+            EnterFarmPastTheIntro();
+            GiveCurrency(SoftCurrencyType.Stars, 1);
+            BuyQuest("q2");
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+            GiveCurrency(SoftCurrencyType.Coins, 10);
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            BuyQuest("q4", "Money");
+            Program.Execute("type UIRoot/Windows/UserInput/Panel/InputField " + name);
+            Click("UIRoot/Windows/UserInput/Panel/SubmitButton");
+            UnityHost.RunSeconds(5);
+            return coins;
+        }
+
+        // The greeting, then the fence's dialogue and the chicken yard's reward popup.
+        private static void FinishTheFence()
+        {
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+        }
+
+        // The fence's cutscene asks the player's name, greets with it and keeps it in the save.
+        [Fact]
+        public void NameAskedInACutsceneIsShownInTheDialogueAndSaved()
+        {
+            PlayIntoDayTwo("Anna");
+
+            Assert.Equal(2, QuestSystem.Instance.GetCurrentChapter().CurrentDayId);
+            var dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
+            Assert.Equal("Nice to meet you, Anna! My friend Bob will help us mend the fence.", dialogue.dialogueTextElement.text);
+            FinishTheFence();
+            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
+            UnityHost.RunSeconds(5);
+            Restart();
+            Assert.Equal("Anna", GameController.Instance.GetUserInput("name"));
+            Assert.Equal(2, QuestSystem.Instance.GetCurrentChapter().CurrentDayId);
+            AssertNoExceptions();
+        }
+
+        // The friend that the fence's cutscene unlocks is kept in the save: after a restart the friends page shows him.
+        [Fact]
+        public void JournalFriendUnlockedByAQuestShowsOnTheFriendsPageAfterARestart()
+        {
+            PlayIntoDayTwo("Anna");
+            FinishTheFence();
+            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
+            UnityHost.RunSeconds(5);
+            Restart();
+
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(Journal + "/TabButtons/Friends");
+            var friend = GameObject.Find(Journal + "/Tabs/Friends/Element(Clone)").GetComponent<UIJournalFriend>();
+            Assert.Equal("Bob", friend.textElement.text);
+            Assert.Equal("Bob.png", friend.photoImage.sprite.name);
+            Click(Journal + "/TabButtons/StoryPhotos");
+            Assert.True(GameObject.Find(Journal + "/Tabs/StoryPhotos/Element(Clone)").GetComponent<UIStoryPhoto>().goLocked.activeSelf);
+            AssertNoExceptions();
+        }
+
+        // The fence unlocks the chicken yard with a reward; its quests are bought in the journal's animal journal, and the
+        // yard on the farm opens AnimalArea, whose play button starts the area's level.
+        [Fact]
+        public void AnimalAreaUnlockedByAQuestPaysItsRewardAndPlaysItsQuestsAndLevel()
+        {
+            PlayIntoDayTwo("Anna");
+            FinishTheFence();
+
+            var reward = UIMainController.Instance.GetWindow<UIAreaRewardPopup>("AreaRewardPopup");
+            Assert.True(reward.IsWindowVisible());
+            Assert.Equal("20", reward.currencyItem.text.text);
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
+            UnityHost.RunSeconds(5);
+            Assert.Equal(coins + 20, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+
+            Click("Locations/Location1/ChickenYard");
+            UnityHost.RunSeconds(1);
+            var area = UIMainController.Instance.GetWindow<UIAnimalAreaWindow>("AnimalArea");
+            Assert.True(area.IsWindowVisible());
+            Assert.Equal("Chicken yard", area.DayNumberText.text);
+            Assert.Equal("Build a coop", Assert.Single(area.GetComponentsInChildren<UIQuestElement>()).questTitle.text);
+            Click("UIRoot/Windows/AnimalArea/CloseButton");
+            UnityHost.RunSeconds(1);
+
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(Journal + "/TabButtons/AnimalAreas");
+            Click(Journal + "/Tabs/AnimalAreas/Element(Clone)");
+            Assert.Equal("0/10", GameObject.Find(Journal + "/Tabs/AnimalJournal/AnimalPart/Level").GetComponent<TMPro.TMP_Text>().text);
+            Click(Journal + "/Tabs/AnimalJournal/List/Elements/a1/ButtonPanel/Money");
+            UnityHost.RunSeconds(3);
+            Assert.Equal(Quest.State.Complete, QuestSystem.Instance.GetQuestByName("a1").Status);
+            Assert.Equal(coins + 15, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+
+            Click("Locations/Location1/ChickenYard");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/AnimalArea/Panel/PlayButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
+            UnityHost.RunSeconds(10);
+            Assert.Equal(Match3Engine.Match3Type.Area, Match3Engine.LevelLoadController.Match3Type);
+            Assert.Equal("15", HUDController.Instance.ProgressPanel.MovesCountLabel.text);
+            AssertNoExceptions();
+        }
+
+        // Day 2's fence is paid in coins (the event pack's quest too), its last quest in stars: short of them the journal
+        // closes (the NotEnoughKeys child of GameUI); with them the day's end switches to chapter 2 at location 2, whose
+        // bundles load while location 1's unload.
+        [Fact]
+        public void DayTwosLastQuestSwitchesToChapterTwoAndLoadsTheNextLocation()
+        {
+            Facebook.Unity.FB.SetTestUser("1001");
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
+            var coins = PlayIntoDayTwo("Anna");
+            Assert.Equal(coins - 10, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.NotNull(GameObject.Find("Locations/Location1/Meadow").GetComponent<SpriteRenderer>());
+            Assert.Equal(1, GameObject.Find("Locations/Location1/Well").transform.childCount);
+            Assert.Equal(0, GameObject.Find("Locations/Location2/Barn").transform.childCount);
+            Assert.True(AssetBundlesLoader.Instance.IsAssetBundleLoaded("loc2_rep_sprites_hd"));
+            FinishTheFence();
+            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
+            UnityHost.RunSeconds(5);
+
+            BuyQuest("e1", "Money");
+            Assert.Equal(coins + 5, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.Equal("Spring is here: the flowers are planted!", UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue").dialogueTextElement.text);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(60);
+            Assert.Equal("L1_Signboard_repaired", GameController.Instance.Locations.GetBuildingByName("L1_Signboard").CurrentSkin);
+
+            BuyQuest("q5");
+            Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("q5").Status);
+            Assert.False(UIMainController.Instance.GetWindow("Journal").IsWindowVisible());
+            Assert.True(UIMainController.Instance.GetWindow("NotEnoughKeys").IsWindowVisible());
+            Click("UIRoot/Windows/GameUI/Childs/NotEnoughKeys/Panel/CloseButton");
+            UnityHost.RunSeconds(1);
+
+            GiveCurrency(SoftCurrencyType.Stars, 2);
+            BuyQuest("q5");
+            UnityHost.RunSeconds(5);
+
+            Assert.Equal("2", QuestSystem.Instance.CurrentChaperId);
+            Assert.Equal("training", QuestSystem.Instance.PrevChaperId);
+            Assert.NotNull(GameObject.Find("Locations/Location2/Valley").GetComponent<SpriteRenderer>());
+            Assert.Equal(1, GameObject.Find("Locations/Location2/Barn").transform.childCount);
+            Assert.Null(GameObject.Find("Locations/Location1/Meadow").GetComponent<SpriteRenderer>());
+            Assert.False(AssetBundlesLoader.Instance.IsAssetBundleLoaded("loc1_def_sprites_hd"));
+            var dialogue = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
+            Assert.Equal("Welcome to the valley! A new farm waits for us.", dialogue.dialogueTextElement.text);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+
+            // The new chapter's first day and the finished location pay their reward mails; the location's screenshot follows,
+            // shared as a Facebook photo.
+            coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Click("UIRoot/Windows/GameUI/Popups/MultiRewardPopup/Panel/CollectButton");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/GameUI/Popups/ChapterCompleteRewardPopup/ContinueButton");
+            UnityHost.RunSeconds(6);
+            Assert.Equal(coins + 1050, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            var screenshot = UIMainController.Instance.GetWindow<UILocationScreenshotPopup>("LocationScreenPopup");
+            Assert.Equal(Screen.width, screenshot.mailImage.sprite.texture.width);
+            Click("UIRoot/Windows/LocationScreenPopup/Panel/ShareButton");
+            UnityHost.RunSeconds(3);
+            Assert.Contains(log, line => line.StartsWith("[PostImage] me/photos Successful!"));
+
+            // The valley's tutorial opens the journal and points at the friends' tab; the cutscene then closes the journal.
+            Assert.True(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+            Click("UIRoot/Windows/GameFUE/FUEObjects/FUEObjectJournalFriends(Clone)/Stage1/FriendsTabButton");
+            UnityHost.RunSeconds(2);
+            Assert.False(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+            var journal = UIMainController.Instance.GetWindow("Journal");
+            Assert.True(journal.transform.Find("TabButtons/Friends").GetComponent<UnityEngine.UI.Toggle>().isOn);
+            Assert.False(journal.IsWindowVisible());
+            AssertNoExceptions();
+        }
+    }
+}
