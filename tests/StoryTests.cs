@@ -70,7 +70,8 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // The friend that the fence's cutscene unlocks is kept in the save: after a restart the friends page shows him.
+        // The friend and the chicken yard that the fence's cutscene unlocks are kept in the save: after a restart the friends
+        // page shows him and the yard can be chosen; the story and historical photos that nothing unlocked stay locked.
         [Fact]
         public void JournalFriendUnlockedByAQuestShowsOnTheFriendsPageAfterARestart()
         {
@@ -88,6 +89,9 @@ namespace Tests
             Assert.Equal("Bob.png", friend.photoImage.sprite.name);
             Click(Journal + "/TabButtons/StoryPhotos");
             Assert.True(GameObject.Find(Journal + "/Tabs/StoryPhotos/Element(Clone)").GetComponent<UIStoryPhoto>().goLocked.activeSelf);
+            Click(Journal + "/TabButtons/HistoryPhotos");
+            Assert.True(GameObject.Find(Journal + "/Tabs/HistoryPhotos/Element(Clone)").GetComponent<UIHistoricalPhoto>().goLock.activeSelf);
+            Assert.True(GameObject.Find(Journal + "/Tabs/AnimalAreas/Element(Clone)").GetComponent<UIAnimalAreaObject>().button.interactable);
             AssertNoExceptions();
         }
 
