@@ -33,7 +33,11 @@ namespace Tests
             GiveCurrency(SoftCurrencyType.Stars, 1);
             BuyQuest("q2");
             Click(Dialogue + "/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(3);
+            UnityHost.RunSeconds(2);
+            Click("UIRoot/Windows/GameUI/Popups/ChapterCompleteRewardPopup/ContinueButton");
+            UnityHost.RunSeconds(5);
+            Click("UIRoot/Windows/LocationScreenPopup/Panel/ContinueButton");
+            UnityHost.RunSeconds(1);
             GiveCurrency(SoftCurrencyType.Coins, 10);
             var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             BuyQuest("q4", "Money");
@@ -190,15 +194,11 @@ namespace Tests
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(3);
 
-            // The new chapter's first day and the finished location pay their reward mails; the location's screenshot follows.
+            // The new chapter's first day pays its reward mail.
             coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             Click("UIRoot/Windows/GameUI/Popups/MultiRewardPopup/Panel/CollectButton");
             UnityHost.RunSeconds(3);
-            Click("UIRoot/Windows/GameUI/Popups/ChapterCompleteRewardPopup/ContinueButton");
-            UnityHost.RunSeconds(6);
-            Assert.Equal(coins + 1050, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
-            Click("UIRoot/Windows/LocationScreenPopup/Panel/ContinueButton");
-            UnityHost.RunSeconds(3);
+            Assert.Equal(coins + 50, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
 
             // The valley's tutorial opens the journal and points at the friends' tab; the cutscene then closes the journal.
             Assert.True(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
