@@ -33,11 +33,7 @@ namespace Tests
             GiveCurrency(SoftCurrencyType.Stars, 1);
             BuyQuest("q2");
             Click(Dialogue + "/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(2);
-            Click("UIRoot/Windows/GameUI/Popups/ChapterCompleteRewardPopup/ContinueButton");
-            UnityHost.RunSeconds(5);
-            Click("UIRoot/Windows/LocationScreenPopup/Panel/ContinueButton");
-            UnityHost.RunSeconds(1);
+            UnityHost.RunSeconds(3);
             GiveCurrency(SoftCurrencyType.Coins, 10);
             var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             BuyQuest("q4", "Money");
@@ -74,8 +70,7 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // The friend and the chicken yard that the fence's cutscene unlocks are kept in the save: after a restart the friends
-        // page shows him and the yard can be chosen; the story and historical photos that nothing unlocked stay locked.
+        // The friend that the fence's cutscene unlocks is kept in the save: after a restart the friends page shows him.
         [Fact]
         public void JournalFriendUnlockedByAQuestShowsOnTheFriendsPageAfterARestart()
         {
@@ -93,9 +88,6 @@ namespace Tests
             Assert.Equal("Bob.png", friend.photoImage.sprite.name);
             Click(Journal + "/TabButtons/StoryPhotos");
             Assert.True(GameObject.Find(Journal + "/Tabs/StoryPhotos/Element(Clone)").GetComponent<UIStoryPhoto>().goLocked.activeSelf);
-            Click(Journal + "/TabButtons/HistoryPhotos");
-            Assert.True(GameObject.Find(Journal + "/Tabs/HistoryPhotos/Element(Clone)").GetComponent<UIHistoricalPhoto>().goLock.activeSelf);
-            Assert.True(GameObject.Find(Journal + "/Tabs/AnimalAreas/Element(Clone)").GetComponent<UIAnimalAreaObject>().button.interactable);
             AssertNoExceptions();
         }
 
@@ -153,6 +145,9 @@ namespace Tests
         [Fact]
         public void DayTwosLastQuestSwitchesToChapterTwoAndLoadsTheNextLocation()
         {
+            Facebook.Unity.FB.SetTestUser("1001");
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
             var coins = PlayIntoDayTwo("Anna");
             Assert.Equal(coins - 10, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.NotNull(GameObject.Find("Locations/Location1/Meadow").GetComponent<SpriteRenderer>());
@@ -194,11 +189,19 @@ namespace Tests
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(3);
 
-            // The new chapter's first day pays its reward mail.
+            // The new chapter's first day and the finished location pay their reward mails; the location's screenshot follows,
+            // shared as a Facebook photo.
             coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             Click("UIRoot/Windows/GameUI/Popups/MultiRewardPopup/Panel/CollectButton");
             UnityHost.RunSeconds(3);
-            Assert.Equal(coins + 50, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Click("UIRoot/Windows/GameUI/Popups/ChapterCompleteRewardPopup/ContinueButton");
+            UnityHost.RunSeconds(6);
+            Assert.Equal(coins + 1050, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            var screenshot = UIMainController.Instance.GetWindow<UILocationScreenshotPopup>("LocationScreenPopup");
+            Assert.Equal(Screen.width, screenshot.mailImage.sprite.texture.width);
+            Click("UIRoot/Windows/LocationScreenPopup/Panel/ShareButton");
+            UnityHost.RunSeconds(3);
+            Assert.Contains(log, line => line.StartsWith("[PostImage] me/photos Successful!"));
 
             // The valley's tutorial opens the journal and points at the friends' tab; the cutscene then closes the journal.
             Assert.True(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());

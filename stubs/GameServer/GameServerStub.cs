@@ -426,9 +426,20 @@ namespace GameServerStandIn
             return new JObject { { "status", "error" }, { "code", code }, { "message", message } };
         }
 
+        // The server's clock runs with the player's (as the game's DateTimeUtils does): the real time when the player's clock
+        // started (again, after a new start), plus the simulated time since; so a run's waiting ripens server-timed things too.
+        private static DateTimeOffset _clockStart;
+        private static float _clockSeen = float.MaxValue;
+
         private static long Now()
         {
-            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            var run = UnityEngine.Time.realtimeSinceStartup;
+            if (run < _clockSeen)
+            {
+                _clockStart = DateTimeOffset.UtcNow.AddSeconds(-run);
+            }
+            _clockSeen = run;
+            return _clockStart.AddSeconds(run).ToUnixTimeMilliseconds();
         }
 
         private static string NewKey()

@@ -13,6 +13,7 @@ public class SaveUserData
     public CharacterData characterData = new CharacterData();
     public BuildingData buildingData = new BuildingData();
     public JournalData journalData = new JournalData();
+    public BusinessData businessData = new BusinessData();
     public SafesData safesData = new SafesData();
     public AdvertisementData advertisementData = new AdvertisementData();
     public ShopData shopData = new ShopData();
@@ -34,6 +35,7 @@ public class SaveUserData
         characterData.Update();
         buildingData.Update();
         journalData.Update();
+        businessData.Update();
         safesData.Update();
         advertisementData.Update();
         shopData.Update();
