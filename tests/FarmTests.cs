@@ -204,6 +204,8 @@ namespace Tests
             Assert.True(SceneManager.GetSceneByName(Scenes.LevelScene).isLoaded);
             Assert.Equal(Scenes.ToyToyScene, SceneLoader.Instance.CurrentSceneName);
             Assert.NotNull(GameObject.Find("ToyToyField"));
+            Assert.Equal("12", HUDController.Instance.ProgressPanel.MovesCountLabel.text);
+            Assert.Equal("0/6", HUDController.GetCollectPanelSlot(1).Counter.text);
             Assert.Null(GameObject.Find("Locations"));
             Assert.False(UIMainController.Instance.GetWindow("TasksForLevel").IsWindowVisible());
             AssertNoExceptions();

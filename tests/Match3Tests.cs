@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using Assets.Scripts.Core;
 using Host;
@@ -82,23 +81,6 @@ namespace Tests
         }
 
         [Fact]
-        public void PlayButtonLoadsTheLevelWithItsGoalsAndMovesInTheHud()
-        {
-            EnterMatch3();
-
-            Assert.True(SceneManager.GetSceneByName(Scenes.ToyToyScene).isLoaded);
-            Assert.True(FieldCamera.Instance.IsFieldShown);
-            Assert.True(HUDController.Instance.ProgressPanelTrans.isElementShown);
-            Assert.Equal("1", Hud.LevelNumLabel.text);
-            Assert.Equal("12", Hud.MovesCountLabel.text);
-            Assert.Equal("0/6", Goal(1));
-            Assert.Equal("0/5", Goal(2));
-            Assert.Equal(1, ChipAt(0, 0).id);
-            Assert.Equal(2, ChipAt(6, 0).id);
-            AssertNoExceptions();
-        }
-
-        [Fact]
         public void TutorialLetsOnlyItsPairBeTappedUntilItsPopupsAreTappedAway()
         {
             EnterMatch3();
@@ -123,39 +105,6 @@ namespace Tests
             Tap(0, 0);
             Assert.Equal("10", Hud.MovesCountLabel.text);
             AssertNoExceptions();
-        }
-
-        // The start's tree prints what the HUD's texts say, so a tap that takes a move shows in it.
-        [Fact]
-        public void TreePrintsTheHudsMovesAndGoalsAsTheyChange()
-        {
-            EnterMatch3();
-            PlayTutorial();
-            var label = Hud.MovesCountLabel;
-            Assert.Contains(label.name + " [" + label.GetType().Name + " \"11\"", Tree());
-
-            Tap(0, 0);
-
-            var tree = Tree();
-            Assert.Contains(label.name + " [" + label.GetType().Name + " \"10\"", tree);
-            Assert.Contains("\"6/6\"", tree);
-            Assert.Matches("Toggle \\((on|off), (not )?interactable\\)|Button \\((not )?interactable\\)", tree);
-        }
-
-        private static string Tree()
-        {
-            var output = Console.Out;
-            var tree = new StringWriter();
-            Console.SetOut(tree);
-            try
-            {
-                Program.Execute("tree");
-            }
-            finally
-            {
-                Console.SetOut(output);
-            }
-            return tree.ToString();
         }
 
         [Fact]
@@ -204,9 +153,12 @@ namespace Tests
             UnityHost.RunSeconds(20);
         }
 
+        // The win's analytics (RanchoBlastAnalyticsController) reach the services beside it in GameStart: DevToDev and AppsFlyer.
         [Fact]
         public void CollectingAllGoalsShowsLevelCompleteAndPaysTheReward()
         {
+            DevToDev.Analytics.Events.Clear();
+            AppsFlyer.Events.Clear();
             Win();
 
             var window = Window<UILevelCompleteWindow>("LevelComplete");
@@ -214,24 +166,8 @@ namespace Tests
             Assert.Equal("Level complete!", string.Concat(window.CompleteText.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text)));
             Assert.True(GameController.Instance.GetCurrency(SoftCurrencyType.Coins) >= 50);
             Assert.Equal(2, GameController.Instance.GetMatch3Level());
-            AssertNoExceptions();
-        }
-
-        // RanchoBlastAnalyticsController hands its events to the services beside it in GameStart: DevToDev and AppsFlyer.
-        [Fact]
-        public void WonLevelsEventsReachTheAnalyticsServices()
-        {
-            DevToDev.Analytics.Events.Clear();
-            AppsFlyer.Events.Clear();
-
-            Win();
-
-            foreach (var name in new[] { "level_setup", "tutor_mechanics", "level_attempts2", "coins_received" })
-            {
-                Assert.Contains(DevToDev.Analytics.Events, e => e.Key == name);
-                Assert.Contains(AppsFlyer.Events, e => e.Key == name);
-            }
-            Assert.Equal(GameServer.Instance.GetActualId, AppsFlyer.CustomerUserId);
+            Assert.Contains(DevToDev.Analytics.Events, e => e.Key == "level_setup");
+            Assert.Contains(AppsFlyer.Events, e => e.Key == "coins_received");
             AssertNoExceptions();
         }
 

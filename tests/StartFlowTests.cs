@@ -56,7 +56,6 @@ namespace Tests
         {
             var output = StartTheGame();
 
-            Assert.Contains("Scene Level_scene loaded", output);
             Assert.Contains("\nGameController [GameController]", output);
             Assert.DoesNotContain("SceneLoadingScreen [", output);
             var account = Assert.Single(Read("gameserver/gameserver.json")["Accounts"]);

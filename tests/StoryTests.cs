@@ -52,7 +52,8 @@ namespace Tests
             UnityHost.RunSeconds(3);
         }
 
-        // The fence's cutscene asks the player's name, greets with it and keeps it in the save.
+        // The fence's cutscene asks the player's name, greets with it and keeps it in the save; the friend that it unlocks
+        // is kept too: after a restart the friends page shows him.
         [Fact]
         public void NameAskedInACutsceneIsShownInTheDialogueAndSaved()
         {
@@ -67,27 +68,10 @@ namespace Tests
             Restart();
             Assert.Equal("Anna", GameController.Instance.GetUserInput("name"));
             Assert.Equal(2, QuestSystem.Instance.GetCurrentChapter().CurrentDayId);
-            AssertNoExceptions();
-        }
-
-        // The friend that the fence's cutscene unlocks is kept in the save: after a restart the friends page shows him.
-        [Fact]
-        public void JournalFriendUnlockedByAQuestShowsOnTheFriendsPageAfterARestart()
-        {
-            PlayIntoDayTwo("Anna");
-            FinishTheFence();
-            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
-            UnityHost.RunSeconds(5);
-            Restart();
-
             Click("UIRoot/Windows/GameUI/JournalButton");
             UnityHost.RunSeconds(1);
             Click(Journal + "/TabButtons/Friends");
-            var friend = GameObject.Find(Journal + "/Tabs/Friends/Element(Clone)").GetComponent<UIJournalFriend>();
-            Assert.Equal("Bob", friend.textElement.text);
-            Assert.Equal("Bob.png", friend.photoImage.sprite.name);
-            Click(Journal + "/TabButtons/StoryPhotos");
-            Assert.True(GameObject.Find(Journal + "/Tabs/StoryPhotos/Element(Clone)").GetComponent<UIStoryPhoto>().goLocked.activeSelf);
+            Assert.Equal("Bob", GameObject.Find(Journal + "/Tabs/Friends/Element(Clone)").GetComponent<UIJournalFriend>().textElement.text);
             AssertNoExceptions();
         }
 

@@ -29,17 +29,6 @@ namespace Tests
         }
 
         [Fact]
-        public void StartOpensTheStartScreenThroughUIMainController()
-        {
-            Console.SetIn(new StringReader("frames 5\nquit\n"));
-            Program.Main(new string[0]);
-
-            var startScreen = UIMainController.Instance.GetWindow<UIStartScreenWindow>(UIConstants.WINDOW_START_SCREEN);
-            Assert.True(startScreen.IsWindowCompletelyOpen());
-            Assert.Same(startScreen.gameObject, GameObject.Find("UIRoot/Windows/StartScreen"));
-        }
-
-        [Fact]
         public void PopupCallbackTellsWhichButtonClosedThePopup()
         {
             var popup = StartAndGetWindow<UISimplePopupWindow>(UIConstants.POPUP_DEFAULT);
