@@ -141,7 +141,62 @@ namespace Tests
             Click("UIRoot/Windows/InviteFriendsPopup/Panel/InviteButton");
             UnityHost.RunSeconds(1);
 
+            Assert.Equal(2, Achievements.Instance.GetOrCreateAchievement(AchievementId.InviteFriend).Progress);
+            AssertNoExceptions();
+        }
+
+        // A guest's won level 1 reaches facebook_reminder_min_level: back on the farm, once the HUD's animations end, the reminder
+        // opens (UIGameWindow.AnimationsCompleted raises GameController.CheckForLevelCompletedReminders) and signs in with the reward.
+        [Fact]
+        public void GuestWhoWinsLevelOneMeetsTheFacebookReminderOnTheFarmAndSignsInFromIt()
+        {
+            FB.SetTestUser("1001");
+            UnityEngine.Random.seed = 3;
+            EnterFarmPastTheIntro();
+            PlayLevel(1);
+            Match3Tests.Tap(3, 3);
+            Click("UIRoot/Windows/FUEPopup");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/FUEPopup");
+            UnityHost.RunSeconds(3);
+            Match3Tests.Tap(0, 0);
+            Match3Tests.Tap(4, 0);
+            UnityHost.RunSeconds(20);
+            Click("UIRoot/Windows/LevelComplete/ContinueButton");
+            UnityHost.RunSeconds(10);
+
+            Assert.True(UIMainController.Instance.GetWindow("FacebookSignIn").IsWindowVisible());
+            Assert.Equal("Play with your Facebook friends", GameObject.Find("UIRoot/Windows/FacebookSignIn/Panel/Title").GetComponent<TMPro.TMP_Text>().text);
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Click("UIRoot/Windows/FacebookSignIn/Panel/LoginButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.True(FacebookActions.IsFacebookLoggedIn());
+            Assert.Equal(coins + 100, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            AssertNoExceptions();
+        }
+
+        // The journal's invite goes on after the sign-in it asked for, and again for the signed-in player: each request reaches the
+        // two friends that the player picks in Facebook's selector and counts for the InviteFriend achievement.
+        [Fact]
+        public void JournalsInviteReachesTheFriendsAndRaisesTheInviteAchievement()
+        {
+            FB.SetTestUser("1001");
+            FB.AddTestFriend("2002", "Ann", "");
+            FB.AddTestFriend("3003", "Bob", "");
+            SignInFromTheJournalsInvite();
             Assert.Equal(1, Achievements.Instance.GetOrCreateAchievement(AchievementId.InviteFriend).Progress);
+            Assert.Equal("Tap to continue", GameObject.Find("UIRoot/Windows/AchievementUnlockedPopup/TapToContinue").GetComponent<TMPro.TMP_Text>().text);
+            Click("UIRoot/Windows/AchievementUnlockedPopup");
+            UnityHost.RunSeconds(1);
+
+            Click(Journal + "/Tabs/Quests/InviteFriend");
+            UnityHost.RunSeconds(1);
+            Assert.Equal("Invite your friends to play!", GameObject.Find("UIRoot/Windows/InvitePopup/Panel/Title").GetComponent<TMPro.TMP_Text>().text);
+            Click("UIRoot/Windows/InvitePopup/Panel/InviteButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(2, Achievements.Instance.GetOrCreateAchievement(AchievementId.InviteFriend).Progress);
             AssertNoExceptions();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using DG.Tweening;
 using Match3Engine;
 using RanchoBlastAnalytics;
@@ -551,6 +552,16 @@ public class UIGameWindow : UISimpleWindow, ILocalize
 		{
 			UpdateElements();
 		}
+		if (currentScene == "Level_scene" && lastScene == "ToyToyScene")
+		{
+			StartCoroutine(WaitForHudAnimations());
+		}
+	}
+
+	private IEnumerator WaitForHudAnimations()
+	{
+		yield return new WaitWhile(() => topElementsAnimation.IsAnimationPlaying() || journalButtonAnimation.IsAnimationPlaying() || match3LevelButtonAnimation.IsAnimationPlaying() || chestRewardAnimation.IsAnimationPlaying());
+		AnimationsCompleted();
 	}
 
 	protected virtual void AnimationsCompleted()

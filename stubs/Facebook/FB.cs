@@ -91,13 +91,18 @@ namespace Facebook.Unity
             int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
         {
             var recipients = to == null ? new List<string>() : to.ToList();
+            if (recipients.Count == 0)
+            {
+                // The friend selector opens and the player picks the friends it lists (the test user's), up to the maximum.
+                recipients = _friends.Select(f => (string)f["id"]).Take(maxRecipients ?? _friends.Count).ToList();
+            }
             if (!IsLoggedIn)
             {
                 Answer(callback, Error("An active access token must be used."));
             }
             else if (recipients.Count == 0)
             {
-                // The friend selector opens and nobody picks anyone.
+                // The friend selector lists nobody: the player can only cancel it.
                 Answer(callback, new Dictionary<string, object> { { "cancelled", true } });
             }
             else

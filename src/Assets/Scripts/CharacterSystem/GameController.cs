@@ -389,7 +389,7 @@ public class GameController : MonoSingleton<GameController>
         if (match3Type != Match3Type.Safe)
         {
             AddBoostersReward (CurrencySource.FUE);
-            StorageController.Instance.Progress.WinningStreak = 0;
+            StorageController.Instance.Progress.WinningStreak ++;
             StorageController.Instance.Progress.LosingStreak = 0;
             FUE.TryScheduleNewFUE();
         }
@@ -598,7 +598,7 @@ public class GameController : MonoSingleton<GameController>
             RemoveOneHeart();
 
             // Write to historyProgress 
-            StorageController.Instance.Progress.WinningStreak ++;
+            StorageController.Instance.Progress.WinningStreak = 0;
             StorageController.Instance.Progress.LosingStreak ++;
             return true;
         }

@@ -515,6 +515,9 @@ public static class FacebookActions
                 if (MonoSingleton<AnalyticsController>.HasInstance && !result.Cancelled)
                     MonoSingleton<AnalyticsController>.Instance.TrackFriendsInvite();
 
+                if (MonoSingleton<Achievements>.HasInstance && !result.Cancelled)
+                    MonoSingleton<Achievements>.Instance.TrackInviteFriend();
+
                 if (ResourceManager.GetGeneralSettings().DebugMode)
                     Debug.Log(result.RawResult);
             }
