@@ -75,7 +75,20 @@ namespace Host
             return 0;
         }
 
+        // An exception under a command is logged, as Unity logs one thrown in a menu command or an event handler.
         public static void Execute(string line)
+        {
+            try
+            {
+                Run(line);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        private static void Run(string line)
         {
             var parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
             var argument = parts.Length > 1 ? parts[1].Trim() : "";
@@ -96,6 +109,11 @@ namespace Host
                 case "type":
                     var field = argument.Split(new[] { ' ' }, 2);
                     Console.WriteLine(Type(field[0], field.Length > 1 ? field[1] : "") ? "typed into " + field[0] : "no active input field at " + field[0]);
+                    UnityHost.Step();
+                    break;
+                case "choose":
+                    var dropdown = argument.Split(' ');
+                    Console.WriteLine(Choose(dropdown[0], int.Parse(dropdown[1])) ? "chose " + argument : "no active dropdown at " + dropdown[0]);
                     UnityHost.Step();
                     break;
                 case "tap":
@@ -141,7 +159,7 @@ namespace Host
                     Application.Quit();
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | type Path/To/Field text | tap X Y | press X Y FRAMES | key Name | editor clear|load N|save N|play N | tree | quit");
+                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | type Path/To/Field text | choose Path/To/Dropdown N | tap X Y | press X Y FRAMES | key Name | editor clear|load N|save N|play N | tree | quit");
                     break;
             }
         }
@@ -165,19 +183,37 @@ namespace Host
             return ExecuteEvents.Execute(Find(path), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
         }
 
-        // "Path/Name#2" is the second active object of that name under Path (clones share their name).
+        // "Path/Name#2" is the second active object of that name under Path (clones share their name), on any segment.
         private static GameObject Find(string path)
         {
-            var hash = path.LastIndexOf('#');
+            var hash = path.IndexOf('#');
             if (hash < 0)
             {
                 return GameObject.Find(path);
             }
             var slash = path.LastIndexOf('/', hash);
-            var parent = GameObject.Find(path.Substring(0, slash));
-            var name = path.Substring(slash + 1, hash - slash - 1);
-            return parent == null ? null : parent.transform.Cast<Transform>().Where(t => t.name == name && t.gameObject.activeInHierarchy)
-                .Skip(int.Parse(path.Substring(hash + 1)) - 1).Select(t => t.gameObject).FirstOrDefault();
+            var parent = slash < 0 ? null : GameObject.Find(path.Substring(0, slash));
+            var children = slash < 0 ? UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null) : parent == null ? new Transform[0] : parent.transform.Cast<Transform>();
+            Transform at = null;
+            foreach (var segment in path.Substring(slash + 1).Split('/').Select(s => s.Split('#')))
+            {
+                at = children.Where(t => t.name == segment[0] && t.gameObject.activeInHierarchy).Skip(segment.Length > 1 ? int.Parse(segment[1]) - 1 : 0).FirstOrDefault();
+                children = at == null ? new Transform[0] : at.Cast<Transform>();
+            }
+            return at == null ? null : at.gameObject;
+        }
+
+        // Choosing an option sets the dropdown's value (the option's index), which raises its onValueChanged, as a player's pick does.
+        public static bool Choose(string path, int option)
+        {
+            var go = Find(path);
+            var dropdown = go == null ? null : go.GetComponent<TMPro.TMP_Dropdown>();
+            if (dropdown == null || !dropdown.IsInteractable())
+            {
+                return false;
+            }
+            dropdown.value = option;
+            return true;
         }
 
         // Typing replaces the field's text with the characters, each passed through its onValidateInput, as TextMeshPro does.

@@ -66,6 +66,21 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // The bank's second product, the second clone of the products' list, is bought through its own Buy button.
+        [Fact]
+        public void SecondProductOfTheBankIsBoughtThroughItsButton()
+        {
+            EnterFarmPastTheIntro();
+            Click("UIRoot/Windows/GameUI/Top/CoinsButton");
+            UnityHost.RunSeconds(1);
+            var coins = Coins;
+            UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchaseForTests("coins_pack_2");
+            Click("UIRoot/Windows/BankPopup/Panel/Scroll/Content/Products/Product(Clone)#2/BuyButton");
+            UnityHost.RunSeconds(2);
+            Assert.Equal(coins + 550, Coins);
+            AssertNoExceptions();
+        }
+
         // A booster bought in the match-3 with too few coins opens the bank (level 9: past the tutorials that keep the HUD's
         // boosters off).
         [Fact]

@@ -90,5 +90,33 @@ namespace Tests
             Assert.Equal("11", HUDController.Instance.ProgressPanel.MovesCountLabel.text);
             AssertNoExceptions();
         }
+
+        // The goods kit's dropdowns pick its goods and cover before it is placed; the saved level keeps them.
+        [Fact]
+        public void GoodsKitPlacedWithTheGoodsAndCoverChosenInItsDropdowns()
+        {
+            Program.Execute("editor load 1");
+            Program.Execute("choose " + Actions + "GoodsKit/Color1 4");
+            Program.Execute("choose " + Actions + "GoodsKit/CoverType 2");
+            Click(Actions + "GoodsKit");
+            Tap(3, 3);
+            Program.Execute("editor save 10");
+            Assert.Contains("color=\"18\" goodsKit1=\"4\" goodsKit2=\"2\" goodsKit3=\"3\" goodsKitCover=\"2\"", File.ReadAllText(Saved));
+            AssertNoExceptions();
+        }
+
+        // A menu command whose game code throws is logged, as in Unity, and the next command runs.
+        [Fact]
+        public void MenuCommandThatThrowsIsLoggedAndTheNextOneRuns()
+        {
+            var logged = "";
+            Application.LogCallback log = (condition, stackTrace, type) => logged += type + ": " + condition;
+            Application.logMessageReceived += log;
+            Program.Execute("editor load 99");
+            Application.logMessageReceived -= log;
+            Program.Execute("editor load 1");
+            Assert.Contains("Exception: System.IO.FileNotFoundException", logged);
+            Assert.Equal(1, SlotAt(0, 0).color);
+        }
     }
 }

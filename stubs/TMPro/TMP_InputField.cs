@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro's input controls (TMPro): an input field that raises onValueChanged when its text changes, a dropdown value.
+// Stand-in for TextMeshPro's input controls (TMPro): an input field that raises onValueChanged when its text changes, a dropdown that raises onValueChanged when its value changes.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -60,13 +60,29 @@ namespace TMPro
 
     public class TMP_Dropdown : Selectable
     {
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
         [SerializeField]
         private int m_Value;
+
+        [SerializeField]
+        private DropdownEvent m_OnValueChanged = new DropdownEvent();
 
         public int value
         {
             get { return m_Value; }
-            set { m_Value = value; }
+            set
+            {
+                if (m_Value == value)
+                {
+                    return;
+                }
+                m_Value = value;
+                m_OnValueChanged.Invoke(value);
+            }
         }
     }
 }
