@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -18,9 +19,11 @@ namespace Tests
         private static readonly string Saved = Path.Combine(Application.streamingAssetsPath, "st010.xml");
         private static readonly string Balance = Path.Combine(Application.streamingAssetsPath, "Match3Levels.xml");
         private readonly string _balance = File.ReadAllText(Balance);
+        private readonly List<string> _logs = new List<string>();
 
         public CreatorTests()
         {
+            Application.logMessageReceived += OnLog;
             Scenes.Register();
             SceneManager.LoadScene(Scenes.Creator);
             UnityHost.Run(2);
@@ -28,6 +31,7 @@ namespace Tests
 
         public new void Dispose()
         {
+            Application.logMessageReceived -= OnLog;
             File.Delete(Saved);
             File.WriteAllText(Balance, _balance);
             base.Dispose();
@@ -36,6 +40,18 @@ namespace Tests
         private static CreatorSlot SlotAt(int x, int y)
         {
             return CreatorFieldAssistant.main.slots[new Vector2(x, y)].GetComponent<CreatorSlot>();
+        }
+
+        private void OnLog(string condition, string stackTrace, LogType type)
+        {
+            _logs.Add(condition);
+        }
+
+        // No exception, neither thrown nor caught and logged (FieldAssistant.GetNewSimpleChip logs what it catches).
+        private void AssertNoLoggedExceptions()
+        {
+            AssertNoExceptions();
+            Assert.DoesNotContain(_logs, log => log.Contains("Exception"));
         }
 
         private static void Tap(int x, int y)
@@ -89,6 +105,102 @@ namespace Tests
             Match3Tests.Tap(3, 3);
             Assert.Equal("11", HUDController.Instance.ProgressPanel.MovesCountLabel.text);
             AssertNoExceptions();
+        }
+
+        [Fact]
+        public void FieldHoldsStillWhileEdited()
+        {
+            Program.Execute("editor load 9");
+            UnityHost.RunSeconds(3);
+            Click(Actions + "Chip1");
+            Tap(3, 3);
+            Tap(3, 4);
+            Click(Actions + "Blister");
+            Tap(3, 4);
+            Click(Actions + "Clear");
+            Tap(3, 3);
+            UnityHost.Run(60);
+            Assert.Null(SlotAt(3, 3).Slot.GetChip());
+            Assert.NotNull(SlotAt(3, 4).Slot.GetBlister());
+            Assert.Null(SlotAt(3, 0).Slot.GetChip());
+        }
+
+        [Fact]
+        public void EveryShippedLevelLoads()
+        {
+            foreach (var level in Directory.GetFiles(Application.streamingAssetsPath, "s*.xml"))
+            {
+                File.Copy(level, Saved, true);
+                Program.Execute("editor load 10");
+                UnityHost.Run(2);
+            }
+            AssertNoLoggedExceptions();
+        }
+
+        [Fact]
+        public void LoadedLevelSavedKeepsItsGoalsAndOptions()
+        {
+            Program.Execute("editor load 5");
+            Program.Execute("editor save 10");
+            var saved = LevelLoadController.GetCreatorFieldData(10, string.Empty);
+            Assert.Equal(15, saved.collectChip1.count);
+            Assert.Equal(1, saved.collectGoodsKit.need);
+            Assert.NotNull(saved.timerBombs);
+            Assert.NotNull(saved.helpBonusChips);
+        }
+
+        // Flowerbed, Gnome (and RemoveGnome), Cap with MovesCount, Lizard, Portal paired by PortalConnections.
+        [Fact]
+        public void EachActionIsPlacedSavedAndReloaded()
+        {
+            Program.Execute("editor load 9");
+            UnityHost.RunSeconds(3);
+            Click(Actions + "Flowerbed");
+            Tap(0, 0);
+            Click(Actions + "Gnome");
+            Tap(1, 0);
+            Tap(2, 0);
+            Click(Actions + "RemoveGnome");
+            Tap(2, 0);
+            Click(Actions + "Cap");
+            Tap(3, 0);
+            Click(Actions + "MovesCount");
+            Tap(3, 0);
+            Click(Actions + "Lizard");
+            Tap(4, 0);
+            Click(Actions + "Portal");
+            Tap(0, 3);
+            Tap(0, 4);
+            Tap(0, 4);
+            Click(Actions + "PortalConnections");
+            Tap(0, 4);
+            Tap(0, 3);
+
+            Program.Execute("editor save 10");
+            Program.Execute("editor clear");
+            Program.Execute("editor load 10");
+            UnityHost.Run(30);
+            Assert.IsType<Flowerbed>(SlotAt(0, 0).Slot.GetBlock());
+            Assert.NotNull(SlotAt(1, 0).GetComponentInChildren<Gnome>());
+            Assert.Null(SlotAt(2, 0).GetComponentInChildren<Gnome>());
+            Assert.Equal(2, SlotAt(3, 0).GetComponentInChildren<Cap>().MovesCount);
+            Assert.NotNull(SlotAt(4, 0).GetComponentInChildren<LizardHole>());
+            Assert.Equal(1, FieldAssistant.main.field.portals[0, 3]);
+            Assert.Equal("-1", SlotAt(0, 4).GetComponentInChildren<TMPro.TextMeshPro>().text);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void PlacedGoodsKitReloads()
+        {
+            Program.Execute("editor load 9");
+            UnityHost.RunSeconds(3);
+            Click(Actions + "GoodsKit");
+            Tap(2, 2);
+            Program.Execute("editor save 10");
+            Program.Execute("editor load 10");
+            Assert.NotNull(SlotAt(2, 2).Slot.GetGoodsKit());
+            AssertNoLoggedExceptions();
         }
     }
 }

@@ -97,7 +97,7 @@ namespace Match3Engine
         private void Update()
         {
             var session = MonoSingleton<SessionAssistant>.Instance;
-            if (session == null || FieldAssistant.main == null || !session.CanIGravity())
+            if (session == null || !session.enabled || FieldAssistant.main == null || !session.CanIGravity())
             {
                 return;
             }

@@ -678,7 +678,7 @@ namespace Match3Engine.Creator
                     }
 
                     chipCode = field.GetChip(x, y);
-                    chipCode = chipCode > 11 ? chipCode : chipCode - 1;
+                    chipCode = chipCode > 12 ? chipCode : chipCode - 1;
 
                     if (chipCode != -1)
                     {

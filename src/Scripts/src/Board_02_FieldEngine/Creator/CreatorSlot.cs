@@ -5,6 +5,8 @@ namespace Match3Engine.Creator
 {
     public class CreatorSlot : MonoBehaviour
     {
+        private const int LawnmowerColor = 29; // a lawnmower cell's colour (AddLawnmowerAction, FieldAssistant.GenerateChips)
+
         public bool exist = true;
         public int color = -1;
         public bool isBurnPoint;
@@ -113,6 +115,10 @@ namespace Match3Engine.Creator
             else if (chip >= (int)Constants.ChipType.Slice_Gum && chip <= (int)Constants.ChipType.Slice_Cherrie)
             {
                 fa.GetNewSlice(s.x, s.y, pos, chip);
+            }
+            else if (chip == (int)Constants.ChipType.GoodsKit || chip == LawnmowerColor)
+            {
+                // no chip: GenerateGoodsKits and GenerateBlocks place the goods kit and the lawnmower of a loaded cell
             }
             else
             {
