@@ -170,6 +170,40 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // The billing stand-in prices the game's products from its price list: the bank shows each product's price and the
+        // offer's, with the currency.
+        [Fact]
+        public void BankShowsThePriceOfEachProductAndOfTheOffer()
+        {
+            EnterFarmPastTheIntro();
+
+            Click("UIRoot/Windows/GameUI/Top/CoinsButton");
+            UnityHost.RunSeconds(1);
+
+            var products = Bank.productsContainer.GetComponentsInChildren<UIProduct>();
+            Assert.Equal(new[] { "0.99 USD", "4.99 USD", "9.99 USD" }, products.Select(p => p.priceTextElement.text));
+            Assert.Equal("0.99 USD", Text("UIRoot/Windows/BankPopup/Panel/Scroll/Content/Offers/DefaultBankOffer(Clone)/BuyButton/NewPrice"));
+            AssertNoExceptions();
+        }
+
+        // A player 40 days in, past the newcomers' segment, is offered nothing: SpecialOffers.txt holds no offer that the game
+        // cannot show (the group offer), so the bank lists none and no sale notification stays on the farm.
+        [Fact]
+        public void PlayerPastTheNewcomersSegmentIsOfferedNothing()
+        {
+            EnterFarmPastTheIntro();
+            StorageController.Instance.IAPHistory.StartUnixTime -= 40 * DateTimeUtils.SECONDS_IN_DAY;
+
+            Click("UIRoot/Windows/GameUI/Top/CoinsButton");
+            UnityHost.RunSeconds(1);
+            Assert.False(Bank.OffersContainer.gameObject.activeSelf);
+            Click("UIRoot/Windows/BankPopup/Panel/CloseButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.Null(GameObject.Find("UIRoot/Windows/GameUI/Notifications/Sale/salenotification(Clone)"));
+            AssertNoExceptions();
+        }
+
         // The third day of the daily bonus gives a booster, which flies to its place with its icon from GameIconsSettings.
         [Fact]
         public void DailyBonusBoosterDayAddsTheBooster()

@@ -1,4 +1,4 @@
-// Stand-in for Unity Purchasing (UnityEngine.Purchasing): a store of the products the game configures where every purchase answers unpaid, unless a test approves one.
+// Stand-in for Unity Purchasing (UnityEngine.Purchasing): a store of the products the game configures, priced from its own price list (StorePrices.json), where every purchase answers unpaid, unless a test approves one.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -145,26 +145,34 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        // The stand-in store has no price list: prices are unknown (0, no currency).
-        public decimal localizedPrice { get; }
+        [JsonProperty]
+        public decimal localizedPrice { get; private set; }
 
-        public string isoCurrencyCode { get; } = "";
+        [JsonProperty]
+        public string isoCurrencyCode { get; private set; } = "";
     }
 
     public class Product
     {
+        // The store's price list: the price and currency of each product it sells, by its store id.
+        private static readonly Dictionary<string, ProductMetadata> _prices = JsonConvert.DeserializeObject<Dictionary<string, ProductMetadata>>(
+            new System.IO.StreamReader(typeof(Product).Assembly.GetManifestResourceStream("StorePrices.json")).ReadToEnd());
+
         internal Product(ProductDefinition definition)
         {
             this.definition = definition;
+            ProductMetadata listed;
+            metadata = _prices.TryGetValue(definition.storeSpecificId, out listed) ? listed : new ProductMetadata();
         }
 
         public ProductDefinition definition { get; private set; }
 
-        public ProductMetadata metadata { get; } = new ProductMetadata();
+        public ProductMetadata metadata { get; private set; }
 
+        // A product that the store's price list does not hold is not sold.
         public bool availableToPurchase
         {
-            get { return true; }
+            get { return _prices.ContainsKey(definition.storeSpecificId); }
         }
 
         public string receipt { get; internal set; }
