@@ -30,7 +30,23 @@ namespace Tests
 
         private static Business.UIBusinessCloud Cloud(string name)
         {
-            return UnityEngine.Object.FindObjectsOfType<Business.UIBusinessCloud>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.item != null && c.item.name == name);
+            return Clouds(name).FirstOrDefault();
+        }
+
+        private static IEnumerable<Business.UIBusinessCloud> Clouds(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Business.UIBusinessCloud>().Where(c => c.gameObject.activeInHierarchy && c.item != null && c.item.name == name);
+        }
+
+        // The player gives up the level from the HUD's settings and is back on the farm.
+        private static void QuitTheLevel()
+        {
+            Click(BlastCanvas.Instance.name + "/HUD/SettingsPanel/Quit");
+            UnityHost.RunSeconds(5);
+            Click("UIRoot/Windows/QuitMatch3PopUp/Panel/CloseButton");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/TryLevelAgain/Panel/CloseButton");
+            UnityHost.RunSeconds(10);
         }
 
         private static int Actions(string name)
@@ -247,11 +263,50 @@ namespace Tests
             GameController.Instance.TrySubstractHeart();
             var hearts = GameController.Instance.GetHearts();
             IronSource.LoadRewardedVideoForTests();
+            IronSource.UncapPlacementForTests(IronSource.DefaultPlacement);
             UnityHost.Run(2);
             Cloud("Billboard").Action();
             UnityHost.RunSeconds(1);
             Assert.Equal(hearts + 1, GameController.Instance.GetHearts());
             Assert.Null(Cloud("Billboard"));
+            AssertNoExceptions();
+        }
+
+        // A built Billboard with a video held shows one cloud at the start (BuildManager.Init runs twice) and after a match-3
+        // trip (it runs again).
+        [Fact]
+        public void BillboardShowsOneCloudAtTheStartAndAfterAMatch3Trip()
+        {
+            EnterFarmPastTheIntro();
+            EarnCoins(100);
+            Build("Billboard", "Zone5");
+            IronSource.LoadRewardedVideoForTests();
+            Restart();
+            Assert.Single(Clouds("Billboard"));
+
+            PlayLevel(9);
+            QuitTheLevel();
+            Assert.Single(Clouds("Billboard"));
+            AssertNoExceptions();
+        }
+
+        // The Billboard shows its ad on the SDK's default placement: while that is capped the ad stand-in refuses the video,
+        // and the cloud's click pays no life.
+        [Fact]
+        public void BillboardPaysNoLifeWhileItsPlacementIsCapped()
+        {
+            EnterFarmPastTheIntro();
+            EarnCoins(100);
+            Build("Billboard", "Zone5");
+            GameController.Instance.TrySubstractHeart();
+            var hearts = GameController.Instance.GetHearts();
+            IronSource.LoadRewardedVideoForTests();
+            UnityHost.Run(2);
+
+            Cloud("Billboard").Action();
+            UnityHost.RunSeconds(1);
+
+            Assert.Equal(hearts, GameController.Instance.GetHearts());
             AssertNoExceptions();
         }
 
@@ -264,12 +319,7 @@ namespace Tests
             var bakery = (Business.TimedBusinessItem)Build("Bakery", "Zone1");
             var startTime = bakery.startTime;
             PlayLevel(9);
-            Click(BlastCanvas.Instance.name + "/HUD/SettingsPanel/Quit");
-            UnityHost.RunSeconds(5);
-            Click("UIRoot/Windows/QuitMatch3PopUp/Panel/CloseButton");
-            UnityHost.RunSeconds(3);
-            Click("UIRoot/Windows/TryLevelAgain/Panel/CloseButton");
-            UnityHost.RunSeconds(10);
+            QuitTheLevel();
 
             bakery = (Business.TimedBusinessItem)GameController.Instance.BuildManager.GetItemWithName("Bakery");
             Assert.Equal(Business.BusinessItem.State.Built, bakery.state);

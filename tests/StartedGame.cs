@@ -22,6 +22,7 @@ namespace Tests
             Application.logMessageReceived += OnLog;
             Facebook.Unity.FB.SetTestUser(null);
             GooglePlayGames.PlayGamesPlatform.SetTestPlayer(null);
+            IronSource.ResetForTests();
             _server = Program.StartGameServer();
         }
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 public class IronSource
 {
+    public const string DefaultPlacement = "DefaultRewardedVideo";
     private static readonly IronSource _agent = new IronSource();
     private readonly HashSet<string> _uncapped = new HashSet<string>();
     private bool _videoLoaded;
@@ -19,6 +20,13 @@ public class IronSource
         _agent._uncapped.Add(placementName);
     }
 
+    // For a test: a new device's SDK, no video loaded and every placement capped.
+    public static void ResetForTests()
+    {
+        _agent._uncapped.Clear();
+        _agent._videoLoaded = false;
+    }
+
     // For the start or a test: a rewarded video is loaded; it is used up when shown.
     public static void LoadRewardedVideoForTests()
     {
@@ -30,9 +38,10 @@ public class IronSource
         return "";
     }
 
+    // A show without a placement name is the default placement's.
     public bool isRewardedVideoPlacementCapped(string placementName)
     {
-        return !_uncapped.Contains(placementName);
+        return !_uncapped.Contains(placementName ?? DefaultPlacement);
     }
 
     public bool isRewardedVideoAvailable()
@@ -40,12 +49,18 @@ public class IronSource
         return _videoLoaded;
     }
 
-    // A loaded video is watched to its end at once: the reward, then the close; without one the show fails.
+    // A loaded video is watched to its end at once: the reward, then the close; without one, or on a capped placement, the
+    // show fails (the video stays loaded).
     public void showRewardedVideo(string placementName)
     {
         if (!_videoLoaded)
         {
             IronSourceEvents.RaiseShowFailed("No rewarded video loaded");
+            return;
+        }
+        if (isRewardedVideoPlacementCapped(placementName))
+        {
+            IronSourceEvents.RaiseShowFailed("Placement " + (placementName ?? DefaultPlacement) + " is capped");
             return;
         }
         _videoLoaded = false;

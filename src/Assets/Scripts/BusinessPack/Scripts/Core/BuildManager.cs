@@ -46,23 +46,26 @@ namespace Business
                 Debug.Log(items);
         }
 
-        // The saved businesses on their zones; after a match-3 trip the farm's buildings are still there and take the new items.
+        // The saved businesses on their zones; when Init runs again (after a match-3 trip) a business whose building is on
+        // the farm keeps the item that its building and its cloud hold.
         public void loadBuildings()
         {
             StorageController.Instance.SavesData.businessData.Apply();
             var placed = Object.FindObjectsOfType<BusinessBuilding>();
-            foreach (var item in items)
+            for (int i = 0; i < items.Count; i++)
             {
-                if (item.state != BusinessItem.State.Built)
-                    continue;
-
+                var item = items[i];
                 var building = System.Array.Find(placed, b => b.item != null && b.item.name == item.name);
-                if (building == null)
+                if (building != null)
+                    items[i] = building.item;
+                else if (item.state == BusinessItem.State.Built)
+                {
                     building = Object.Instantiate(item.businessBuildingPrefab).GetComponent<BusinessBuilding>();
-                item.businessBuilding = building;
-                building.item = item;
-                building.SetBuildZone(FindBuildZoneByID(item.buildZoneID));
-                building.SetVisible();
+                    item.businessBuilding = building;
+                    building.item = item;
+                    building.SetBuildZone(FindBuildZoneByID(item.buildZoneID));
+                    building.SetVisible();
+                }
             }
         }
 
