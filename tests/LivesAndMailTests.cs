@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Facebook.Unity;
 using Host;
 using UnityEngine;
@@ -31,6 +32,17 @@ namespace Tests
             EnterFarmPastTheIntro();
             FacebookActions.LoginToFbWithInternetChecking();
             UnityHost.RunSeconds(2);
+        }
+
+        // The friend's device: a new player on the same game server, friend 2002 signed in with 1001 ("Bob") as a friend.
+        private static void StartOnTheFriendsDevice()
+        {
+            Application.Quit();
+            UnityHost.Run(10);
+            UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
+            UnityHost.Reset();
+            EnterFarmSignedInToFacebook("2002", "1001", "Bob");
+            UnityHost.RunSeconds(25);
         }
 
         // With full hearts the hearts button opens LivesPopup; with one lost, GetMoreLives, whose buy button opens the bank
@@ -84,13 +96,7 @@ namespace Tests
             Click("UIRoot/Windows/SendLivesPopup/Panel/SendButton");
             UnityHost.RunSeconds(2);
 
-            // The friend's device: a new player on the same game server.
-            Application.Quit();
-            UnityHost.Run(10);
-            UnityHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "rancho-tests", Guid.NewGuid().ToString("N"));
-            UnityHost.Reset();
-            EnterFarmSignedInToFacebook("2002", "1001", "Bob");
-            UnityHost.RunSeconds(25);
+            StartOnTheFriendsDevice();
             GameController.Instance.RemoveOneHeart();
             Click("UIRoot/Windows/GameUI/Notifications/Mail");
             UnityHost.RunSeconds(2);
@@ -102,6 +108,34 @@ namespace Tests
 
             Assert.Equal(5, GameController.Instance.GetHearts());
             Assert.False(inbox.IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        // Player 1001 sends friend 2002 a life and asks for one; 2002, with a mail too, sees three items in the inbox, each with
+        // its kind, the friend's name or the mail's title, and what it brings.
+        [Fact]
+        public void InboxShowsAGiftARequestAndAMailEachWithItsKindAndTitle()
+        {
+            EnterFarmSignedInToFacebook("1001", "2002", "Ann");
+            GameController.Instance.RemoveOneHeart();
+            foreach (var popup in new[] { "SendLives", "AskLives" })
+            {
+                Click(Hearts);
+                UnityHost.Run(5);
+                Click("UIRoot/Windows/GetMoreLives/Panel/" + popup + "Button");
+                UnityHost.Run(5);
+                Click("UIRoot/Windows/" + popup + "Popup/Panel/" + (popup == "SendLives" ? "SendButton" : "AskButton"));
+                UnityHost.RunSeconds(2);
+            }
+
+            StartOnTheFriendsDevice();
+            GameController.Instance.AddMail("AliceGift");
+            Click("UIRoot/Windows/GameUI/Notifications/Mail");
+            UnityHost.RunSeconds(2);
+
+            var items = Window<UILivesInboxPopup>("LivesInboxPopup").RequestsContainer.GetComponentsInChildren<UIRequestItem>();
+            Assert.Equal(new[] { "Mail A present from Alice 200", "Asks for a life Bob 1", "Gift Bob 1" },
+                items.Select(i => string.Join(" ", i.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text))));
             AssertNoExceptions();
         }
 
