@@ -8,7 +8,7 @@ namespace Host
     {
         private static readonly string[] LevelSceneObjects =
         {
-            "GameController", "CameraController", "QuestSystem", "ActionManager", "DailyBonus", "Locations", "BuildingZones", "ParticleController"
+            "GameController", "CameraController", "DailyBonus", "Locations", "BuildingZones", "ParticleController"
         };
 
         private static void BuildLevelScene()

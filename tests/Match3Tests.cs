@@ -72,7 +72,7 @@ namespace Tests
         }
 
         // Level 1's tutorial: the highlighted pair, then the goals and the moves, each popup tapped away.
-        private void PlayTutorial()
+        internal static void PlayTutorial()
         {
             Tap(3, 3);
             Click("UIRoot/Windows/FUEPopup");

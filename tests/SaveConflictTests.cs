@@ -3,6 +3,7 @@ using System.IO;
 using Assets.Scripts.Core;
 using Facebook.Unity;
 using Host;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -20,6 +21,16 @@ namespace Tests
             Click("UIRoot/Windows/StartScreen/FacebookButton");
         }
 
+        private static void EnterFarmThroughFacebookPastTheIntro()
+        {
+            FB.SetTestUser("1001");
+            EnterFarmThroughFacebook();
+            Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
+            UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(5);
+        }
+
         private static void Quit()
         {
             Application.Quit();
@@ -35,12 +46,7 @@ namespace Tests
         [Fact]
         public void ServerSaveChosenOnTheStartScreenEntersTheFarmAtTheServersProgress()
         {
-            FB.SetTestUser("1001");
-            EnterFarmThroughFacebook();
-            Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
-            UnityHost.RunSeconds(3);
-            Click(Dialogue + "/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(5);
+            EnterFarmThroughFacebookPastTheIntro();
             StorageController.Instance.Progress.Match3Level = 5;
             Quit();
 
@@ -57,6 +63,53 @@ namespace Tests
 
             Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
             Assert.Equal(5, GameController.Instance.GetMatch3Level());
+            AssertNoExceptions();
+        }
+
+        // Another device of the player saves (its name, 500 coins) while this one plays; this one then saves a name of its own
+        // (state.save code 100), and the player picks the server's save in the resolver: the farm reloads at that save, and a
+        // level played after it is kept on top of it at the next start.
+        [Fact]
+        public void ServerSaveChosenDuringPlayReloadsTheFarmAtTheServersProgressAndKeepsTheLevelPlayedAfter()
+        {
+            EnterFarmThroughFacebookPastTheIntro();
+            // The other device's save, as the game server stand-in keeps it: another device id, its name, 500 coins, a newer date.
+            var file = Path.Combine(Application.persistentDataPath, "gameserver", "gameserver.json");
+            var server = JObject.Parse(File.ReadAllText(file));
+            var account = server["Accounts"][0];
+            account["Save"]["deviceUniqueId"] = "another device";
+            account["Save"]["userData"]["userInput"] = JArray.Parse("[{'key': 'name', 'name': 'Anna'}]");
+            account["Save"]["progressData"]["Currencys"][1]["value"] = 500;
+            account["SaveDate"] = (long)account["SaveDate"] + 1;
+            File.WriteAllText(file, server.ToString());
+
+            Click("UIRoot/Windows/GameUI/Top/SettingsButton");
+            Click("UIRoot/Windows/GameUI/Childs/Settings/NamesButton");
+            Assert.True(Program.Type("UIRoot/Windows/GameUI/Childs/Settings/NamesMenu/UserName", "Boris"));
+            Click("UIRoot/Windows/GameUI/Childs/Settings/NamesMenu/ApplyButton");
+            var resolver = UIMainController.Instance.GetWindow<UISavesResolver>("SavesResolverWindow");
+            Assert.True(UnityHost.RunUntil(resolver.IsWindowVisible, 900));
+            Click("UIRoot/Windows/SavesResolverWindow/Server");
+            UnityHost.RunSeconds(15);
+            Assert.Equal("Anna", GameController.Instance.GetUserInput("name"));
+            Assert.Equal(500, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+
+            UnityEngine.Random.seed = 3;
+            PlayLevel(1);
+            Match3Tests.PlayTutorial();
+            Match3Tests.Tap(0, 0);
+            Match3Tests.Tap(4, 0);
+            UnityHost.RunSeconds(20);
+            Click("UIRoot/Windows/LevelComplete/ContinueButton");
+            UnityHost.RunSeconds(10);
+            Quit();
+            UnityHost.Reset();
+            FB.SetTestUser("1001");
+            EnterFarmThroughFacebook();
+            Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
+            Assert.Equal("Anna", GameController.Instance.GetUserInput("name"));
+            Assert.Equal(2, GameController.Instance.GetMatch3Level());
+            Assert.True(GameController.Instance.GetCurrency(SoftCurrencyType.Coins) > 500);
             AssertNoExceptions();
         }
     }

@@ -167,7 +167,8 @@ namespace UnityEngine
 
         internal static void StartPending(MonoBehaviour b)
         {
-            if (!b.Started && b.Awoken && b.isActiveAndEnabled)
+            // As in Unity, an object destroyed before its first frame (say, a duplicate singleton in Awake) gets no Start or Update.
+            if (!b.Started && b.Awoken && b.isActiveAndEnabled && !b.DestroyQueued && !b.gameObject.DestroyQueued)
             {
                 b.Started = true;
                 Call(b, "Start");
