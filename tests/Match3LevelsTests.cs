@@ -219,6 +219,42 @@ namespace Tests
         }
 
         [Fact]
+        public void LizardBoughtBackWalksDownAndCanBeCollected()
+        {
+            EnterLevel(7);
+            GameController.Instance.AddRewardCoins(1000, CurrencySource.Gift);
+            var window = Window<UILizardRunAwayWindow>("LizardRunAway");
+            for (int i = 0; i < 12 && !window.IsWindowVisible(); i++)
+            {
+                TapGroupWithout("Lizard");
+            }
+            Click("UIRoot/Windows/LizardRunAway/Panel/PlayButton");
+            UnityHost.RunSeconds(3);
+
+            var lizard = Assert.Single(FieldAssistant.main.allSlots.Where(s => s.GetChip() != null && s.GetChip().chipType == "Lizard"));
+            Assert.True(lizard.y < 6);
+            GameController.Instance.AddBooster(BoosterType.Lasso, 1, CurrencySource.Gift);
+            Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso");
+            Tap(lizard);
+            var task = SessionAssistant.logic.GetMainTaskList().Single(t => t.TargetId == 15);
+            Assert.Equal(task.Need, task.Collected);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void LevelSevensTasksAreItsThreeGoals()
+        {
+            EnterFarmPastTheIntro();
+            StorageController.Instance.Progress.Match3Level = 7;
+            Click("UIRoot/Windows/GameUI/PlayButton");
+            UnityHost.RunSeconds(1);
+
+            var tasks = UIMainController.Instance.GetWindow("TasksForLevel").GetComponentsInChildren<UICollectTaskInfo>().Select(t => t.Counter.text);
+            Assert.Equal(new[] { "10", "1", "1" }, tasks);
+            AssertNoExceptions();
+        }
+
+        [Fact]
         public void TimerBombThatReachesZeroEndsTheLevel()
         {
             EnterLevel(5);

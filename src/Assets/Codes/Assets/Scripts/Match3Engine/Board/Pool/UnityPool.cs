@@ -32,14 +32,15 @@ namespace Match3Engine
         public T GetObject()
         {
             T item = null;
-            while (item == null && _free.Count > 0)
+            while (item == null)
             {
+                // a new object enters the pool first, as Cache does, so that it leaves it like any other
+                if (_free.Count == 0)
+                {
+                    Cache(1);
+                }
                 item = _free.Pop();
                 _freeSet.Remove(item);
-            }
-            if (item == null)
-            {
-                item = Create();
             }
             if (_resetTransform)
             {
