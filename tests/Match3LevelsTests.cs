@@ -254,6 +254,48 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // Level 2's step after the cannon's shot opens the fruit next to its bomb, which the text names; the tap fires the bomb.
+        [Fact]
+        public void LevelTwosCannonBombStepOpensTheFruitNextToTheBomb()
+        {
+            EnterFarmPastTheIntro();
+            GameController.Instance.FUE.ScheduleFUE("match3_fue_level2");
+            PlayLevel(2);
+            Tap(FieldAssistant.main.GetSlot(5, 0));
+            Tap(FieldAssistant.main.allBombs.First().GetChip().parentSlot.slot);
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/FUEPopup");
+            UnityHost.RunSeconds(3);
+
+            var bomb = FieldAssistant.main.allCannonBombs.Single().GetChip().parentSlot.slot;
+            var open = Assert.Single(FieldAssistant.main.allSlots.Where(s => s.GetComponent<Collider2D>().enabled));
+            Assert.Equal(1, Mathf.Abs(open.x - bomb.x) + Mathf.Abs(open.y - bomb.y));
+            Assert.Equal("Tap the fruit next to the cannon's bomb: the bomb blasts every fruit of its colour.", Window<UIMatch3FUEWindow>("FUEPopup").textElement.text);
+            Tap(open);
+            Assert.Empty(FieldAssistant.main.allCannonBombs);
+            AssertNoExceptions();
+        }
+
+        // Level 7's step "Now tap a fruit" comes with the lasso picked: the tapped fruit is taken and the step ends.
+        [Fact]
+        public void LevelSevensLassoStepLetsTheLassoTakeTheTappedFruit()
+        {
+            EnterFarmPastTheIntro();
+            GameController.Instance.FUE.ScheduleFUE("match3_fue_level7");
+            PlayLevel(7);
+            Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso");
+            UnityHost.RunSeconds(3);
+            var popup = Window<UIMatch3FUEWindow>("FUEPopup");
+            Assert.Equal("Now tap a fruit: the lasso takes it away without a move.", popup.textElement.text);
+
+            Tap(FieldAssistant.main.GetSlot(3, 3));
+            UnityHost.RunSeconds(2);
+            Assert.Equal(0, GameController.Instance.GetBoosterCount(BoosterType.Lasso));
+            Assert.False(popup.IsWindowVisible());
+            Assert.Equal(30, SessionAssistant.MovesCount);
+            AssertNoExceptions();
+        }
+
         [Fact]
         public void TimerBombThatReachesZeroEndsTheLevel()
         {

@@ -18,14 +18,16 @@ namespace Match3Engine
             {
                 return;
             }
-            var slot = FindSlot(FieldCamera.ScreenToWorldPoint(Input.mousePosition));
+            // a field booster reaches every slot, also those a tutorial step leaves closed ("Now tap a fruit")
+            var logic = SessionAssistant.logic;
+            var slot = FindSlot(FieldCamera.ScreenToWorldPoint(Input.mousePosition), logic != null && Array.Exists(FieldBoosters, logic.IsBoosterSelected));
             if (slot != null)
             {
                 TapSlot(slot);
             }
         }
 
-        private static Slot FindSlot(Vector3 point)
+        private static Slot FindSlot(Vector3 point, bool anySlot)
         {
             Slot best = null;
             var bestDistance = FieldAssistant.main.slotOffset * 0.5f;
@@ -36,7 +38,7 @@ namespace Match3Engine
                     continue;
                 }
                 var slotCollider = slot.GetComponent<Collider2D>();
-                if (slotCollider != null && !slotCollider.enabled)
+                if (slotCollider != null && !slotCollider.enabled && !anySlot)
                 {
                     continue;
                 }
