@@ -296,6 +296,21 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // Level 4's portal pair: when the slots below the output empty, the chip in the input goes out through the output.
+        [Fact]
+        public void ChipInLevelFoursInputPortalFallsOutOfTheOutput()
+        {
+            EnterLevel(4);
+            var chip = FieldAssistant.main.GetSlot(5, 3).GetChip();
+            Assert.True(FieldAssistant.main.GetSlot(5, 3).GetPortal().id < 0);
+            Assert.True(FieldAssistant.main.GetSlot(5, 2).GetPortal().id > 0);
+
+            Tap(FieldAssistant.main.GetSlot(5, 0));
+            Assert.Equal(5, chip.parentSlot.slot.x);
+            Assert.True(chip.parentSlot.slot.y < 3);
+            AssertNoExceptions();
+        }
+
         [Fact]
         public void TimerBombThatReachesZeroEndsTheLevel()
         {

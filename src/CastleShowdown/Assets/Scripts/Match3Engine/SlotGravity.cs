@@ -53,7 +53,8 @@ namespace Match3Engine
             var current = _slot;
             while (true)
             {
-                if (current.GetComponent<SlotGenerator>() != null)
+                // an output portal is fed by its input portal (Portal), as a generator feeds its slot
+                if (current.GetComponent<SlotGenerator>() != null || (current.GetPortal() != null && current.GetPortal().id > 0))
                 {
                     return true;
                 }
