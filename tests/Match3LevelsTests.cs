@@ -231,7 +231,7 @@ namespace Tests
             Click("UIRoot/Windows/LizardRunAway/Panel/PlayButton");
             UnityHost.RunSeconds(3);
 
-            var lizard = Assert.Single(FieldAssistant.main.allSlots.Where(s => s.GetChip() != null && s.GetChip().chipType == "Lizard"));
+            var lizard = Assert.Single(FieldAssistant.main.allSlots, s => s.GetChip() != null && s.GetChip().chipType == "Lizard");
             Assert.True(lizard.y < 6);
             GameController.Instance.AddBooster(BoosterType.Lasso, 1, CurrencySource.Gift);
             Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso");
@@ -268,7 +268,7 @@ namespace Tests
             UnityHost.RunSeconds(3);
 
             var bomb = FieldAssistant.main.allCannonBombs.Single().GetChip().parentSlot.slot;
-            var open = Assert.Single(FieldAssistant.main.allSlots.Where(s => s.GetComponent<Collider2D>().enabled));
+            var open = Assert.Single(FieldAssistant.main.allSlots, s => s.GetComponent<Collider2D>().enabled);
             Assert.Equal(1, Mathf.Abs(open.x - bomb.x) + Mathf.Abs(open.y - bomb.y));
             Assert.Equal("Tap the fruit next to the cannon's bomb: the bomb blasts every fruit of its colour.", Window<UIMatch3FUEWindow>("FUEPopup").textElement.text);
             Tap(open);
