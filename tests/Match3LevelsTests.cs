@@ -219,6 +219,99 @@ namespace Tests
         }
 
         [Fact]
+        public void LizardBoughtBackWalksDownAndCanBeCollected()
+        {
+            EnterLevel(7);
+            GameController.Instance.AddRewardCoins(1000, CurrencySource.Gift);
+            var window = Window<UILizardRunAwayWindow>("LizardRunAway");
+            for (int i = 0; i < 12 && !window.IsWindowVisible(); i++)
+            {
+                TapGroupWithout("Lizard");
+            }
+            Click("UIRoot/Windows/LizardRunAway/Panel/PlayButton");
+            UnityHost.RunSeconds(3);
+
+            var lizard = Assert.Single(FieldAssistant.main.allSlots, s => s.GetChip() != null && s.GetChip().chipType == "Lizard");
+            Assert.True(lizard.y < 6);
+            GameController.Instance.AddBooster(BoosterType.Lasso, 1, CurrencySource.Gift);
+            Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso");
+            Tap(lizard);
+            var task = SessionAssistant.logic.GetMainTaskList().Single(t => t.TargetId == 15);
+            Assert.Equal(task.Need, task.Collected);
+            AssertNoExceptions();
+        }
+
+        [Fact]
+        public void LevelSevensTasksAreItsThreeGoals()
+        {
+            EnterFarmPastTheIntro();
+            StorageController.Instance.Progress.Match3Level = 7;
+            Click("UIRoot/Windows/GameUI/PlayButton");
+            UnityHost.RunSeconds(1);
+
+            var tasks = UIMainController.Instance.GetWindow("TasksForLevel").GetComponentsInChildren<UICollectTaskInfo>().Select(t => t.Counter.text);
+            Assert.Equal(new[] { "10", "1", "1" }, tasks);
+            AssertNoExceptions();
+        }
+
+        // Level 2's step after the cannon's shot opens the fruit next to its bomb, which the text names; the tap fires the bomb.
+        [Fact]
+        public void LevelTwosCannonBombStepOpensTheFruitNextToTheBomb()
+        {
+            EnterFarmPastTheIntro();
+            GameController.Instance.FUE.ScheduleFUE("match3_fue_level2");
+            PlayLevel(2);
+            Tap(FieldAssistant.main.GetSlot(5, 0));
+            Tap(FieldAssistant.main.allBombs.First().GetChip().parentSlot.slot);
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/FUEPopup");
+            UnityHost.RunSeconds(3);
+
+            var bomb = FieldAssistant.main.allCannonBombs.Single().GetChip().parentSlot.slot;
+            var open = Assert.Single(FieldAssistant.main.allSlots, s => s.GetComponent<Collider2D>().enabled);
+            Assert.Equal(1, Mathf.Abs(open.x - bomb.x) + Mathf.Abs(open.y - bomb.y));
+            Assert.Equal("Tap the fruit next to the cannon's bomb: the bomb blasts every fruit of its colour.", Window<UIMatch3FUEWindow>("FUEPopup").textElement.text);
+            Tap(open);
+            Assert.Empty(FieldAssistant.main.allCannonBombs);
+            AssertNoExceptions();
+        }
+
+        // Level 7's step "Now tap a fruit" comes with the lasso picked: the tapped fruit is taken and the step ends.
+        [Fact]
+        public void LevelSevensLassoStepLetsTheLassoTakeTheTappedFruit()
+        {
+            EnterFarmPastTheIntro();
+            GameController.Instance.FUE.ScheduleFUE("match3_fue_level7");
+            PlayLevel(7);
+            Click(BlastCanvas.Instance.name + "/HUD/BoosterPanel/Lasso");
+            UnityHost.RunSeconds(3);
+            var popup = Window<UIMatch3FUEWindow>("FUEPopup");
+            Assert.Equal("Now tap a fruit: the lasso takes it away without a move.", popup.textElement.text);
+
+            Tap(FieldAssistant.main.GetSlot(3, 3));
+            UnityHost.RunSeconds(2);
+            Assert.Equal(0, GameController.Instance.GetBoosterCount(BoosterType.Lasso));
+            Assert.False(popup.IsWindowVisible());
+            Assert.Equal(30, SessionAssistant.MovesCount);
+            AssertNoExceptions();
+        }
+
+        // Level 4's portal pair: when the slots below the output empty, the chip in the input goes out through the output.
+        [Fact]
+        public void ChipInLevelFoursInputPortalFallsOutOfTheOutput()
+        {
+            EnterLevel(4);
+            var chip = FieldAssistant.main.GetSlot(5, 3).GetChip();
+            Assert.True(FieldAssistant.main.GetSlot(5, 3).GetPortal().id < 0);
+            Assert.True(FieldAssistant.main.GetSlot(5, 2).GetPortal().id > 0);
+
+            Tap(FieldAssistant.main.GetSlot(5, 0));
+            Assert.Equal(5, chip.parentSlot.slot.x);
+            Assert.True(chip.parentSlot.slot.y < 3);
+            AssertNoExceptions();
+        }
+
+        [Fact]
         public void TimerBombThatReachesZeroEndsTheLevel()
         {
             EnterLevel(5);
