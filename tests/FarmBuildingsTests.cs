@@ -20,6 +20,8 @@ namespace Tests
         {
             Click("UIRoot/Windows/GameUI/JournalButton");
             UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/GameUI/Childs/Journal/TabButtons/Business");
+            UnityHost.RunSeconds(1);
             UnityEngine.Object.FindObjectsOfType<Business.UISlot>().First(s => s.item.name == name).buyBtn.onClick.Invoke();
             UnityHost.RunSeconds(1);
             Tap(GameObject.Find("BuildingZones/" + zone));

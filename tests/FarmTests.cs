@@ -124,6 +124,8 @@ namespace Tests
             var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             Assert.True(Program.Click("UIRoot/Windows/GameUI/JournalButton"));
             UnityHost.RunSeconds(1);
+            Assert.True(Program.Click("UIRoot/Windows/GameUI/Childs/Journal/TabButtons/Business"));
+            UnityHost.RunSeconds(1);
             var slot = GameObject.Find("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Business/Slots/Slot(Clone)").GetComponent<Business.UISlot>();
             Assert.Equal("Bakery", slot.title.text);
             Assert.Equal("10", slot.price.text);
@@ -197,7 +199,7 @@ namespace Tests
             var tasks = UIMainController.Instance.GetWindow<UIMatch3TaskWindow>("TasksForLevel");
             Assert.True(tasks.IsWindowVisible());
             Assert.Equal("Level 1", tasks.LevelNum.text);
-            Assert.True(Program.Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton"));
+            Assert.True(Program.Click("UIRoot/Windows/GameUI/Childs/TasksForLevel/Panel/PlayButton"));
             UnityHost.RunSeconds(6);
 
             Assert.True(SceneManager.GetSceneByName(Scenes.ToyToyScene).isLoaded);

@@ -61,7 +61,7 @@ namespace Tests
         {
             Click("UIRoot/Windows/GameUI/PlayButton");
             UnityHost.RunSeconds(1);
-            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
+            Click("UIRoot/Windows/GameUI/Childs/TasksForLevel/Panel/PlayButton");
             UnityHost.RunSeconds(10);
         }
 

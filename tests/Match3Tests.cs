@@ -65,9 +65,9 @@ namespace Tests
             UnityHost.RunSeconds(1);
             foreach (var path in taskWindowClicks)
             {
-                Click("UIRoot/Windows/TasksForLevel/" + path);
+                Click("UIRoot/Windows/GameUI/Childs/TasksForLevel/" + path);
             }
-            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
+            Click("UIRoot/Windows/GameUI/Childs/TasksForLevel/Panel/PlayButton");
             UnityHost.RunSeconds(10);
         }
 

@@ -46,7 +46,7 @@ namespace Tests
             Assert.NotNull(GameObject.Find(Windows + "OpenSafes/Panel/Rewards/coins(Clone)"));
 
             Open(Windows + "OpenSafes/Panel/PlayButton");
-            Open(Windows + "TasksForLevel/Panel/PlayButton");
+            Open(Windows + "GameUI/Childs/TasksForLevel/Panel/PlayButton");
             UnityHost.RunSeconds(8);
             Assert.Equal("safe001", Match3Engine.LevelLoadController.currFieldData.LevelId);
             Match3Tests.Tap(0, 0);

@@ -76,7 +76,7 @@ namespace Tests
             Assets.Scripts.Core.StorageController.Instance.Progress.Match3Level = level;
             Click("UIRoot/Windows/GameUI/PlayButton");
             UnityHost.RunSeconds(1);
-            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
+            Click("UIRoot/Windows/GameUI/Childs/TasksForLevel/Panel/PlayButton");
             UnityHost.RunSeconds(10);
         }
 

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Quests;
 using Host;
 using UnityEngine;
@@ -50,6 +52,62 @@ namespace Tests
             UnityHost.RunSeconds(3);
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(3);
+        }
+
+        // The signboard's paint (q3): a skin picked, its hour sped up with coins, then a tap on the finished signboard.
+        private static void PaintTheSignboard()
+        {
+            GiveCurrency(SoftCurrencyType.Stars, 1);
+            GiveCurrency(SoftCurrencyType.Coins, 60);
+            BuyQuest("q3");
+            UIMainController.Instance.GetWindow("CustomizeBuilding").GetComponentInChildren<UICustomizeBuildingElement>().acceptButton.onClick.Invoke();
+            UnityHost.RunSeconds(1);
+            TapTheSignboard();
+            Click("UIRoot/Windows/SpeedUpPopup/Panel/AcceptButton");
+            UnityHost.RunSeconds(1);
+            TapTheSignboard();
+        }
+
+        private static void TapTheSignboard()
+        {
+            var signboard = Camera.main.WorldToScreenPoint(GameObject.Find("Locations/L1_Signboard").transform.position);
+            Program.Execute(FormattableString.Invariant($"tap {signboard.x} {signboard.y}"));
+            UnityHost.RunSeconds(1);
+        }
+
+        // Day 2 with the fence mended and the chicken yard's reward collected.
+        private static void PlayIntoDayTwoPastTheFence()
+        {
+            PlayIntoDayTwo("Anna");
+            FinishTheFence();
+            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
+            UnityHost.RunSeconds(5);
+        }
+
+        // The signboard painted and the journey bought: chapter 2's arrival, its reward mails and the friends' tutorial.
+        private static void PlayDayTwoToItsEnd()
+        {
+            PaintTheSignboard();
+            GiveCurrency(SoftCurrencyType.Stars, 2);
+            BuyQuest("q5");
+            UnityHost.RunSeconds(5);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/GameUI/Popups/MultiRewardPopup/Panel/CollectButton");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/GameUI/Popups/ChapterCompleteRewardPopup/ContinueButton");
+            UnityHost.RunSeconds(6);
+            Click("UIRoot/Windows/LocationScreenPopup/Panel/ContinueButton");
+            UnityHost.RunSeconds(3);
+            Click("UIRoot/Windows/GameFUE/FUEObjects/FUEObjectJournalFriends(Clone)/Stage1/FriendsTabButton");
+            UnityHost.RunSeconds(2);
+        }
+
+        private static IEnumerable<string> JournalQuests()
+        {
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            return UIMainController.Instance.GetWindow("Journal").GetComponentsInChildren<UIQuestElement>().Select(e => e.name);
         }
 
         // The fence's cutscene asks the player's name, greets with it and keeps it in the save.
@@ -132,7 +190,7 @@ namespace Tests
             UnityHost.RunSeconds(1);
             Click("UIRoot/Windows/AnimalArea/Panel/PlayButton");
             UnityHost.RunSeconds(1);
-            Click("UIRoot/Windows/TasksForLevel/Panel/PlayButton");
+            Click("UIRoot/Windows/GameUI/Childs/TasksForLevel/Panel/PlayButton");
             UnityHost.RunSeconds(10);
             Assert.Equal(Match3Engine.Match3Type.Area, Match3Engine.LevelLoadController.Match3Type);
             Assert.Equal("15", HUDController.Instance.ProgressPanel.MovesCountLabel.text);
@@ -166,6 +224,7 @@ namespace Tests
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(60);
             Assert.Equal("L1_Signboard_repaired", GameController.Instance.Locations.GetBuildingByName("L1_Signboard").CurrentSkin);
+            PaintTheSignboard();
 
             BuyQuest("q5");
             Assert.Equal(Quest.State.Available, QuestSystem.Instance.GetQuestByName("q5").Status);
@@ -203,14 +262,108 @@ namespace Tests
             UnityHost.RunSeconds(3);
             Assert.Contains(log, line => line.StartsWith("[PostImage] me/photos Successful!"));
 
-            // The valley's tutorial opens the journal and points at the friends' tab; the cutscene then closes the journal.
+            // The valley's tutorial opens the journal and points at the friends' tab, where the journal stays open.
             Assert.True(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
             Click("UIRoot/Windows/GameFUE/FUEObjects/FUEObjectJournalFriends(Clone)/Stage1/FriendsTabButton");
             UnityHost.RunSeconds(2);
             Assert.False(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
             var journal = UIMainController.Instance.GetWindow("Journal");
             Assert.True(journal.transform.Find("TabButtons/Friends").GetComponent<UnityEngine.UI.Toggle>().isOn);
-            Assert.False(journal.IsWindowVisible());
+            Assert.True(journal.IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        // A restart keeps the open quests: on day 2 the signboard's paint (the journey waits for it), in chapter 2 the
+        // valley's field (it ends the chapter's day).
+        [Fact]
+        public void OpenQuestsStayOpenAfterARestartOnDayTwoAndInChapterTwo()
+        {
+            PlayIntoDayTwoPastTheFence();
+            var open = JournalQuests().ToList();
+            Assert.Contains("q3", open);
+            Restart();
+            Assert.Equal(open, JournalQuests());
+            Click(Journal + "/CloseButton");
+            PlayDayTwoToItsEnd();
+            Click(Journal + "/CloseButton");
+            open = JournalQuests().ToList();
+            Assert.Contains("c2q2", open);
+            Restart();
+            Assert.Equal(open, JournalQuests());
+            AssertNoExceptions();
+        }
+
+        // Short of stars for a quest, NotEnoughKeys' continue button opens the next level's tasks.
+        [Fact]
+        public void NotEnoughKeysContinueOpensTheLevelsTasks()
+        {
+            EnterFarmPastTheIntro();
+            BuyQuest("q2");
+            Click("UIRoot/Windows/GameUI/Childs/NotEnoughKeys/Panel/ContinueButton");
+            UnityHost.RunSeconds(1);
+
+            Assert.False(UIMainController.Instance.GetWindow("NotEnoughKeys").IsWindowVisible());
+            var tasks = UIMainController.Instance.GetWindow<UIMatch3TaskWindow>("TasksForLevel");
+            Assert.True(tasks.IsWindowVisible());
+            Assert.Equal("Level 1", tasks.LevelNum.text);
+            AssertNoExceptions();
+        }
+
+        // The Spring pack's quest ends with Alice in the garden, saying her phrase in a bubble.
+        [Fact]
+        public void SpringQuestShowsAlicesPhraseInABubble()
+        {
+            PlayIntoDayTwoPastTheFence();
+            BuyQuest("e1", "Money");
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+
+            var bubbles = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").bubbles;
+            Assert.True(UnityHost.RunUntil(() => bubbles.GetComponentsInChildren<UIDialogueBubble>().Any(b => b.dialogueTextElement.text == "Flowers!"), 1800));
+            AssertNoExceptions();
+        }
+
+        // Each journal tab shows its own page and hides the others.
+        [Fact]
+        public void JournalTabsShowOnlyTheirOwnPage()
+        {
+            EnterFarmPastTheIntro();
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            var pages = GameObject.Find(Journal + "/Tabs").transform;
+            foreach (var tab in new[] { "StoryPhotos", "Friends", "HistoryPhotos", "AnimalAreas", "Business", "Shop", "Pets", "Quests" })
+            {
+                Click(Journal + "/TabButtons/" + tab);
+                Assert.Equal(new[] { tab }, pages.Cast<Transform>().Where(page => page.gameObject.activeSelf).Select(page => page.name));
+            }
+            AssertNoExceptions();
+        }
+
+        // The animals bought on the farm (the dog, the cow) and Alice in chapter 2 find their character actions.
+        [Fact]
+        public void BoughtAnimalsAndChapterTwoLogNoMissingAsset()
+        {
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
+            PlayIntoDayTwoPastTheFence();
+            GiveCurrency(SoftCurrencyType.Coins, 130);
+            foreach (var animals in new[] { "Pets", "Animals" })
+            {
+                Click("UIRoot/Windows/GameUI/JournalButton");
+                UnityHost.RunSeconds(1);
+                Click(Journal + "/TabButtons/Pets");
+                Click(Journal + "/Tabs/Pets/" + animals + "/Available");
+                UnityHost.RunSeconds(1);
+                Click(Journal + "/Tabs/Pets/" + animals + "Shop/List/Element(Clone)/Unlocked/Price");
+                UnityHost.RunSeconds(3);
+            }
+            PlayDayTwoToItsEnd();
+            UnityHost.RunSeconds(10);
+
+            Assert.Equal("2", QuestSystem.Instance.CurrentChaperId);
+            Assert.NotNull(GameController.Instance.GetCharacterByName("Cow"));
+            Assert.DoesNotContain(log, line => line.StartsWith("Cant load bundle asset") && line.Contains("CharacterActions"));
             AssertNoExceptions();
         }
     }
