@@ -112,6 +112,18 @@ namespace Tests
             return GameController.Instance.Locations.GetBuildingByName("L1_Signboard");
         }
 
+        // The paint dry, a tap on the signboard completes q3; a long press on it then opens its customisation.
+        private static void FinishThePaintAndOpenTheCustomisation(Building signboard)
+        {
+            Tap(signboard.Object.gameObject);
+            UnityHost.RunSeconds(2);
+            Assert.Equal(Assets.Scripts.Quests.Quest.State.Complete, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").Status);
+            Assert.Equal(Building.State.Customizeable, signboard.CurrentState);
+            Tap(signboard.Object.gameObject, 40);
+            UnityHost.RunSeconds(1);
+            Assert.True(UIMainController.Instance.GetWindow("CustomizeBuilding").IsWindowVisible());
+        }
+
         // The timed build: a tap on the building shows the speed-up, paid with coins; a tap on the finished building
         // completes the quest; a long press on it opens its customisation, where a skin is bought with coins and saved.
         [Fact]
@@ -132,14 +144,7 @@ namespace Tests
             UnityHost.RunSeconds(1);
             Assert.Equal(coins - 60, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.Equal(Building.State.WaitingForButton, signboard.CurrentState);
-            Tap(signboard.Object.gameObject);
-            UnityHost.RunSeconds(2);
-            Assert.Equal(Assets.Scripts.Quests.Quest.State.Complete, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").Status);
-            Assert.Equal(Building.State.Customizeable, signboard.CurrentState);
-
-            Tap(signboard.Object.gameObject, 40);
-            UnityHost.RunSeconds(1);
-            Assert.True(UIMainController.Instance.GetWindow("CustomizeBuilding").IsWindowVisible());
+            FinishThePaintAndOpenTheCustomisation(signboard);
             Skin("L1_Signboard_painted").button.onClick.Invoke();
             UnityHost.RunSeconds(2);
             Assert.Equal("200", Skin("L1_Signboard_painted").Hint.priceTextElement.text);
@@ -161,6 +166,35 @@ namespace Tests
             Click("UIRoot/Windows/GameFUE/FUEObjects/customization(Clone)/Stage1/CustomizeButton");
             UnityHost.RunSeconds(1);
             Assert.False(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        // A restart while the paint dries keeps the painted signboard and its timer; after the hour a tap completes q3 and a
+        // long press opens the customisation.
+        [Fact]
+        public void PaintInProgressIsKeptAcrossARestart()
+        {
+            StartPaintingTheSignboard();
+            Restart();
+            var signboard = GameController.Instance.Locations.GetBuildingByName("L1_Signboard");
+            Assert.Equal(Building.State.Building, signboard.CurrentState);
+            Assert.True(GameObject.Find("Locations/L1_Signboard/L1_Signboard_wood").activeSelf);
+            Assert.True(Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").GetRemainingTime() > 3500);
+
+            // The player is back two hours later.
+            Application.Quit();
+            UnityHost.Run(10);
+            var saves = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false);
+            var index = saves.questData.quests.FindIndex(q => q.Name == "q3");
+            var quest = saves.questData.quests[index];
+            quest.EndTime -= 2 * 3600;
+            saves.questData.quests[index] = quest;
+            GlobalStorageController.Instance.LocalStorage.SaveUserProgress(saves);
+            UnityHost.Reset();
+            EnterFarm();
+            signboard = GameController.Instance.Locations.GetBuildingByName("L1_Signboard");
+            FinishThePaintAndOpenTheCustomisation(signboard);
+            Assert.Equal("L1_Signboard_wood", signboard.CurrentSkin);
             AssertNoExceptions();
         }
 
@@ -190,8 +224,6 @@ namespace Tests
             const string skin = journal + "Tabs/Wardrobe/Skins/Element(Clone)/";
             EnterFarmPastTheIntro();
             EarnCoins(200);
-            // The horse's food tab comes with the horse's tutorial step, which needs the full game's shop list.
-            Shop.ShopController.Instance.isAvailableHorseFeed = true;
             var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             Click("UIRoot/Windows/GameUI/JournalButton");
             UnityHost.RunSeconds(1);

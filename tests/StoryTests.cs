@@ -139,6 +139,46 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // The horse arrives in the Spring pack's cutscene with its step: the journal's pets, the horse, its food tab, the hay
+        // (the step's gift) picked and given; the horse's wardrobe unlocked and its feed timer kept after a restart.
+        [Fact]
+        public void HorseArrivesWithItsStepThatFeedsIt()
+        {
+            const string fue = "UIRoot/Windows/GameFUE/FUEObjects/open_feed_horse(Clone)/";
+            PlayIntoDayTwo("Anna");
+            FinishTheFence();
+            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
+            UnityHost.RunSeconds(5);
+            BuyQuest("e1", "Money");
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+            Click(Dialogue + "/DialoguePanel/AcceptButton");
+            UnityHost.RunSeconds(3);
+
+            Assert.Equal("The horse is here, and hungry. Open the journal!", UIMainController.Instance.GetWindow<UIGameFUEWindow>("GameFUE").textElement.text);
+            foreach (var step in new[] { "Stage1/JournalButton", "Stage2/PetsTab", "Stage3/Horse", "Stage4/Gift", "Stage5/FoodTab", "Stage6/Feed" })
+            {
+                Click(fue + step);
+                UnityHost.RunSeconds(1);
+            }
+            Assert.NotNull(GameObject.Find(Journal + "/Tabs/HorseFood/Feeds/Element(Clone)/Selected"));
+            Click(fue + "Stage7/FeedButton");
+            UnityHost.RunSeconds(1);
+            Assert.Equal(1, FeedingController.Instance.GetFeedTimes("Horse"));
+            Assert.False(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+
+            UnityHost.RunSeconds(60);
+            Restart();
+            Assert.Equal(Shop.Status.unlocked, Shop.ShopController.Instance.GetShopItemByKey("HorseSpotted").status);
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click(Journal + "/TabButtons/HorseFood");
+            UnityHost.Step();
+            Assert.NotNull(GameObject.Find(Journal + "/Tabs/HorseFood/FeedPanel/FeedButton/Deactivated"));
+            Assert.Matches(@"^0[12]:\d\d:\d\d$", GameObject.Find(Journal + "/Tabs/HorseFood/FeedPanel/Timer").GetComponent<TMPro.TMP_Text>().text);
+            AssertNoExceptions();
+        }
+
         // Day 2's fence is paid in coins (the event pack's quest too), its last quest in stars: short of them the journal
         // closes (the NotEnoughKeys child of GameUI); with them the day's end switches to chapter 2 at location 2, whose
         // bundles load while location 1's unload.
