@@ -123,6 +123,26 @@ namespace Host
                     }
                     UnityHost.Step();
                     break;
+                case "drag":
+                    // A press at X1 Y1 moved to X2 Y2 over FRAMES frames, then released (mouse button 0 and one touch).
+                    var drag = argument.Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    var previous = new Vector2(drag[0], drag[1]);
+                    for (var frame = 0; frame <= drag[4] + 1; frame++)
+                    {
+                        var point = Vector2.Lerp(new Vector2(drag[0], drag[1]), new Vector2(drag[2], drag[3]), frame / drag[4]);
+                        if (frame == 0)
+                        {
+                            Input.FeedMouseDown(0, point);
+                        }
+                        else if (frame <= drag[4])
+                        {
+                            Input.FeedMouseHeld(0, point);
+                        }
+                        Input.FeedTouch(new Touch { position = point, deltaPosition = point - previous, phase = frame == 0 ? TouchPhase.Began : frame <= drag[4] ? TouchPhase.Moved : TouchPhase.Ended });
+                        previous = point;
+                        UnityHost.Step();
+                    }
+                    break;
                 case "key":
                     Input.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), argument));
                     UnityHost.Step();
@@ -141,7 +161,7 @@ namespace Host
                     Application.Quit();
                     break;
                 default:
-                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | type Path/To/Field text | tap X Y | press X Y FRAMES | key Name | editor clear|load N|save N|play N | tree | quit");
+                    Console.WriteLine("commands: frames N | seconds S | click Path/To/Object | type Path/To/Field text | tap X Y | press X Y FRAMES | drag X1 Y1 X2 Y2 FRAMES | key Name | editor clear|load N|save N|play N | tree | quit");
                     break;
             }
         }

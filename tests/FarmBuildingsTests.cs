@@ -76,6 +76,44 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // A player who fed Chicko in its step finds its food tab open after a restart: two hours later the grain is bought
+        // and given again; no feeding misses its finishing cutscene.
+        [Fact]
+        public void ChickoIsFedAgainAfterARestart()
+        {
+            const string feeds = "UIRoot/Windows/GameUI/Childs/Journal/Tabs/ChickoFood";
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
+            EnterFarmPastTheIntro();
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 1 } });
+            BuyQuest("q2");
+            foreach (var step in new[] { "Stage1/JournalButton", "Stage2/PetsTab", "Stage3/Chicko", "Stage4/Gift", "Stage5/FoodTab", "Stage6/Feed", "Stage7/FeedButton" })
+            {
+                Click("UIRoot/Windows/GameFUE/FUEObjects/open_feed_chicko(Clone)/" + step);
+                UnityHost.RunSeconds(1);
+            }
+
+            Restart(saves =>
+            {
+                var index = saves.characterData.feedings.FindIndex(x => x.PetKey == "Chicko");
+                var feeding = saves.characterData.feedings[index];
+                feeding.CooldownEnd -= 2 * 3600;
+                saves.characterData.feedings[index] = feeding;
+            });
+            EarnCoins(50);
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/GameUI/Childs/Journal/TabButtons/ChickoFood");
+            UnityHost.Step();
+            Click(feeds + "/Feeds/Element(Clone)/Unlocked/Price");
+            Assert.NotNull(GameObject.Find(feeds + "/Feeds/Element(Clone)/Selected"));
+            Click(feeds + "/FeedPanel/FeedButton");
+            UnityHost.RunSeconds(1);
+            Assert.Equal(2, FeedingController.Instance.GetFeedTimes("Chicko"));
+            Assert.DoesNotContain(log, line => line.StartsWith("Asset not found"));
+            AssertNoExceptions();
+        }
+
         private static void Tap(GameObject target, int frames = 1)
         {
             var screen = Camera.main.WorldToScreenPoint(target.transform.position);
@@ -89,23 +127,27 @@ namespace Tests
             return UIMainController.Instance.GetWindow("CustomizeBuilding").GetComponentsInChildren<UICustomizeBuildingElement>().First(e => e.SkinOption.Name == name);
         }
 
+        // A quest bought in the journal with its star; q2's dialogue (the signboard repaired) tapped through.
+        private static void BuyQuest(string quest)
+        {
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Quests/List/Elements/" + quest + "/ButtonPanel/Price(Clone)");
+            UnityHost.RunSeconds(3);
+            if (quest == "q2")
+            {
+                Click(Dialogue + "/DialoguePanel/AcceptButton");
+                UnityHost.RunSeconds(2);
+            }
+        }
+
         // The signboard repaired (q2), the next quest paints it: a free skin is picked, then the paint dries for an hour.
         private static Building StartPaintingTheSignboard()
         {
             EnterFarmPastTheIntro();
             GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 2 } });
-            foreach (var quest in new[] { "q2", "q3" })
-            {
-                Click("UIRoot/Windows/GameUI/JournalButton");
-                UnityHost.RunSeconds(1);
-                Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Quests/List/Elements/" + quest + "/ButtonPanel/Price(Clone)");
-                UnityHost.RunSeconds(3);
-                if (quest == "q2")
-                {
-                    Click(Dialogue + "/DialoguePanel/AcceptButton");
-                    UnityHost.RunSeconds(2);
-                }
-            }
+            BuyQuest("q2");
+            BuyQuest("q3");
             Assert.True(UIMainController.Instance.GetWindow("CustomizeBuilding").IsWindowVisible());
             Skin("L1_Signboard_wood").acceptButton.onClick.Invoke();
             UnityHost.RunSeconds(1);
@@ -148,6 +190,7 @@ namespace Tests
             Skin("L1_Signboard_painted").button.onClick.Invoke();
             UnityHost.RunSeconds(2);
             Assert.Equal("200", Skin("L1_Signboard_painted").Hint.priceTextElement.text);
+            Assert.Equal("Painted signboard:", Skin("L1_Signboard_painted").Hint.titleTextElement.text);
             Skin("L1_Signboard_painted").acceptButton.onClick.Invoke();
             UnityHost.RunSeconds(1);
 
@@ -182,16 +225,13 @@ namespace Tests
             Assert.True(Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").GetRemainingTime() > 3500);
 
             // The player is back two hours later.
-            Application.Quit();
-            UnityHost.Run(10);
-            var saves = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false);
-            var index = saves.questData.quests.FindIndex(q => q.Name == "q3");
-            var quest = saves.questData.quests[index];
-            quest.EndTime -= 2 * 3600;
-            saves.questData.quests[index] = quest;
-            GlobalStorageController.Instance.LocalStorage.SaveUserProgress(saves);
-            UnityHost.Reset();
-            EnterFarm();
+            Restart(saves =>
+            {
+                var index = saves.questData.quests.FindIndex(q => q.Name == "q3");
+                var quest = saves.questData.quests[index];
+                quest.EndTime -= 2 * 3600;
+                saves.questData.quests[index] = quest;
+            });
             signboard = GameController.Instance.Locations.GetBuildingByName("L1_Signboard");
             FinishThePaintAndOpenTheCustomisation(signboard);
             Assert.Equal("L1_Signboard_wood", signboard.CurrentSkin);

@@ -185,6 +185,29 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // The farm's camera moves against a drag: one to the left takes Zone5 off screen, a shorter one back brings it on
+        // again; the camera's place is kept in the save.
+        [Fact]
+        public void DragOnTheFarmMovesTheCamera()
+        {
+            EnterFarmPastTheIntro();
+            var zone = GameObject.Find("BuildingZones/Zone5").transform.position;
+            Program.Execute("drag 540 960 240 960 15");
+            UnityHost.RunSeconds(2);
+            Assert.True(CameraController.Instance.transform.position.x > 5);
+            Assert.True(Camera.main.WorldToScreenPoint(zone).x < 0);
+
+            Program.Execute("drag 240 960 490 960 15");
+            UnityHost.RunSeconds(2);
+            Assert.InRange(Camera.main.WorldToScreenPoint(zone).x, 0, Screen.width);
+            Application.Quit();
+            UnityHost.Run(10);
+            var saved = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false).userData.cameraPosition;
+            Assert.True(saved.x > 1);
+            Assert.Equal(CameraController.Instance.transform.position, saved);
+            AssertNoExceptions();
+        }
+
         // The Play button shows the next match-3 level's tasks; their play button loads the match-3 scene over the farm,
         // whose objects are hidden meanwhile.
         [Fact]

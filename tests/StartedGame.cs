@@ -70,6 +70,18 @@ namespace Tests
             EnterFarm();
         }
 
+        // The player leaves; the game starts again with the saves it left, as the time away changed them.
+        protected static void Restart(Action<SaveUserData> away)
+        {
+            Application.Quit();
+            UnityHost.Run(10);
+            var saves = GlobalStorageController.Instance.LocalStorage.GetLocalSaves(false);
+            away(saves);
+            GlobalStorageController.Instance.LocalStorage.SaveUserProgress(saves);
+            UnityHost.Reset();
+            EnterFarm();
+        }
+
         // The player, at the given level (the save's progress), plays it from the farm's Play button and the level's tasks.
         protected static void PlayLevel(int level)
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Quests;
 using Host;
 using UnityEngine;
@@ -153,7 +154,7 @@ namespace Tests
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(3);
             Click(Dialogue + "/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(3);
+            UnityHost.RunSeconds(60);
 
             Assert.Equal("The horse is here, and hungry. Open the journal!", UIMainController.Instance.GetWindow<UIGameFUEWindow>("GameFUE").textElement.text);
             foreach (var step in new[] { "Stage1/JournalButton", "Stage2/PetsTab", "Stage3/Horse", "Stage4/Gift", "Stage5/FoodTab", "Stage6/Feed" })
@@ -167,7 +168,6 @@ namespace Tests
             Assert.Equal(1, FeedingController.Instance.GetFeedTimes("Horse"));
             Assert.False(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
 
-            UnityHost.RunSeconds(60);
             Restart();
             Assert.Equal(Shop.Status.unlocked, Shop.ShopController.Instance.GetShopItemByKey("HorseSpotted").status);
             Click("UIRoot/Windows/GameUI/JournalButton");
@@ -176,6 +176,17 @@ namespace Tests
             UnityHost.Step();
             Assert.NotNull(GameObject.Find(Journal + "/Tabs/HorseFood/FeedPanel/FeedButton/Deactivated"));
             Assert.Matches(@"^0[12]:\d\d:\d\d$", GameObject.Find(Journal + "/Tabs/HorseFood/FeedPanel/Timer").GetComponent<TMPro.TMP_Text>().text);
+
+            // The wardrobe's skin, bought and put on, shows on the horse on the farm.
+            GiveCurrency(SoftCurrencyType.Coins, 250);
+            Click(Journal + "/TabButtons/Wardrobe");
+            UnityHost.Step();
+            var white = Object.FindObjectsOfType<UICharacterCustomizationElement>().First(e => e.Origin.key == "HorseWhite").transform;
+            white.Find("Unlocked/Price").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            white.Find("Bought/Apply").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var horse = GameController.Instance.GetCharacterByName("Horse").transform;
+            Assert.True(horse.Find("HorseWhite").gameObject.activeSelf);
+            Assert.False(horse.Find("HorseBrown").gameObject.activeSelf);
             AssertNoExceptions();
         }
 

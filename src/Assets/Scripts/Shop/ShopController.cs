@@ -54,6 +54,10 @@ public class ShopController : MonoSingleton<ShopController>
 		isOn = shopPacksStorage.isOn;
 		// The shop's switch in its settings is what opens its journal tabs: the pets, the decor, the wardrobe and the horse's.
 		isAvailableChickoTab = isAvailableDecorTab = isAvailableWardobeTab = isAvailableHorseTab = isOn;
+		// A pet's food tab, opened by its tutorial step, stays open once the pet has been given a feed (the saved feedings).
+		var feedings = MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SavesData.characterData.feedings;
+		isAvailableChickoFeed = feedings.Exists(x => x.PetKey == "Chicko" && !string.IsNullOrEmpty(x.CurFeed));
+		isAvailableHorseFeed = feedings.Exists(x => x.PetKey == "Horse" && !string.IsNullOrEmpty(x.CurFeed));
 	}
 
 	private void InitShopItems()
