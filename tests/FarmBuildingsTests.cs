@@ -94,6 +94,44 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // A player who fed Chicko in its step finds its food tab open after a restart: two hours later the grain is bought
+        // and given again; no feeding misses its finishing cutscene.
+        [Fact]
+        public void ChickoIsFedAgainAfterARestart()
+        {
+            const string feeds = "UIRoot/Windows/GameUI/Childs/Journal/Tabs/ChickoFood";
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
+            EnterFarmPastTheIntro();
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 1 } });
+            BuyQuest("q2");
+            foreach (var step in new[] { "Stage1/JournalButton", "Stage2/PetsTab", "Stage3/Chicko", "Stage4/Gift", "Stage5/FoodTab", "Stage6/Feed", "Stage7/FeedButton" })
+            {
+                Click("UIRoot/Windows/GameFUE/FUEObjects/open_feed_chicko(Clone)/" + step);
+                UnityHost.RunSeconds(1);
+            }
+
+            Restart(saves =>
+            {
+                var index = saves.characterData.feedings.FindIndex(x => x.PetKey == "Chicko");
+                var feeding = saves.characterData.feedings[index];
+                feeding.CooldownEnd -= 2 * 3600;
+                saves.characterData.feedings[index] = feeding;
+            });
+            EarnCoins(50);
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/GameUI/Childs/Journal/TabButtons/ChickoFood");
+            UnityHost.Step();
+            Click(feeds + "/Feeds/Element(Clone)/Unlocked/Price");
+            Assert.NotNull(GameObject.Find(feeds + "/Feeds/Element(Clone)/Selected"));
+            Click(feeds + "/FeedPanel/FeedButton");
+            UnityHost.RunSeconds(1);
+            Assert.Equal(2, FeedingController.Instance.GetFeedTimes("Chicko"));
+            Assert.DoesNotContain(log, line => line.StartsWith("Asset not found"));
+            AssertNoExceptions();
+        }
+
         private static void Tap(GameObject target, int frames = 1)
         {
             var screen = Camera.main.WorldToScreenPoint(target.transform.position);
@@ -107,27 +145,43 @@ namespace Tests
             return UIMainController.Instance.GetWindow("CustomizeBuilding").GetComponentsInChildren<UICustomizeBuildingElement>().First(e => e.SkinOption.Name == name);
         }
 
+        // A quest bought in the journal with its star; q2's dialogue (the signboard repaired) tapped through.
+        private static void BuyQuest(string quest)
+        {
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Quests/List/Elements/" + quest + "/ButtonPanel/Price(Clone)");
+            UnityHost.RunSeconds(3);
+            if (quest == "q2")
+            {
+                Click(Dialogue + "/DialoguePanel/AcceptButton");
+                UnityHost.RunSeconds(2);
+            }
+        }
+
         // The signboard repaired (q2), the next quest paints it: a free skin is picked, then the paint dries for an hour.
         private static Building StartPaintingTheSignboard()
         {
             EnterFarmPastTheIntro();
             GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 2 } });
-            foreach (var quest in new[] { "q2", "q3" })
-            {
-                Click("UIRoot/Windows/GameUI/JournalButton");
-                UnityHost.RunSeconds(1);
-                Click("UIRoot/Windows/GameUI/Childs/Journal/Tabs/Quests/List/Elements/" + quest + "/ButtonPanel/Price(Clone)");
-                UnityHost.RunSeconds(3);
-                if (quest == "q2")
-                {
-                    Click(Dialogue + "/DialoguePanel/AcceptButton");
-                    UnityHost.RunSeconds(2);
-                }
-            }
+            BuyQuest("q2");
+            BuyQuest("q3");
             Assert.True(UIMainController.Instance.GetWindow("CustomizeBuilding").IsWindowVisible());
             Skin("L1_Signboard_wood").acceptButton.onClick.Invoke();
             UnityHost.RunSeconds(1);
             return GameController.Instance.Locations.GetBuildingByName("L1_Signboard");
+        }
+
+        // The paint dry, a tap on the signboard completes q3; a long press on it then opens its customisation.
+        private static void FinishThePaintAndOpenTheCustomisation(Building signboard)
+        {
+            Tap(signboard.Object.gameObject);
+            UnityHost.RunSeconds(2);
+            Assert.Equal(Assets.Scripts.Quests.Quest.State.Complete, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").Status);
+            Assert.Equal(Building.State.Customizeable, signboard.CurrentState);
+            Tap(signboard.Object.gameObject, 40);
+            UnityHost.RunSeconds(1);
+            Assert.True(UIMainController.Instance.GetWindow("CustomizeBuilding").IsWindowVisible());
         }
 
         // The timed build: a tap on the building shows the speed-up, paid with coins; a tap on the finished building
@@ -150,17 +204,11 @@ namespace Tests
             UnityHost.RunSeconds(1);
             Assert.Equal(coins - 60, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.Equal(Building.State.WaitingForButton, signboard.CurrentState);
-            Tap(signboard.Object.gameObject);
-            UnityHost.RunSeconds(2);
-            Assert.Equal(Assets.Scripts.Quests.Quest.State.Complete, Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").Status);
-            Assert.Equal(Building.State.Customizeable, signboard.CurrentState);
-
-            Tap(signboard.Object.gameObject, 40);
-            UnityHost.RunSeconds(1);
-            Assert.True(UIMainController.Instance.GetWindow("CustomizeBuilding").IsWindowVisible());
+            FinishThePaintAndOpenTheCustomisation(signboard);
             Skin("L1_Signboard_painted").button.onClick.Invoke();
             UnityHost.RunSeconds(2);
             Assert.Equal("200", Skin("L1_Signboard_painted").Hint.priceTextElement.text);
+            Assert.Equal("Painted signboard:", Skin("L1_Signboard_painted").Hint.titleTextElement.text);
             Skin("L1_Signboard_painted").acceptButton.onClick.Invoke();
             UnityHost.RunSeconds(1);
 
@@ -179,6 +227,32 @@ namespace Tests
             Click("UIRoot/Windows/GameFUE/FUEObjects/customization(Clone)/Stage1/CustomizeButton");
             UnityHost.RunSeconds(1);
             Assert.False(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        // A restart while the paint dries keeps the painted signboard and its timer; after the hour a tap completes q3 and a
+        // long press opens the customisation.
+        [Fact]
+        public void PaintInProgressIsKeptAcrossARestart()
+        {
+            StartPaintingTheSignboard();
+            Restart();
+            var signboard = GameController.Instance.Locations.GetBuildingByName("L1_Signboard");
+            Assert.Equal(Building.State.Building, signboard.CurrentState);
+            Assert.True(GameObject.Find("Locations/L1_Signboard/L1_Signboard_wood").activeSelf);
+            Assert.True(Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").GetRemainingTime() > 3500);
+
+            // The player is back two hours later.
+            Restart(saves =>
+            {
+                var index = saves.questData.quests.FindIndex(q => q.Name == "q3");
+                var quest = saves.questData.quests[index];
+                quest.EndTime -= 2 * 3600;
+                saves.questData.quests[index] = quest;
+            });
+            signboard = GameController.Instance.Locations.GetBuildingByName("L1_Signboard");
+            FinishThePaintAndOpenTheCustomisation(signboard);
+            Assert.Equal("L1_Signboard_wood", signboard.CurrentSkin);
             AssertNoExceptions();
         }
 
@@ -208,8 +282,6 @@ namespace Tests
             const string skin = journal + "Tabs/Wardrobe/Skins/Element(Clone)/";
             EnterFarmPastTheIntro();
             EarnCoins(200);
-            // The horse's food tab comes with the horse's tutorial step, which needs the full game's shop list.
-            Shop.ShopController.Instance.isAvailableHorseFeed = true;
             var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
             Click("UIRoot/Windows/GameUI/JournalButton");
             UnityHost.RunSeconds(1);
