@@ -162,6 +162,8 @@ namespace Tests
         public void HorseArrivesWithItsStepThatFeedsIt()
         {
             const string fue = "UIRoot/Windows/GameFUE/FUEObjects/open_feed_horse(Clone)/";
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
             PlayIntoDayTwo("Anna");
             FinishTheFence();
             Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
@@ -197,12 +199,13 @@ namespace Tests
             GiveCurrency(SoftCurrencyType.Coins, 250);
             Click(Journal + "/TabButtons/Wardrobe");
             UnityHost.Step();
-            var white = Object.FindObjectsOfType<UICharacterCustomizationElement>().First(e => e.Origin.key == "HorseWhite").transform;
+            var white = UnityEngine.Object.FindObjectsOfType<UICharacterCustomizationElement>().First(e => e.Origin.key == "HorseWhite").transform;
             white.Find("Unlocked/Price").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             white.Find("Bought/Apply").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             var horse = GameController.Instance.GetCharacterByName("Horse").transform;
             Assert.True(horse.Find("HorseWhite").gameObject.activeSelf);
             Assert.False(horse.Find("HorseBrown").gameObject.activeSelf);
+            Assert.DoesNotContain(log, line => line.StartsWith("Cant load bundle asset") && line.Contains("CharacterActions"));
             AssertNoExceptions();
         }
 
