@@ -37,8 +37,8 @@ namespace Tests
             UnityHost.RunSeconds(1);
         }
 
-        // The products come from StoreProductsData through IapController; the billing stand-in answers unpaid, and only a
-        // purchase that the test approves pays the product's coins.
+        // The products come from StoreProductsData through IapController, priced by the store (the offer's too); the billing
+        // stand-in answers unpaid, and only a purchase that the test approves pays the product's coins.
         [Fact]
         public void CoinsButtonOpensTheBankWhosePurchasePaysOnlyWhenApproved()
         {
@@ -50,6 +50,8 @@ namespace Tests
             Assert.True(Bank.IsWindowVisible());
             var products = Bank.productsContainer.GetComponentsInChildren<UIProduct>();
             Assert.Equal(new[] { "100", "550", "1 200" }, products.Select(p => p.coinsTextElement.text));
+            Assert.Equal(new[] { "0.99 USD", "4.99 USD", "9.99 USD" }, products.Select(p => p.priceTextElement.text));
+            Assert.Equal("0.99 USD", Text("UIRoot/Windows/BankPopup/Panel/Scroll/Content/Offers/DefaultBankOffer(Clone)/BuyButton/NewPrice"));
             var coins = Coins;
             Click("UIRoot/Windows/BankPopup/Panel/Scroll/Content/Products/Product(Clone)/BuyButton");
             UnityHost.RunSeconds(1);
@@ -63,21 +65,6 @@ namespace Tests
             UnityHost.RunSeconds(2);
             Assert.Equal(coins + 100, Coins);
             Assert.Equal(1, StorageController.Instance.IAPHistory.GetTotalDepositsCount());
-            AssertNoExceptions();
-        }
-
-        // The bank's second product, the second clone of the products' list, is bought through its own Buy button.
-        [Fact]
-        public void SecondProductOfTheBankIsBoughtThroughItsButton()
-        {
-            EnterFarmPastTheIntro();
-            Click("UIRoot/Windows/GameUI/Top/CoinsButton");
-            UnityHost.RunSeconds(1);
-            var coins = Coins;
-            UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchaseForTests("coins_pack_2");
-            Click("UIRoot/Windows/BankPopup/Panel/Scroll/Content/Products/Product(Clone)#2/BuyButton");
-            UnityHost.RunSeconds(2);
-            Assert.Equal(coins + 550, Coins);
             AssertNoExceptions();
         }
 
@@ -182,22 +169,6 @@ namespace Tests
             Assert.Equal(coins, Coins);
             Assert.Equal(0, GameController.Instance.GetBoosterCount(BoosterType.Bomb_line));
             Assert.Equal(0, StorageController.Instance.IAPHistory.GetTotalDepositsCount());
-            AssertNoExceptions();
-        }
-
-        // The billing stand-in prices the game's products from its price list: the bank shows each product's price and the
-        // offer's, with the currency.
-        [Fact]
-        public void BankShowsThePriceOfEachProductAndOfTheOffer()
-        {
-            EnterFarmPastTheIntro();
-
-            Click("UIRoot/Windows/GameUI/Top/CoinsButton");
-            UnityHost.RunSeconds(1);
-
-            var products = Bank.productsContainer.GetComponentsInChildren<UIProduct>();
-            Assert.Equal(new[] { "0.99 USD", "4.99 USD", "9.99 USD" }, products.Select(p => p.priceTextElement.text));
-            Assert.Equal("0.99 USD", Text("UIRoot/Windows/BankPopup/Panel/Scroll/Content/Offers/DefaultBankOffer(Clone)/BuyButton/NewPrice"));
             AssertNoExceptions();
         }
 

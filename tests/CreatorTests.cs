@@ -107,9 +107,10 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // The goods kit's dropdowns pick its goods and cover before it is placed; the saved level keeps them.
+        // The goods kit's dropdowns pick its goods and cover before it is placed; the saved level keeps them, and the kit
+        // reloads with no exception.
         [Fact]
-        public void GoodsKitPlacedWithTheGoodsAndCoverChosenInItsDropdowns()
+        public void GoodsKitPlacedWithTheGoodsAndCoverChosenInItsDropdownsIsSavedAndReloads()
         {
             Program.Execute("editor load 1");
             Program.Execute("choose " + Actions + "GoodsKit/Color1 4");
@@ -118,7 +119,9 @@ namespace Tests
             Tap(3, 3);
             Program.Execute("editor save 10");
             Assert.Contains("color=\"18\" goodsKit1=\"4\" goodsKit2=\"2\" goodsKit3=\"3\" goodsKitCover=\"2\"", File.ReadAllText(Saved));
-            AssertNoExceptions();
+            Program.Execute("editor load 10");
+            Assert.NotNull(SlotAt(3, 3).Slot.GetGoodsKit());
+            AssertNoLoggedExceptions();
         }
 
         [Fact]
@@ -202,19 +205,6 @@ namespace Tests
             Assert.Equal(1, FieldAssistant.main.field.portals[0, 3]);
             Assert.Equal("-1", SlotAt(0, 4).GetComponentInChildren<TMPro.TextMeshPro>().text);
             AssertNoExceptions();
-        }
-
-        [Fact]
-        public void PlacedGoodsKitReloads()
-        {
-            Program.Execute("editor load 9");
-            UnityHost.RunSeconds(3);
-            Click(Actions + "GoodsKit");
-            Tap(2, 2);
-            Program.Execute("editor save 10");
-            Program.Execute("editor load 10");
-            Assert.NotNull(SlotAt(2, 2).Slot.GetGoodsKit());
-            AssertNoLoggedExceptions();
         }
     }
 }
