@@ -121,12 +121,15 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // The pets tab: a pet's shop opens from its item, and the pet bought comes to the farm and stays after a restart.
+        // The pets tab: a pet's shop opens from its item, and the pet bought comes to the farm and stays after a restart; the
+        // farm animal too. Each finds its character actions.
         [Fact]
         public void PetBoughtInThePetsTabComesToTheFarm()
         {
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
             EnterFarmPastTheIntro();
-            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Coins, count = 60 } });
+            GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Coins, count = 140 } });
             OpenJournalTab("Pets");
 
             Click(Journal + "/Tabs/Pets/Pets/Available");
@@ -135,13 +138,22 @@ namespace Tests
             Assert.Null(GameObject.Find(Journal + "/Tabs/Pets/AnimalsShop"));
             Click(Journal + "/Tabs/Pets/PetsShop/List/Element(Clone)/Unlocked/Price");
             UnityHost.RunSeconds(2);
+            Assert.Equal(90, Coins);
+            OpenJournalTab("Pets");
+            Click(Journal + "/Tabs/Pets/Animals/Available");
+            UnityHost.RunSeconds(1);
+            Click(Journal + "/Tabs/Pets/AnimalsShop/List/Element(Clone)/Unlocked/Price");
+            UnityHost.RunSeconds(2);
 
             Assert.Equal(10, Coins);
             Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Dog").status);
             Assert.NotNull(GameController.Instance.GetCharacterByName("Dog"));
+            Assert.NotNull(GameController.Instance.GetCharacterByName("Cow"));
             Restart();
             Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Dog").status);
             Assert.NotNull(GameController.Instance.GetCharacterByName("Dog"));
+            Assert.NotNull(GameController.Instance.GetCharacterByName("Cow"));
+            Assert.DoesNotContain(log, line => line.StartsWith("Cant load bundle asset") && line.Contains("CharacterActions"));
             AssertNoExceptions();
         }
 

@@ -140,6 +140,7 @@ namespace Tests
             Assert.Null(SlotAt(3, 3).Slot.GetChip());
             Assert.NotNull(SlotAt(3, 4).Slot.GetBlister());
             Assert.Null(SlotAt(3, 0).Slot.GetChip());
+            AssertNoLoggedExceptions();
         }
 
         [Fact]
@@ -164,6 +165,7 @@ namespace Tests
             Assert.Equal(1, saved.collectGoodsKit.need);
             Assert.NotNull(saved.timerBombs);
             Assert.NotNull(saved.helpBonusChips);
+            AssertNoLoggedExceptions();
         }
 
         // Flowerbed, Gnome (and RemoveGnome), Cap with MovesCount, Lizard, Portal paired by PortalConnections.

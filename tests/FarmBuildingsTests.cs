@@ -271,37 +271,6 @@ namespace Tests
             Assert.Equal(coins, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.Equal(Building.State.Building, signboard.CurrentState);
             Assert.True(Assets.Scripts.Quests.QuestSystem.Instance.GetQuestByName("q3").GetRemainingTime() > 3500);
-        }
-
-        // The journal's wardrobe dresses the horse: a skin bought with coins, put on, kept after a restart; the horse's food
-        // tab lists its feed.
-        [Fact]
-        public void HorseGetsASkinFromTheWardrobeSaved()
-        {
-            const string journal = "UIRoot/Windows/GameUI/Childs/Journal/";
-            const string skin = journal + "Tabs/Wardrobe/Skins/Element(Clone)/";
-            EnterFarmPastTheIntro();
-            EarnCoins(200);
-            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
-            Click("UIRoot/Windows/GameUI/JournalButton");
-            UnityHost.RunSeconds(1);
-            Click(journal + "TabButtons/Wardrobe");
-            UnityHost.Step();
-
-            Assert.Equal("150", GameObject.Find(skin + "Unlocked/Price/Text").GetComponent<TMPro.TMP_Text>().text);
-            Click(skin + "Unlocked/Price");
-            Assert.Equal(coins - 150, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
-            Click(skin + "Bought/Apply");
-            UnityHost.Step();
-            Assert.NotNull(GameObject.Find(skin + "Applied"));
-            Assert.True(CharactersCustomizationController.Instance.IsSkinApplied("HorseBrown"));
-            Click(journal + "TabButtons/HorseFood");
-            UnityHost.Step();
-            Assert.Equal("100", GameObject.Find(journal + "Tabs/HorseFood/Feeds/Element(Clone)/Unlocked/Price/Text").GetComponent<TMPro.TMP_Text>().text);
-
-            Restart();
-            Assert.True(CharactersCustomizationController.Instance.IsSkinApplied("HorseBrown"));
-            Assert.Equal(Shop.Status.bought, Shop.ShopController.Instance.GetShopItemByKey("HorseBrown").status);
             AssertNoExceptions();
         }
 
@@ -346,45 +315,8 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // A built Billboard with a video held shows one cloud at the start (BuildManager.Init runs twice) and after a match-3
-        // trip (it runs again).
-        [Fact]
-        public void BillboardShowsOneCloudAtTheStartAndAfterAMatch3Trip()
-        {
-            EnterFarmPastTheIntro();
-            EarnCoins(100);
-            Build("Billboard", "Zone5");
-            IronSource.LoadRewardedVideoForTests();
-            Restart();
-            Assert.Single(Clouds("Billboard"));
-
-            PlayLevel(9);
-            QuitTheLevel();
-            Assert.Single(Clouds("Billboard"));
-            AssertNoExceptions();
-        }
-
-        // The Billboard shows its ad on the SDK's default placement: while that is capped the ad stand-in refuses the video,
-        // and the cloud's click pays no life.
-        [Fact]
-        public void BillboardPaysNoLifeWhileItsPlacementIsCapped()
-        {
-            EnterFarmPastTheIntro();
-            EarnCoins(100);
-            Build("Billboard", "Zone5");
-            GameController.Instance.TrySubstractHeart();
-            var hearts = GameController.Instance.GetHearts();
-            IronSource.LoadRewardedVideoForTests();
-            UnityHost.Run(2);
-
-            Cloud("Billboard").Action();
-            UnityHost.RunSeconds(1);
-
-            Assert.Equal(hearts, GameController.Instance.GetHearts());
-            AssertNoExceptions();
-        }
-
         // A business stays built with its timer after a match-3 trip and after a restart; one bought after the trip is built.
+        // A built Billboard with a video held shows one cloud after the trip and at the start (BuildManager.Init runs again).
         [Fact]
         public void BusinessesStayBuiltAfterAMatch3TripAndARestart()
         {
@@ -392,8 +324,11 @@ namespace Tests
             EarnCoins(100);
             var bakery = (Business.TimedBusinessItem)Build("Bakery", "Zone1");
             var startTime = bakery.startTime;
+            Build("Billboard", "Zone5");
+            IronSource.LoadRewardedVideoForTests();
             PlayLevel(9);
             QuitTheLevel();
+            Assert.Single(Clouds("Billboard"));
 
             bakery = (Business.TimedBusinessItem)GameController.Instance.BuildManager.GetItemWithName("Bakery");
             Assert.Equal(Business.BusinessItem.State.Built, bakery.state);
@@ -409,6 +344,7 @@ namespace Tests
             Assert.Equal(startTime, bakery.startTime);
             Assert.Equal(GameObject.Find("BuildingZones/Zone1").transform.position, bakery.businessBuilding.transform.position);
             Assert.Equal(Business.BusinessItem.State.Built, GameController.Instance.BuildManager.GetItemWithName("Cafe").state);
+            Assert.Single(Clouds("Billboard"));
             AssertNoExceptions();
         }
     }

@@ -109,6 +109,14 @@ namespace Tests
             Assert.False(Visible("Journal"));
             Open(Windows + "GameUI/Childs/NotEnoughKeys/Panel/CloseButton");
             Assert.False(Visible("NotEnoughKeys"));
+
+            // Its continue button opens the next level's tasks.
+            Open(Windows + "GameUI/JournalButton");
+            Open(Windows + "GameUI/Childs/Journal/Tabs/Quests/List/Elements/q2/ButtonPanel/Price(Clone)");
+            Open(Windows + "GameUI/Childs/NotEnoughKeys/Panel/ContinueButton");
+            Assert.False(Visible("NotEnoughKeys"));
+            Assert.True(Visible("TasksForLevel"));
+            Assert.Equal("Level 1", UIMainController.Instance.GetWindow<UIMatch3TaskWindow>("TasksForLevel").LevelNum.text);
             AssertNoExceptions();
         }
 

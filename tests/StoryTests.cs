@@ -156,8 +156,9 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // The horse arrives in the Spring pack's cutscene with its step: the journal's pets, the horse, its food tab, the hay
-        // (the step's gift) picked and given; the horse's wardrobe unlocked and its feed timer kept after a restart.
+        // The horse arrives in the Spring pack's cutscene, with Alice's phrase in a bubble, and its step: the journal's pets, the
+        // horse, its food tab, the hay (the step's gift) picked and given; the horse's wardrobe unlocked and its feed timer kept
+        // after a restart.
         [Fact]
         public void HorseArrivesWithItsStepThatFeedsIt()
         {
@@ -172,6 +173,8 @@ namespace Tests
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(3);
             Click(Dialogue + "/DialoguePanel/AcceptButton");
+            var bubbles = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").bubbles;
+            Assert.True(UnityHost.RunUntil(() => bubbles.GetComponentsInChildren<UIDialogueBubble>().Any(b => b.dialogueTextElement.text == "Flowers!"), 1800));
             UnityHost.RunSeconds(60);
 
             Assert.Equal("The horse is here, and hungry. Open the journal!", UIMainController.Instance.GetWindow<UIGameFUEWindow>("GameFUE").textElement.text);
@@ -186,32 +189,39 @@ namespace Tests
             Assert.Equal(1, FeedingController.Instance.GetFeedTimes("Horse"));
             Assert.False(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
 
+            // The wardrobe's skin, bought with coins and put on, shows on the horse on the farm and is kept after a restart.
+            GiveCurrency(SoftCurrencyType.Coins, 250);
+            var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
+            Click(Journal + "/TabButtons/Wardrobe");
+            UnityHost.Step();
+            var white = UnityEngine.Object.FindObjectsOfType<UICharacterCustomizationElement>().First(e => e.Origin.key == "HorseWhite").transform;
+            Assert.Equal("250", white.Find("Unlocked/Price/Text").GetComponent<TMPro.TMP_Text>().text);
+            white.Find("Unlocked/Price").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(coins - 250, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            white.Find("Bought/Apply").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            UnityHost.Step();
+            Assert.True(white.Find("Applied").gameObject.activeSelf);
+            var horse = GameController.Instance.GetCharacterByName("Horse").transform;
+            Assert.True(horse.Find("HorseWhite").gameObject.activeSelf);
+            Assert.False(horse.Find("HorseBrown").gameObject.activeSelf);
+
             Restart();
             Assert.Equal(Shop.Status.unlocked, Shop.ShopController.Instance.GetShopItemByKey("HorseSpotted").status);
+            Assert.Equal(Shop.Status.bought, Shop.ShopController.Instance.GetShopItemByKey("HorseWhite").status);
+            Assert.True(CharactersCustomizationController.Instance.IsSkinApplied("HorseWhite"));
             Click("UIRoot/Windows/GameUI/JournalButton");
             UnityHost.RunSeconds(1);
             Click(Journal + "/TabButtons/HorseFood");
             UnityHost.Step();
             Assert.NotNull(GameObject.Find(Journal + "/Tabs/HorseFood/FeedPanel/FeedButton/Deactivated"));
             Assert.Matches(@"^0[12]:\d\d:\d\d$", GameObject.Find(Journal + "/Tabs/HorseFood/FeedPanel/Timer").GetComponent<TMPro.TMP_Text>().text);
-
-            // The wardrobe's skin, bought and put on, shows on the horse on the farm.
-            GiveCurrency(SoftCurrencyType.Coins, 250);
-            Click(Journal + "/TabButtons/Wardrobe");
-            UnityHost.Step();
-            var white = UnityEngine.Object.FindObjectsOfType<UICharacterCustomizationElement>().First(e => e.Origin.key == "HorseWhite").transform;
-            white.Find("Unlocked/Price").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            white.Find("Bought/Apply").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            var horse = GameController.Instance.GetCharacterByName("Horse").transform;
-            Assert.True(horse.Find("HorseWhite").gameObject.activeSelf);
-            Assert.False(horse.Find("HorseBrown").gameObject.activeSelf);
             Assert.DoesNotContain(log, line => line.StartsWith("Cant load bundle asset") && line.Contains("CharacterActions"));
             AssertNoExceptions();
         }
 
         // Day 2's fence is paid in coins (the event pack's quest too), its last quest in stars: short of them the journal
         // closes (the NotEnoughKeys child of GameUI); with them the day's end switches to chapter 2 at location 2, whose
-        // bundles load while location 1's unload.
+        // bundles load while location 1's unload, and Alice finds her chapter's character actions.
         [Fact]
         public void DayTwosLastQuestSwitchesToChapterTwoAndLoadsTheNextLocation()
         {
@@ -282,6 +292,7 @@ namespace Tests
             var journal = UIMainController.Instance.GetWindow("Journal");
             Assert.True(journal.transform.Find("TabButtons/Friends").GetComponent<UnityEngine.UI.Toggle>().isOn);
             Assert.True(journal.IsWindowVisible());
+            Assert.DoesNotContain(log, line => line.StartsWith("Cant load bundle asset") && line.Contains("CharacterActions"));
             AssertNoExceptions();
         }
 
@@ -315,37 +326,6 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // Short of stars for a quest, NotEnoughKeys' continue button opens the next level's tasks.
-        [Fact]
-        public void NotEnoughKeysContinueOpensTheLevelsTasks()
-        {
-            EnterFarmPastTheIntro();
-            BuyQuest("q2");
-            Click("UIRoot/Windows/GameUI/Childs/NotEnoughKeys/Panel/ContinueButton");
-            UnityHost.RunSeconds(1);
-
-            Assert.False(UIMainController.Instance.GetWindow("NotEnoughKeys").IsWindowVisible());
-            var tasks = UIMainController.Instance.GetWindow<UIMatch3TaskWindow>("TasksForLevel");
-            Assert.True(tasks.IsWindowVisible());
-            Assert.Equal("Level 1", tasks.LevelNum.text);
-            AssertNoExceptions();
-        }
-
-        // The Spring pack's quest ends with Alice in the garden, saying her phrase in a bubble.
-        [Fact]
-        public void SpringQuestShowsAlicesPhraseInABubble()
-        {
-            PlayIntoDayTwoPastTheFence();
-            BuyQuest("e1", "Money");
-            Click(Dialogue + "/DialoguePanel/AcceptButton");
-            UnityHost.RunSeconds(3);
-            Click(Dialogue + "/DialoguePanel/AcceptButton");
-
-            var bubbles = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").bubbles;
-            Assert.True(UnityHost.RunUntil(() => bubbles.GetComponentsInChildren<UIDialogueBubble>().Any(b => b.dialogueTextElement.text == "Flowers!"), 1800));
-            AssertNoExceptions();
-        }
-
         // Each journal tab shows its own page and hides the others.
         [Fact]
         public void JournalTabsShowOnlyTheirOwnPage()
@@ -359,33 +339,6 @@ namespace Tests
                 Click(Journal + "/TabButtons/" + tab);
                 Assert.Equal(new[] { tab }, pages.Cast<Transform>().Where(page => page.gameObject.activeSelf).Select(page => page.name));
             }
-            AssertNoExceptions();
-        }
-
-        // The animals bought on the farm (the dog, the cow) and Alice in chapter 2 find their character actions.
-        [Fact]
-        public void BoughtAnimalsAndChapterTwoLogNoMissingAsset()
-        {
-            var log = new List<string>();
-            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
-            PlayIntoDayTwoPastTheFence();
-            GiveCurrency(SoftCurrencyType.Coins, 130);
-            foreach (var animals in new[] { "Pets", "Animals" })
-            {
-                Click("UIRoot/Windows/GameUI/JournalButton");
-                UnityHost.RunSeconds(1);
-                Click(Journal + "/TabButtons/Pets");
-                Click(Journal + "/Tabs/Pets/" + animals + "/Available");
-                UnityHost.RunSeconds(1);
-                Click(Journal + "/Tabs/Pets/" + animals + "Shop/List/Element(Clone)/Unlocked/Price");
-                UnityHost.RunSeconds(3);
-            }
-            PlayDayTwoToItsEnd();
-            UnityHost.RunSeconds(10);
-
-            Assert.Equal("2", QuestSystem.Instance.CurrentChaperId);
-            Assert.NotNull(GameController.Instance.GetCharacterByName("Cow"));
-            Assert.DoesNotContain(log, line => line.StartsWith("Cant load bundle asset") && line.Contains("CharacterActions"));
             AssertNoExceptions();
         }
     }
