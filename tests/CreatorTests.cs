@@ -87,6 +87,7 @@ namespace Tests
             Program.Execute("editor load 10");
             Assert.Equal(2, SlotAt(0, 0).color);
             Assert.Equal(1, FieldAssistant.main.field.blocks[1, 1]);
+            Assert.Null(SlotAt(1, 1).Slot.GetChip());
             Assert.False(SlotAt(0, 6).exist);
 
             // The designer gives the new level its moves in the editor's balance file; the next start of the editor reads it.
@@ -166,10 +167,12 @@ namespace Tests
             Assert.NotNull(saved.helpBonusChips);
         }
 
-        // Flowerbed, Gnome (and RemoveGnome), Cap with MovesCount, Lizard, Portal paired by PortalConnections.
+        // Flowerbed, Gnome (and RemoveGnome), Cap with MovesCount, Lizard, Portal paired by PortalConnections, BurnPoint (a
+        // second tap removes it); level 8's beehive is not saved with level 9, loaded after it.
         [Fact]
         public void EachActionIsPlacedSavedAndReloaded()
         {
+            Program.Execute("editor load 8");
             Program.Execute("editor load 9");
             UnityHost.RunSeconds(3);
             Click(Actions + "Flowerbed");
@@ -192,8 +195,14 @@ namespace Tests
             Click(Actions + "PortalConnections");
             Tap(0, 4);
             Tap(0, 3);
+            Click(Actions + "BurnPoint");
+            Tap(5, 0);
+            Assert.NotNull(SlotAt(5, 0).transform.Find("BurnPoint"));
+            Tap(5, 0);
+            Assert.Null(SlotAt(5, 0).transform.Find("BurnPoint"));
 
             Program.Execute("editor save 10");
+            Assert.DoesNotContain("beehive", File.ReadAllText(Saved));
             Program.Execute("editor clear");
             Program.Execute("editor load 10");
             UnityHost.Run(30);

@@ -618,6 +618,7 @@ namespace Match3Engine.Creator
         public override void GenerateBeehives()
         {
             base.GenerateBeehives();
+            allBeehives.Clear();
 
             if (fieldData.beehives != null)
             {

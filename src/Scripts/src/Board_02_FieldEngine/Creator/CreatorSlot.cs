@@ -84,7 +84,7 @@ namespace Match3Engine.Creator
             var fa = FieldAssistant.main;
             var pos = s.transform.position;
             var type = (Constants.ChipType)chip;
-            if (chip < 0)
+            if (chip == (int)Constants.SimpleChipType.RandomColor)
             {
                 fa.GetNewSimpleChip(s.x, s.y, pos, Random.Range(0, 6));
             }
@@ -116,9 +116,9 @@ namespace Match3Engine.Creator
             {
                 fa.GetNewSlice(s.x, s.y, pos, chip);
             }
-            else if (chip == (int)Constants.ChipType.GoodsKit || chip == LawnmowerColor)
+            else if (chip < 0 || chip == (int)Constants.ChipType.GoodsKit || chip == LawnmowerColor)
             {
-                // no chip: GenerateGoodsKits and GenerateBlocks place the goods kit and the lawnmower of a loaded cell
+                // no chip: -2 is a box, stone or water cell (GenerateChips); GenerateGoodsKits and GenerateBlocks place the goods kit and the lawnmower of a loaded cell
             }
             else
             {
