@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Assets.Scripts.Core;
 using Facebook.Unity;
@@ -46,6 +47,8 @@ namespace Tests
         [Fact]
         public void ServerSaveChosenOnTheStartScreenEntersTheFarmAtTheServersProgress()
         {
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
             EnterFarmThroughFacebookPastTheIntro();
             StorageController.Instance.Progress.Match3Level = 5;
             Quit();
@@ -63,6 +66,8 @@ namespace Tests
 
             Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
             Assert.Equal(5, GameController.Instance.GetMatch3Level());
+            Assert.NotNull(GameObject.Find("Alice"));
+            Assert.DoesNotContain(log, line => line.StartsWith("[EnableCharacters]"));
             AssertNoExceptions();
         }
 
@@ -72,6 +77,8 @@ namespace Tests
         [Fact]
         public void ServerSaveChosenDuringPlayReloadsTheFarmAtTheServersProgressAndKeepsTheLevelPlayedAfter()
         {
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
             EnterFarmThroughFacebookPastTheIntro();
             // The other device's save, as the game server stand-in keeps it: another device id, its name, 500 coins, a newer date.
             var file = Path.Combine(Application.persistentDataPath, "gameserver", "gameserver.json");
@@ -93,6 +100,8 @@ namespace Tests
             UnityHost.RunSeconds(15);
             Assert.Equal("Anna", GameController.Instance.GetUserInput("name"));
             Assert.Equal(500, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
+            Assert.NotNull(GameObject.Find("Alice"));
+            Assert.DoesNotContain(log, line => line.StartsWith("[EnableCharacters]"));
 
             UnityEngine.Random.seed = 3;
             PlayLevel(1);

@@ -1594,6 +1594,7 @@ public class GameController : MonoSingleton<GameController>
             {
                 LoadNavigationPointsToScene();
                 Locations.LoadLocationAssets();
+                StorageController.Instance.SpawnSavedCharacters();
             }
 
             if (_mainCharacter != null)
