@@ -47,8 +47,6 @@ namespace Tests
         [Fact]
         public void ServerSaveChosenOnTheStartScreenEntersTheFarmAtTheServersProgress()
         {
-            var log = new List<string>();
-            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
             EnterFarmThroughFacebookPastTheIntro();
             StorageController.Instance.Progress.Match3Level = 5;
             Quit();
@@ -65,6 +63,34 @@ namespace Tests
             Click("UIRoot/Windows/SavesResolverWindow/Server");
 
             Assert.True(UnityHost.RunUntil(() => GameController.HasInstance && GameController.Instance.GameStarted, 900));
+            Assert.Equal(5, GameController.Instance.GetMatch3Level());
+            AssertNoExceptions();
+        }
+
+        // A guest's device signs in with Facebook from the farm's settings: the server's save chosen reloads the farm at its
+        // progress, with its characters.
+        [Fact]
+        public void ServerSaveChosenAtASignInOnTheFarmReloadsTheFarmWithItsCharacters()
+        {
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
+            EnterFarmThroughFacebookPastTheIntro();
+            StorageController.Instance.Progress.Match3Level = 5;
+            Quit();
+
+            SwitchDevice();
+            FB.SetTestUser(null);
+            EnterFarmPastTheIntro();
+            FB.SetTestUser("1001");
+            Click("UIRoot/Windows/GameUI/Top/SettingsButton");
+            Click("UIRoot/Windows/GameUI/Childs/Settings/FacebookButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/FacebookSignIn/Panel/LoginButton");
+            var resolver = UIMainController.Instance.GetWindow<UISavesResolver>("SavesResolverWindow");
+            Assert.True(UnityHost.RunUntil(resolver.IsWindowVisible, 900));
+            Click("UIRoot/Windows/SavesResolverWindow/Server");
+            UnityHost.RunSeconds(15);
+
             Assert.Equal(5, GameController.Instance.GetMatch3Level());
             Assert.NotNull(GameObject.Find("Alice"));
             Assert.DoesNotContain(log, line => line.StartsWith("[EnableCharacters]"));
