@@ -54,7 +54,7 @@ namespace Tests
             Click(Hearts);
             UnityHost.Run(5);
             Assert.True(Window<UILivesPopup>("LivesPopup").IsWindowVisible());
-            Assert.Equal("Next life in:", Window<UILivesPopup>("LivesPopup").GetComponentInChildren<TMPro.TMP_Text>().text);
+            Assert.Equal("Your lives are full!", Window<UILivesPopup>("LivesPopup").GetComponentInChildren<TMPro.TMP_Text>().text);
             Click("UIRoot/Windows/LivesPopup/Panel/CloseButton");
 
             GameController.Instance.RemoveOneHeart();
@@ -195,7 +195,7 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // GetMoreLives' ad button stays hidden with no video; with one held it shows, and the watched ad pays a life.
+        // GetMoreLives' ad button stays hidden with no video; with one held it shows, and the watched ad pays a life (the open window says the hearts are full).
         [Fact]
         public void LifeForAnAdIsPaidOnlyWhenAVideoIsHeld()
         {
@@ -215,6 +215,7 @@ namespace Tests
             UnityHost.Run(5);
 
             Assert.Equal(5, GameController.Instance.GetHearts());
+            Assert.Equal("Your lives are full!", GameObject.Find("UIRoot/Windows/GetMoreLives/Panel/FullLives").GetComponent<TMPro.TMP_Text>().text);
             AssertNoExceptions();
         }
     }

@@ -107,6 +107,7 @@ namespace Tests
 
             Assert.True(Visible("NotEnoughKeys"));
             Assert.False(Visible("Journal"));
+            Assert.Equal(new[] { "Not enough stars for this quest. Win levels to earn more!", "Play", "Later" }, System.Array.ConvertAll(GameObject.Find(Windows + "GameUI/Childs/NotEnoughKeys").GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text));
             Open(Windows + "GameUI/Childs/NotEnoughKeys/Panel/CloseButton");
             Assert.False(Visible("NotEnoughKeys"));
             AssertNoExceptions();
