@@ -331,11 +331,19 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // The Spring pack's quest ends with Alice in the garden, saying her phrase in a bubble.
+        // The Spring pack's quest, played while the signboard's paint dries, ends with Alice in the garden, saying her
+        // phrase in a bubble, and the flowerbed planted; the paint keeps its timer.
         [Fact]
         public void SpringQuestShowsAlicesPhraseInABubble()
         {
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
             PlayIntoDayTwoPastTheFence();
+            GiveCurrency(SoftCurrencyType.Stars, 1);
+            BuyQuest("q3");
+            UIMainController.Instance.GetWindow("CustomizeBuilding").GetComponentInChildren<UICustomizeBuildingElement>().acceptButton.onClick.Invoke();
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/SpeedUpPopup/Panel/CloseButton");
             BuyQuest("e1", "Money");
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(3);
@@ -343,6 +351,13 @@ namespace Tests
 
             var bubbles = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").bubbles;
             Assert.True(UnityHost.RunUntil(() => bubbles.GetComponentsInChildren<UIDialogueBubble>().Any(b => b.dialogueTextElement.text == "Flowers!"), 1800));
+            UnityHost.RunSeconds(30);
+            Assert.Equal("L1_Flowerbed_flowers", GameController.Instance.Locations.GetBuildingByName("L1_Flowerbed").CurrentSkin);
+            Assert.True(GameObject.Find("Locations/L1_Flowerbed/L1_Flowerbed_flowers").activeSelf);
+            Assert.Equal(Building.State.Building, GameController.Instance.Locations.GetBuildingByName("L1_Signboard").CurrentState);
+            TapTheSignboard();
+            Assert.True(UIMainController.Instance.GetWindow("SpeedUpPopup").IsWindowVisible());
+            Assert.DoesNotContain(log, line => line.StartsWith("[WaypointPathfinder]"));
             AssertNoExceptions();
         }
 
