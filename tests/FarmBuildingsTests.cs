@@ -189,6 +189,8 @@ namespace Tests
         [Fact]
         public void TimedBuildIsSpedUpWithCoinsThenCustomisedWithABoughtSkin()
         {
+            var log = new List<string>();
+            Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
             var signboard = StartPaintingTheSignboard();
             EarnCoins(300);
             var coins = GameController.Instance.GetCurrency(SoftCurrencyType.Coins);
@@ -205,6 +207,7 @@ namespace Tests
             Assert.Equal(coins - 60, GameController.Instance.GetCurrency(SoftCurrencyType.Coins));
             Assert.Equal(Building.State.WaitingForButton, signboard.CurrentState);
             FinishThePaintAndOpenTheCustomisation(signboard);
+            Assert.DoesNotContain(log, line => line.StartsWith("Cant load bundle asset"));
             Skin("L1_Signboard_painted").button.onClick.Invoke();
             UnityHost.RunSeconds(2);
             Assert.Equal("200", Skin("L1_Signboard_painted").Hint.priceTextElement.text);
