@@ -156,19 +156,21 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // The horse arrives in the Spring pack's cutscene, with Alice's phrase in a bubble, and its step: the journal's pets, the
-        // horse, its food tab, the hay (the step's gift) picked and given; the horse's wardrobe unlocked and its feed timer kept
-        // after a restart.
+        // The horse arrives in the Spring pack's cutscene, played while the signboard's paint dries, with Alice's phrase in a
+        // bubble and the flowerbed planted, and its step: the journal's pets, the horse, its food tab, the hay (the step's gift)
+        // picked and given; the horse's wardrobe unlocked and its feed timer kept after a restart; the paint keeps its timer.
         [Fact]
         public void HorseArrivesWithItsStepThatFeedsIt()
         {
             const string fue = "UIRoot/Windows/GameFUE/FUEObjects/open_feed_horse(Clone)/";
             var log = new List<string>();
             Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
-            PlayIntoDayTwo("Anna");
-            FinishTheFence();
-            Click("UIRoot/Windows/AreaRewardPopup/Panel/CollectButton");
-            UnityHost.RunSeconds(5);
+            PlayIntoDayTwoPastTheFence();
+            GiveCurrency(SoftCurrencyType.Stars, 1);
+            BuyQuest("q3");
+            UIMainController.Instance.GetWindow("CustomizeBuilding").GetComponentInChildren<UICustomizeBuildingElement>().acceptButton.onClick.Invoke();
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/SpeedUpPopup/Panel/CloseButton");
             BuyQuest("e1", "Money");
             Click(Dialogue + "/DialoguePanel/AcceptButton");
             UnityHost.RunSeconds(3);
@@ -176,6 +178,8 @@ namespace Tests
             var bubbles = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").bubbles;
             Assert.True(UnityHost.RunUntil(() => bubbles.GetComponentsInChildren<UIDialogueBubble>().Any(b => b.dialogueTextElement.text == "Flowers!"), 1800));
             UnityHost.RunSeconds(60);
+            Assert.Equal("L1_Flowerbed_flowers", GameController.Instance.Locations.GetBuildingByName("L1_Flowerbed").CurrentSkin);
+            Assert.True(GameObject.Find("Locations/L1_Flowerbed/L1_Flowerbed_flowers").activeSelf);
 
             Assert.Equal("The horse is here, and hungry. Open the journal!", UIMainController.Instance.GetWindow<UIGameFUEWindow>("GameFUE").textElement.text);
             foreach (var step in new[] { "Stage1/JournalButton", "Stage2/PetsTab", "Stage3/Horse", "Stage4/Gift", "Stage5/FoodTab", "Stage6/Feed" })
@@ -204,6 +208,13 @@ namespace Tests
             var horse = GameController.Instance.GetCharacterByName("Horse").transform;
             Assert.True(horse.Find("HorseWhite").gameObject.activeSelf);
             Assert.False(horse.Find("HorseBrown").gameObject.activeSelf);
+
+            // The signboard's paint, under way while e1 played, keeps its timer and its speed-up.
+            Assert.Equal(Building.State.Building, GameController.Instance.Locations.GetBuildingByName("L1_Signboard").CurrentState);
+            Click(Journal + "/CloseButton");
+            TapTheSignboard();
+            Assert.True(UIMainController.Instance.GetWindow("SpeedUpPopup").IsWindowVisible());
+            Assert.DoesNotContain(log, line => line.StartsWith("[WaypointPathfinder]"));
 
             Restart();
             Assert.Equal(Shop.Status.unlocked, Shop.ShopController.Instance.GetShopItemByKey("HorseSpotted").status);
