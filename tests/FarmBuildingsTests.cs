@@ -94,8 +94,8 @@ namespace Tests
             AssertNoExceptions();
         }
 
-        // A player who fed Chicko in its step finds its food tab open after a restart: two hours later the grain is bought
-        // and given again; no feeding misses its finishing cutscene.
+        // A player who quits while Chicko's step shows finds its food tab open after a restart, where the grain is bought and
+        // given; two hours later it is given again; no feeding misses its finishing cutscene.
         [Fact]
         public void ChickoIsFedAgainAfterARestart()
         {
@@ -105,11 +105,18 @@ namespace Tests
             EnterFarmPastTheIntro();
             GameController.Instance.CompleteMatch3Level(new List<Match3Level.LevelReward> { new Match3Level.LevelReward { type = SoftCurrencyType.Stars, count = 1 } });
             BuyQuest("q2");
-            foreach (var step in new[] { "Stage1/JournalButton", "Stage2/PetsTab", "Stage3/Chicko", "Stage4/Gift", "Stage5/FoodTab", "Stage6/Feed", "Stage7/FeedButton" })
-            {
-                Click("UIRoot/Windows/GameFUE/FUEObjects/open_feed_chicko(Clone)/" + step);
-                UnityHost.RunSeconds(1);
-            }
+            Assert.True(UIMainController.Instance.GetWindow("GameFUE").IsWindowVisible());
+            Restart();
+            EarnCoins(50);
+            Click("UIRoot/Windows/GameUI/JournalButton");
+            UnityHost.RunSeconds(1);
+            Click("UIRoot/Windows/GameUI/Childs/Journal/TabButtons/ChickoFood");
+            UnityHost.Step();
+            Click(feeds + "/Feeds/Element(Clone)/Unlocked/Price");
+            Click(feeds + "/Feeds/Element(Clone)/Bought/Apply");
+            Click(feeds + "/FeedPanel/FeedButton");
+            UnityHost.RunSeconds(1);
+            Assert.Equal(1, FeedingController.Instance.GetFeedTimes("Chicko"));
 
             Restart(saves =>
             {
@@ -118,12 +125,10 @@ namespace Tests
                 feeding.CooldownEnd -= 2 * 3600;
                 saves.characterData.feedings[index] = feeding;
             });
-            EarnCoins(50);
             Click("UIRoot/Windows/GameUI/JournalButton");
             UnityHost.RunSeconds(1);
             Click("UIRoot/Windows/GameUI/Childs/Journal/TabButtons/ChickoFood");
             UnityHost.Step();
-            Click(feeds + "/Feeds/Element(Clone)/Unlocked/Price");
             Assert.NotNull(GameObject.Find(feeds + "/Feeds/Element(Clone)/Selected"));
             Click(feeds + "/FeedPanel/FeedButton");
             UnityHost.RunSeconds(1);

@@ -73,6 +73,7 @@ namespace Tests
 
             Assert.Contains("\nGameController [GameController]", output);
             Assert.DoesNotContain("CharacterDialogue [", output);
+            Assert.Contains("open_journal(Clone) [UIFUEObjectOpenJournal]", output);
             Assert.Single(Read("gameserver/gameserver.json")["Accounts"]);
             Assert.Equal("1", (string)Read("playerprefs.json")["game_id"]);
             var save = LocalSave();

@@ -56,7 +56,11 @@ public class ShopController : MonoSingleton<ShopController>
 		isAvailableChickoTab = isAvailableDecorTab = isAvailableWardobeTab = isAvailableHorseTab = isOn;
 		// A pet's food tab, opened by its tutorial step, stays open once the pet has been given a feed (the saved feedings).
 		var feedings = MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SavesData.characterData.feedings;
-		isAvailableChickoFeed = feedings.Exists(x => x.PetKey == "Chicko" && !string.IsNullOrEmpty(x.CurFeed));
+		// A quit loses the steps that q2's cutscenes show (the saves hold no cutscene): with q2 saved open, GameController.Start
+		// shows the journal's step again; with q2 saved done, its cutscene has shown Chicko's step, which opens the tab.
+		var q2 = MonoSingleton<Assets.Scripts.Core.StorageController>.Instance.SavesData.questData.quests.Find(x => x.Name == "q2");
+		isAvailableJournalFUE = q2.State == Assets.Scripts.Quests.Quest.State.Available;
+		isAvailableChickoFeed = q2.State == Assets.Scripts.Quests.Quest.State.Complete || feedings.Exists(x => x.PetKey == "Chicko" && !string.IsNullOrEmpty(x.CurFeed));
 		isAvailableHorseFeed = feedings.Exists(x => x.PetKey == "Horse" && !string.IsNullOrEmpty(x.CurFeed));
 	}
 
