@@ -44,16 +44,21 @@ namespace Tests
             UnityHost.Reset();
         }
 
-        [Fact]
-        public void ServerSaveChosenOnTheStartScreenEntersTheFarmAtTheServersProgress()
+        // The Facebook player reaches level 5 on one device; on another, a guest enters the farm.
+        private static void EnterFarmAsAGuestOnASecondDeviceOfAPlayerAtLevelFive()
         {
             EnterFarmThroughFacebookPastTheIntro();
             StorageController.Instance.Progress.Match3Level = 5;
             Quit();
-
             SwitchDevice();
             FB.SetTestUser(null);
             EnterFarmPastTheIntro();
+        }
+
+        [Fact]
+        public void ServerSaveChosenOnTheStartScreenEntersTheFarmAtTheServersProgress()
+        {
+            EnterFarmAsAGuestOnASecondDeviceOfAPlayerAtLevelFive();
             Quit();
             UnityHost.Reset();
             FB.SetTestUser("1001");
@@ -74,13 +79,7 @@ namespace Tests
         {
             var log = new List<string>();
             Application.logMessageReceived += (condition, stackTrace, type) => log.Add(condition);
-            EnterFarmThroughFacebookPastTheIntro();
-            StorageController.Instance.Progress.Match3Level = 5;
-            Quit();
-
-            SwitchDevice();
-            FB.SetTestUser(null);
-            EnterFarmPastTheIntro();
+            EnterFarmAsAGuestOnASecondDeviceOfAPlayerAtLevelFive();
             FB.SetTestUser("1001");
             Click("UIRoot/Windows/GameUI/Top/SettingsButton");
             Click("UIRoot/Windows/GameUI/Childs/Settings/FacebookButton");
