@@ -169,6 +169,25 @@ namespace Tests
             AssertNoLoggedExceptions();
         }
 
+        // Level 4's ground cells (0,4) and (6,4), colour 0 under the ground, show their ground as a play does, and keep both
+        // on a save; the Ground action still turns a chip's cell into ground.
+        [Fact]
+        public void LoadedGroundShowsAsInAPlayAndTheGroundActionPlacesMore()
+        {
+            Program.Execute("editor load 4");
+            Click(Actions + "Ground");
+            Tap(3, 3);
+            foreach (var slot in new[] { SlotAt(0, 4), SlotAt(6, 4), SlotAt(3, 3) })
+            {
+                Assert.True(slot.Slot.GetChip().GetComponent<Ground>().gameObject.activeInHierarchy);
+                Assert.Single(slot.Slot.GetComponentsInChildren<Chip>());
+            }
+            Program.Execute("editor save 10");
+            Assert.Equal(2, Regex.Matches(File.ReadAllText(Saved), "color=\"0\" ground=\"GROUND_EMPTY\"").Count);
+            Assert.Equal(3, Regex.Matches(File.ReadAllText(Saved), "GROUND_EMPTY").Count);
+            AssertNoLoggedExceptions();
+        }
+
         // Flowerbed, Gnome (and RemoveGnome), Cap with MovesCount, Lizard, Portal paired by PortalConnections, BurnPoint (a
         // second tap removes it); level 8's beehive is not saved with level 9, loaded after it.
         [Fact]

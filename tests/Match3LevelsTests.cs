@@ -198,6 +198,65 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // Level 8: 6 of colour 1 and the beehive; its lawnmower waits for 3 of colour 0 (a hidden task), then mows its row.
+        private static CollectingTask Lawnmowers()
+        {
+            return ((CollectLevelLogic)SessionAssistant.logic).TaskList.SingleOrDefault(t => !t.Main);
+        }
+
+        // Taps, for the goal still open, a group next to the beehive or a group of colour 1, else the smallest group; never a group
+        // of colour 0.
+        private static void TapForLevelEightsGoals()
+        {
+            var open = SessionAssistant.logic.GetMainTaskList().Where(t => t.Collected < t.Need).Select(t => t.TargetId).ToList();
+            var groups = FieldAssistant.main.allSlots.Where(s => s.GetChip() != null && s.GetChip().GetComponent<SimpleChip>() != null && s.GetChip().id != 0 && Group(s).Count > 1).OrderBy(s => Group(s).Count).ToList();
+            Tap(groups.FirstOrDefault(s => open.Contains(22) && Group(s).Any(g => Enumerable.Range(0, 4).Any(i => { var n = FieldAssistant.main.GetSlot(g.x + g.straightSidesOffsets[i, 0], g.y + g.straightSidesOffsets[i, 1]); return n != null && n.GetBeehivePart() != null; })))
+                ?? groups.LastOrDefault(s => open.Contains(1) && s.GetChip().id == 1)
+                ?? groups.First());
+        }
+
+        private static void DoLevelEightsGoals()
+        {
+            for (int i = 0; i < 20 && SessionAssistant.logic.GetMainTaskList().Any(t => t.Collected < t.Need); i++)
+            {
+                TapForLevelEightsGoals();
+            }
+        }
+
+        [Fact]
+        public void LevelEightIsWonWhenItsGoalsAreDoneWhileItsLawnmowerStillWaits()
+        {
+            EnterLevel(8);
+            DoLevelEightsGoals();
+            Assert.True(Lawnmowers().Collected < 3);
+            Assert.NotNull(Object.FindObjectOfType<Lawnmower>());
+            UnityHost.RunSeconds(10);
+            Assert.True(Window<UILevelCompleteWindow>("LevelComplete").IsWindowVisible());
+            AssertNoExceptions();
+        }
+
+        // Three blasted fruits of colour 0 send the lawnmower along its row, where it mows the fruit before the box, and off the
+        // field (no blast below it moves it); the level is won after it as before.
+        [Fact]
+        public void LevelEightsLawnmowerMowsItsRowOnceThreeOfItsColourAreBlasted()
+        {
+            EnterLevel(8);
+            var mower = Object.FindObjectOfType<Lawnmower>();
+            var path = FieldAssistant.main.GetSlot(mower.slot.x - 1, mower.slot.y);
+            Chip inThePath = null;
+            for (int i = 0; i < 10 && Lawnmowers() != null; i++)
+            {
+                inThePath = path.GetChip();
+                Tap(FieldAssistant.main.allSlots.Where(s => s.GetChip() != null && s.GetChip().id == 0 && Group(s).Count > 1 && Group(s).All(g => g.x != path.x || g.y > path.y)).OrderBy(s => Group(s).Count).First());
+            }
+            Assert.Null(Object.FindObjectOfType<Lawnmower>());
+            Assert.NotSame(inThePath, path.GetChip());
+            DoLevelEightsGoals();
+            UnityHost.RunSeconds(10);
+            Assert.True(Window<UILevelCompleteWindow>("LevelComplete").IsWindowVisible());
+            AssertNoExceptions();
+        }
+
         [Fact]
         public void LizardThatClimbsOutOfTheFieldOpensLizardRunAway()
         {
@@ -273,6 +332,28 @@ namespace Tests
             Assert.Equal("Tap the fruit next to the cannon's bomb: the bomb blasts every fruit of its colour.", Window<UIMatch3FUEWindow>("FUEPopup").textElement.text);
             Tap(open);
             Assert.Empty(FieldAssistant.main.allCannonBombs);
+            AssertNoExceptions();
+        }
+
+        // Level 3's step for the cross bomb that its first blast made says what the tapped bomb then clears.
+        [Fact]
+        public void LevelThreesCrossBombStepSaysWhatTheBombClears()
+        {
+            EnterFarmPastTheIntro();
+            GameController.Instance.FUE.ScheduleFUE("match3_fue_level3");
+            PlayLevel(3);
+            Tap(FieldAssistant.main.allSlots.First(s => s.GetComponent<Collider2D>().enabled));
+            UnityHost.RunSeconds(3);
+            Assert.Equal("Tap the cross bomb to clear two cells each way along its row and its column.", Window<UIMatch3FUEWindow>("FUEPopup").textElement.text);
+
+            var bomb = FieldAssistant.main.allBombs.Single().GetChip().parentSlot.slot;
+            var chips = FieldAssistant.main.allSlots.Where(s => s != bomb && s.GetChip() != null).ToDictionary(s => s, s => s.GetChip());
+            var p = FieldCamera.WorldToScreenPoint(bomb.transform.position);
+            Program.Execute(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
+            UnityHost.Run(20);
+            var cleared = chips.Where(c => c.Value.destroing || c.Key.GetChip() != c.Value).Select(c => c.Key);
+            var twoEachWay = Enumerable.Range(0, 4).SelectMany(i => new[] { 1, 2 }.Select(d => FieldAssistant.main.GetSlot(bomb.x + bomb.straightSidesOffsets[i, 0] * d, bomb.y + bomb.straightSidesOffsets[i, 1] * d))).Where(s => s != null);
+            Assert.Equal(twoEachWay.OrderBy(s => s.name), cleared.OrderBy(s => s.name));
             AssertNoExceptions();
         }
 

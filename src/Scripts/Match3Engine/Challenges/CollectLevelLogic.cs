@@ -18,7 +18,7 @@ namespace Match3Engine
             {
                 for (int i = 0; i < TaskList.Count; i++)
                 {
-                    if (!TaskList[i].CompleteProcces)
+                    if (TaskList[i].Main && !TaskList[i].CompleteProcces)
                     {
                         return false;
                     }

@@ -79,12 +79,19 @@ namespace Match3Engine.Creator
             {
                 return;
             }
-            RemoveChip();
+            if (!hasGround)
+            {
+                RemoveChip();
+            }
             var s = Slot;
             var fa = FieldAssistant.main;
             var pos = s.transform.position;
             var type = (Constants.ChipType)chip;
-            if (chip == (int)Constants.SimpleChipType.RandomColor)
+            if (hasGround)
+            {
+                // a ground is the slot's chip (GenerateGround): the cell keeps it and only notes its colour, as a play of the level shows it
+            }
+            else if (chip == (int)Constants.SimpleChipType.RandomColor)
             {
                 fa.GetNewSimpleChip(s.x, s.y, pos, Random.Range(0, 6));
             }
