@@ -11,12 +11,14 @@ public class BuildingSkinFadeComponent : BuildingSkinComponent {
 
 	public override void ForceSetSkin(bool value) {
 		_value = value;
+		if (value) ShowRenderers();
 		base.ForceSetSkin(value);
 	}
 
 	public override void SetSkin(bool value, BuildingTransitionType type = BuildingTransitionType.None) {
 		_value = value;
 		if (value) {
+			ShowRenderers();
 			OnComplete();
 			return;
 		}
@@ -30,6 +32,15 @@ public class BuildingSkinFadeComponent : BuildingSkinComponent {
 			}, endValue, duration).SetEase(ease);
 			if (i == 0) tween.OnComplete(OnComplete);
 			tween.Play();
+		}
+	}
+
+	private void ShowRenderers() {
+		for (int i = 0; i < renderers.Length; i++) {
+			SpriteRenderer render = renderers[i].GetComponent<SpriteRenderer>();
+			Color shown = render.color;
+			shown.a = 1;
+			render.color = shown;
 		}
 	}
 
