@@ -67,7 +67,9 @@ public class BuildingSkinPlayableComponent : BuildingSkinComponent {
 			if (multipleClipData[i].ShouldPlay(type)) {
 				UpdateAnimator();
 				var graph = m_Animator.playableGraph;
-				graph.Stop();
+				if (graph.IsValid()) {
+					graph.Stop();
+				}
 				float e;
 				multipleClipData[i].Play(m_Animator, type, out e);
 				lg = e > lg ? e : lg;
