@@ -463,7 +463,7 @@ namespace Match3Engine
 
             {
                 string levelPath = string.Empty;
-                levelPath = Application.streamingAssetsPath + "/" + levelKey + ".xml";
+                levelPath = Application.streamingAssetsPath + "/" + GetLevelFileName(abGroupId, levelKey) + ".xml";
                 var levelDataLoader = new LevelLoaderXML(levelPath);
                 var data1 = levelDataLoader.Load<LevelData>();
                 currFieldData = data1.levelData;
@@ -476,7 +476,7 @@ namespace Match3Engine
         {
             string levelKey = "st" + levelNumber.ToString("D3");
             string levelPath = string.Empty;
-            levelPath = Application.streamingAssetsPath + "/" + levelKey + ".xml";
+            levelPath = Application.streamingAssetsPath + "/" + GetLevelFileName(abGroup, levelKey) + ".xml";
             
             var levelLoader = new LevelLoaderXML(new MemoryStream());
             var editorLevelData = new LevelData();
