@@ -198,6 +198,7 @@ namespace Match3Engine
 
         protected virtual void HideMask(UIImageMaskController mask, float delay)
         {
+            if (mask)
             DOTween.To(() => mask.opacity, x => {
                 mask.opacity = x;
                 mask.ApplyParams();
