@@ -74,6 +74,7 @@ namespace Match3Engine {
 			base.OnPoolEnter();
 
 			matching = false;
+			_doubleCollectBlock = false;
 			chip.animController.Stop();
 			StopAllCoroutines();
 			FieldAssistant.main.allJuices.Remove(this);
