@@ -55,8 +55,8 @@ namespace Match3Engine {
 			if (actChip != null && !actChip.lockDestroy) {
 				ActivateForChips(actChip.id);
 			}
-			else if (actChip != null) {
-				actChip.destroing = false;
+			else {
+				chip.destroing = false;
 			}
 		}
 
