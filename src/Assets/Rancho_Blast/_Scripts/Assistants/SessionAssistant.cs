@@ -580,7 +580,7 @@ namespace Match3Engine
 
 			for (int i = 0; i < sc.Count; ++i) 
 			{
-				rand = UnityEngine.Random.Range(0, i-1);
+				rand = UnityEngine.Random.Range(0, i + 1);
 				if (sc[i].chip && sc[rand].chip && IsChipFree(sc[i].slot, true) && IsChipFree(sc[rand].slot, true)) {
 					AnimationAssistant.main.SwapTwoItemNow(sc[i].chip, sc[rand].chip);
 				}
