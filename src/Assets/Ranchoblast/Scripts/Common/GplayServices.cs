@@ -70,6 +70,6 @@ public static class GplayServices
 	public static void Disconnect()
 	{
 		PlayGamesPlatform.Instance.SignOut();
-		Connected = false;
+		OnPlayerDisconnected();
 	}
 }
