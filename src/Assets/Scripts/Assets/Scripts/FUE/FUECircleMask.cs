@@ -27,7 +27,11 @@ public class FUECircleMask : MonoBehaviour
 			targetImage.material.SetFloat( "_CircleCenterY", posY );
 			targetImage.material.SetFloat( "_CircleRadius", posRadius );
 
-			EventHelper.SafeCall( onComplete );
+			if ( !completed )
+			{
+				completed = true;
+				EventHelper.SafeCall( onComplete );
+			}
 		}
 
 		time += Time.deltaTime;
@@ -37,4 +41,5 @@ public class FUECircleMask : MonoBehaviour
 	public float delay;
 
 	private float time;
+	private bool completed;
 }
