@@ -47,6 +47,7 @@ namespace CharacterSystem
                 animator.Play(animationName);
                 if (duration <= 0f)
                 {
+                    animator.Update(0f);
                     duration = animator.GetCurrentAnimatorStateInfo(0).length * Mathf.Max(1, playCount);
                 }
             }
