@@ -7,8 +7,8 @@ public static class DateTimeUtils
 
     private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
-    // The device clock read at the start; the time since follows the player's clock (Time.realtimeSinceStartup).
-    private static DateTime _startTime = DateTime.UtcNow;
+    // The device clock at app start, taken back from first use; the time since follows the player's clock (Time.realtimeSinceStartup).
+    private static DateTime _startTime = DateTime.UtcNow.AddSeconds(-Time.realtimeSinceStartup);
 
     private static DateTime UtcNow
     {
