@@ -1052,7 +1052,7 @@ public class GameController : MonoSingleton<GameController>
     
     public void CreateCharacterInstanceInScene(string characterName, string characterPrefabName, string instanceName, Vector3 position, Vector3 rotation, bool idleEnabled = true)
     {
-        if (SetupCharacterInScene(characterName, position, rotation, idleEnabled))
+        if (SetupCharacterInScene(instanceName, position, rotation, idleEnabled))
         {
             return;
         }
