@@ -38,7 +38,11 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
             return _instance;
         }
         var go = prefab != null ? Instantiate(prefab) : new GameObject(typeof(T).Name);
-        var instance = go.GetComponent<T>() ?? go.AddComponent<T>();
+        var instance = go.GetComponent<T>();
+        if (instance == null)
+        {
+            instance = go.AddComponent<T>();
+        }
         if (dontDestroyOnLoad)
         {
             DontDestroyOnLoad(go);
