@@ -41,7 +41,7 @@ public class SpecialOffersController
 
 	public bool IsOffersReceived()
 	{
-		return _specialOffers == null;
+		return _specialOffers != null;
 	}
 
 	public SpecialOffer GetByKey(string key)
