@@ -46,7 +46,8 @@ public class SaveSerializerV1 : ISaveSerializer
 
     public JSONObject SaveQuests(Dictionary<string, List<StorageController.SQuest>> cachedQuests)
     {
-        cachedQuests = new Dictionary<string, List<StorageController.SQuest>>();
+        if (cachedQuests == null) cachedQuests = new Dictionary<string, List<StorageController.SQuest>>();
+        else cachedQuests.Clear();
         JSONObject quests = new JSONObject(JSONObject.Type.ARRAY);
         foreach (var chapter in MonoSingleton<QuestSystem>.Instance.Chapters)
         {
