@@ -203,7 +203,8 @@ public class GeneralSettings : ScriptableObject
     /// </summary>
     public string GetBundleLoadURL()
     {
-        return _loadBundlesFromStreamingAssets? "file://" + Application.streamingAssetsPath+"/" : ServerBaseUrl;
+        string streamingPath = Application.streamingAssetsPath;
+        return _loadBundlesFromStreamingAssets? (streamingPath.Contains("://") ? streamingPath : "file://" + streamingPath)+"/" : ServerBaseUrl;
     }
 
     [ContextMenu("Update settings")]
