@@ -5,6 +5,10 @@ public class BuildingInteractGoToModifierAllTargets : BuildingInteractGoToModifi
 {
     public override void Action()
     {
+        if (stagesByWeight == null || stagesByWeight.Count == 0) {
+            return;
+        }
+
         var stage = stagesByWeight[UnityEngine.Random.Range(0, stagesByWeight.Count)];
 
         if (!string.IsNullOrEmpty(pointName)) {
