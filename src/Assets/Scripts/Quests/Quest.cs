@@ -289,7 +289,11 @@ namespace Assets.Scripts.Quests
                 Duration = 0;
                 var b = GameController.Instance.Locations.GetBuildingByName(TimedBuilding);
                 if (b == null)
+                {
+                    Complete();
+                    QuestSystem.Instance.SaveProgress();
                     return true;
+                }
                 b.BuildTimerTimeout(true);
                 TimerActive = false;
                 QuestSystem.Instance.SaveProgress();
