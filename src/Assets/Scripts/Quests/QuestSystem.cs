@@ -147,7 +147,7 @@ namespace Assets.Scripts.Quests
 
         public Chapter GetCurrentChapter()
         {
-            if (Chapters.ContainsKey(CurrentChaperId))
+            if (CurrentChaperId != null && Chapters.ContainsKey(CurrentChaperId))
             {
                 return Chapters[CurrentChaperId];
             }
@@ -157,7 +157,7 @@ namespace Assets.Scripts.Quests
         public bool NextChapter()
         {
             int no = 0;
-            if (Chapters.ContainsKey(CurrentChaperId))
+            if (CurrentChaperId != null && Chapters.ContainsKey(CurrentChaperId))
             {
                 no = Chapters[CurrentChaperId].No;
                 foreach (var chapter in Chapters)
