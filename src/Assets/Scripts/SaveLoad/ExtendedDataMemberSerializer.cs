@@ -19,22 +19,22 @@ public class ExtendedDataMemberSerializer<T> : DataMemberSerializer<T>
 	public override Boolean IgnoreSerialization(T obj)
 	{
 		if ((_options & DataMemberSerializationOptions.ALWAYS_WRITE) != 0)
-			return true;
+			return false;
 
 		if ((_options & DataMemberSerializationOptions.NOT_WRITE_DEFAULT) != 0)
 		{
 			switch (_typeCode)
 			{
 				case TypeCode.Int32:
-					return (Int32)_getter(obj) == 0;
+					return Convert.ToInt32(_getter(obj)) == 0;
 				case TypeCode.Int64:
-					return (Int64)_getter(obj) == 0;
+					return Convert.ToInt64(_getter(obj)) == 0;
 				case TypeCode.Single:
-					return (Single)_getter(obj) == 0;
+					return Convert.ToSingle(_getter(obj)) == 0;
 				case TypeCode.String:
-					return String.IsNullOrEmpty((String)_getter(obj));
+					return String.IsNullOrEmpty(Convert.ToString(_getter(obj)));
 				case TypeCode.Boolean:
-					return (Boolean)_getter(obj) == false;
+					return Convert.ToBoolean(_getter(obj)) == false;
 				default:
 					return _getter(obj) == null;
 			}
