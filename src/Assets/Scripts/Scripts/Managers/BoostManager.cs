@@ -52,7 +52,7 @@ namespace Match3Engine
                 Slot s = FieldAssistant.main.GetRandomSlot(
                     (Slot slot) =>
                     {
-                        return !usedSlots.ContainsKey(slot) && slot.GetChip() && ids.IndexOf(slot.GetChip().id) == -1;
+                        return !usedSlots.ContainsKey(slot) && slot.GetChip() && ids.IndexOf(slot.GetChip().id) == -1 && NonCollectionItem(slot.GetChip());
                     },
                     (Slot slot) =>
                     {
@@ -68,6 +68,8 @@ namespace Match3Engine
                         ++i;
                     }
                 }
+                else
+                    break;
             }
             MonoSingleton<SessionAssistant>.Instance.matching++;
 
@@ -169,6 +171,8 @@ namespace Match3Engine
                         ++i;
                     }
                 }
+                else
+                    break;
             }
             MonoSingleton<SessionAssistant>.Instance.matching++;
 
@@ -188,6 +192,8 @@ namespace Match3Engine
                     particles.Add(g.gameObject);
                     counter++;
                 }
+                else
+                    usedSlots.Remove(s);
             }
 
             var maxDuration = 0f;
