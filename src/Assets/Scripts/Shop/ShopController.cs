@@ -131,7 +131,7 @@ public class ShopController : MonoSingleton<ShopController>
 					condition.Update();
 					check = check && condition.GetState();
 				}
-				if (!check)
+				if (check && shopItem.conditions.Count > 0)
 					shopItem.status = Status.unlocked;
 			}
 		}
