@@ -57,6 +57,7 @@ namespace Shop
         void SetBoughtButton()
         {
             boughtButtonText.text = Origin.LocalizedBoughtText;
+            boughtButton.onClick.RemoveAllListeners();
             boughtButton.onClick.AddListener(() =>
             {
                 this.Origin.BoughtAction();
