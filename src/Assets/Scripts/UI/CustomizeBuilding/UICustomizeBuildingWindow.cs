@@ -199,7 +199,7 @@ public class UICustomizeBuildingWindow : UIBaseWindow
 		{
 			var currentElement = _elements[i];
 			var crrentElement = currentElement == element;
-			if (crrentElement && _customizeChangeColor.Any())
+			if (crrentElement && i < _customizeChangeColor.Count)
 			{
 				_customizeChangeColor[i].Play();
 			}
