@@ -126,7 +126,8 @@ public class UISpecialOfferPopup : UIBaseSpecialOfferPopup {
             _layoutElements.Clear();
 
             List<BaseReward> rewards = _specialOffer.RewardsList.Rewards.Where((x) => !(x is CoinsReward)).ToList();
-            _rewards = new UISpecialOfferReward[rewards.Count];
+            if (_rewardElementsPlacement == null)
+                _rewards = new UISpecialOfferReward[rewards.Count];
             int index = 0;
 
             foreach (var reward in rewards) {
