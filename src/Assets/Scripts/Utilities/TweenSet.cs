@@ -112,15 +112,24 @@ public class TweenSet : ScriptableObject
 			{
 				tx.SetRelative ();
 				ty.SetRelative ();
+				tz.SetRelative ();
             }
 			s.Join ( tx );
 			s.Join ( ty );
+			s.Join ( tz );
 		}
 
         //Fade
 
         if (TargetFadeEnabled)
         {
+            if (args.CanvasGroup)
+            {
+                if ( SetStartAlpha )
+                    args.CanvasGroup.alpha = StartAlpha;
+
+                s.Join ( args.CanvasGroup.DOFade ( TargetFadeAlpha, Duration ).SetEase ( Fade ) );
+            }
     		if ( args.Graphics != null )
     		{
     		    if ( SetStartAlpha ) 
