@@ -102,9 +102,9 @@ public class UIAppearingElement : MonoBehaviour
     {
         Init();
 
+        StopSequences();
         transform.localScale = InitScale;
         RectTransform.anchoredPosition = InitAnchoredPos;
-        StopSequences();
 
         gameObject.SetActive(true);
 
@@ -150,8 +150,11 @@ public class UIAppearingElement : MonoBehaviour
         StopSequences();
 
         DisappearSequence = StartSequence(TwDisappearance);
-        var v = transform.DOMove(StartPos.position, TwDisappearance.Duration).SetEase(TwDisappearance.Move);
-        DisappearSequence.Join(v);
+        if (StartPos)
+        {
+            var v = transform.DOMove(StartPos.position, TwDisappearance.Duration).SetEase(TwDisappearance.Move);
+            DisappearSequence.Join(v);
+        }
     }
 
     private void StopSequences()
