@@ -61,6 +61,9 @@ namespace Assets.Scripts.Cutscene
                                     typeof(DialogueGameObjectSpriteType),
                                     value, true);
                             break;
+                        case "showexplpoint":
+                            showExplPoint = Convert.ToBoolean(value);
+                            break;
                         case "donotwaitforfinish":
                             DoNotWaitForFinish = Convert.ToBoolean(value);
                             break;
