@@ -20,7 +20,7 @@ namespace Assets.Scripts.Cutscene
             base.Start();
             _dialogueWindow = UIMainController.Instance.GetWindow<UICharacterDialogueWindow>("CharacterDialogue");
             _dialogueWindow.PlayDialogueAnimation(dialogueObjectName, type, actionValue);
-            if (MonoSingleton<AudioManager>.HasInstance && soundName.Any()) {
+            if (MonoSingleton<AudioManager>.HasInstance && !string.IsNullOrEmpty(soundName)) {
                 MonoSingleton<AudioManager>.Instance.PlayACSound("QuestAudioContainer", soundName);
             }
         }
