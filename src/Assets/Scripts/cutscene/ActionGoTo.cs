@@ -41,10 +41,10 @@ namespace Assets.Scripts.Cutscene
                     switch (localName)
                     {
                         case "targetx":
-                            Target.x = (float) Convert.ToDouble(value);
+                            Target.x = (float) Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "targety":
-                            Target.z = (float) Convert.ToDouble(value);
+                            Target.z = (float) Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "character":
                             CharacterName = value;
@@ -53,10 +53,10 @@ namespace Assets.Scripts.Cutscene
                             DirectionToLookAfter = Convert.ToInt32(value);
                             break;
                         case "time":
-                            Time = Convert.ToInt32(value);
+                            Time = (float) Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "speed":
-                            Speed = Convert.ToInt32(value);
+                            Speed = (float) Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "donotwaitforfinish":
                             DoNotWaitForFinish = Convert.ToBoolean(value);
