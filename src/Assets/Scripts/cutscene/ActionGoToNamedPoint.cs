@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using Assets.Scripts.Quests;
 
@@ -61,8 +62,8 @@ namespace Assets.Scripts.Cutscene
                 case "character": CharacterName = value; break;
                 case "pointname": Target = value; break;
                 case "directiontolookafter": DirectionToLookAfter = Convert.ToInt32(value); break;
-                case "speed": Speed = Convert.ToSingle(value); break;
-                case "time": Time = Convert.ToSingle(value); break;
+                case "speed": Speed = Convert.ToSingle(value, CultureInfo.InvariantCulture); break;
+                case "time": Time = Convert.ToSingle(value, CultureInfo.InvariantCulture); break;
                 case "donotwaitforfinish": DoNotWaitForFinish = Convert.ToBoolean(value); break;
             }
         }
