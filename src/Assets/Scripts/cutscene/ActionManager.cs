@@ -168,11 +168,13 @@ namespace Assets.Scripts.Cutscene
                     StageQueue.Clear();
                 }
 
+                int firstNew = StageQueue.Count;
                 temp.GetActionStages(ref StageQueue);
 
                 for (int i = 0; i < StageQueue.Count; i++)
                 {
-                    StageQueue[i].ParentQuest = parent;
+                    if (i >= firstNew)
+                        StageQueue[i].ParentQuest = parent;
                     StageQueue[i].ActionOwner = this;
                 }
 
@@ -207,11 +209,13 @@ namespace Assets.Scripts.Cutscene
                     StageQueue.Clear();
                 }
 
+                int firstNew = StageQueue.Count;
                 temp.GetActionStages(ref StageQueue);
 
                 for (int i = 0; i < StageQueue.Count; i++)
                 {
-                    StageQueue[i].ParentQuest = parent;
+                    if (i >= firstNew)
+                        StageQueue[i].ParentQuest = parent;
                     StageQueue[i].ActionOwner = this;
                 }
 
