@@ -97,7 +97,7 @@ namespace Assets.Scripts.Cutscene
 							WaitForAnyKey = Convert.ToBoolean(value);
 							break;
 						case "duration":
-							Duration = Convert.ToSingle(value);
+							Duration = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
 							break;
 						case "disableui":
 							DisableUI = Convert.ToBoolean(value);
