@@ -84,7 +84,7 @@ namespace Assets.Scripts.Cutscene
 							TextKey = value;
 							break;
 						case "duration":
-							Duration = Convert.ToSingle(value);
+							Duration = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
 							break;
 						case "donotwaitforfinish":
 							DoNotWaitForFinish = Convert.ToBoolean(value);
