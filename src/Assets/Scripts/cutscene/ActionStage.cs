@@ -181,7 +181,7 @@ namespace Assets.Scripts.Cutscene
                             case Constants.ConditionConstants.NEXT_QUEST_AVAILABLE: condition = new ActionConditionNextQuest(); break;
                             case Constants.ConditionConstants.BUILDING_HAS_SKIN: condition = new ActionConditionBuildingCurrentSkin(); break;
                             case Constants.ConditionConstants.ANIMATOR_BOOL: condition = new ActionConditionAnimatorBool(); break;
-                            case Constants.ConditionConstants.BUILDING_CURRENT_SKIN: condition = new ActionConditionAnimatorBool(); break;
+                            case Constants.ConditionConstants.BUILDING_CURRENT_SKIN: condition = new ActionConditionBuildingCurrentSkin(); break;
                             default: Debug.LogFormat("Unknown condition type: {0}", type); break;
                         }
 
