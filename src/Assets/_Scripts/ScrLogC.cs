@@ -40,7 +40,7 @@ public class ScrLogC : MonoBehaviour
         myLog = string.Empty;
         foreach (string s in myLogQueue)
         {
-            myLog = s;
+            myLog += s;
         }
 
         Text.text = myLog;
