@@ -132,10 +132,10 @@ public class CameraController : MonoBehaviour
     {
         if (Instance == null)
         {
-            Instance = GameObject.FindObjectOfType<CameraController>();
+            var found = GameObject.FindObjectOfType<CameraController>();
 
-            if (Instance != null)
-                Instance.Init();
+            if (found != null)
+                found.Init();
             else
                 Debug.LogError("[CameraController.FindInstance] Cant find CameraController in scene!");
         }
@@ -386,6 +386,7 @@ public class CameraController : MonoBehaviour
         _targetOrthograpicSize = orthographicSize;
         _targetOrthograpicSize = Mathf.Clamp(_targetOrthograpicSize, minOrthographicSizeTouch, maxZoom);
         MainCamera.orthographicSize = Mathf.Lerp(MainCamera.orthographicSize, _targetOrthograpicSize, zoomByTouchLerpValue * Time.deltaTime);
+        RecalculateCameraRectLimits();
     }
 
     private void ProcessSingleTouch(Touch touch0)
