@@ -978,7 +978,7 @@ namespace Match3Engine
                             
                             if (cellData.ground == "GROUND_WITH_BOMB" || cellData.ground == "GROUND_WITH_FIRECRACKER")
                             {
-                                var chip = AddPowerup(_x, _y, cellData.exploidType - 1,0,0);
+                                var chip = AddPowerup(_x, _y, cellData.exploidType,0,0);
                                 var soil = ContentAssistant.main.GetItem<Shell>("Soil");
                                 soil.SetPower(1);
                                 chip.SetShell(soil);
