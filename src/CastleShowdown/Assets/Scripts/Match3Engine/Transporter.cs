@@ -65,6 +65,20 @@ namespace Match3Engine
                 var chip = item.slot.GetChip();
                 chips.Add(chip != null && !chip.lockGravity && !chip.destroing ? chip : null);
             }
+            bool changed = true;
+            while (changed)
+            {
+                changed = false;
+                for (int i = 0; i < line.Count; i++)
+                {
+                    int n = (i + 1) % line.Count;
+                    if (chips[i] != null && chips[n] == null && line[n].slot.GetChip() != null)
+                    {
+                        chips[i] = null;
+                        changed = true;
+                    }
+                }
+            }
             for (int i = 0; i < line.Count; i++)
             {
                 var target = line[(i + 1) % line.Count].slot;
