@@ -12,6 +12,10 @@ public class ResetSpritesComponent : MonoBehaviour
 
         List<Object> atlassedSprites = new List<Object>();
         string[] spritePaths = Directory.GetFiles("Assets/_Visual/Locations/PackedSprites", "*.png");
+#if UNITY_EDITOR
+        foreach (var spritePath in spritePaths)
+            atlassedSprites.AddRange(UnityEditor.AssetDatabase.LoadAllAssetRepresentationsAtPath(spritePath.Replace('\\', '/')));
+#endif
 
         for (int i = 0; i < objectsToFix.Length; ++i)
         {
