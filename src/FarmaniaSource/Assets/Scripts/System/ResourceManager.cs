@@ -134,7 +134,7 @@ public static class ResourceManager
 			return MonoSingleton<AssetBundlesLoader>.Instance.GetBundleAsset<TextAsset>("settings", "Assets/Resources/SpecialOffers.txt", true);
         }
 
-        return GetResource<TextAsset>("Assets/Resources/SpecialOffers.txt");
+        return GetResource<TextAsset>("SpecialOffers");
     }
 
     public static AnalyticsSettings GetAnalyticsSettings()
