@@ -24,7 +24,14 @@ public class SaveSerializerV2 : ISaveSerializer
 
     public JSONObject SaveQuests(Dictionary<string, List<SQuest>> cachedQuests)
     {
-        cachedQuests = new Dictionary<string, List<SQuest>>();
+        if (cachedQuests == null)
+        {
+            cachedQuests = new Dictionary<string, List<SQuest>>();
+        }
+        else
+        {
+            cachedQuests.Clear();
+        }
         JSONObject dataQuests = new JSONObject(JSONObject.Type.ARRAY);
         foreach (KeyValuePair<string, Chapter> chapter in QuestSystem.Instance.Chapters)
         {
