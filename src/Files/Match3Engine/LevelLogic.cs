@@ -535,7 +535,10 @@ namespace Match3Engine
 		{
 			if(IsComplete)
 			{
-				CollectCoinsFromBombs(chipBeh.transform, (chipBeh as BombBase).Energy);
+				if(chipBeh is BombBase)
+				{
+					CollectCoinsFromBombs(chipBeh.transform, (chipBeh as BombBase).Energy);
+				}
 				return;
 			}
 
@@ -693,7 +696,7 @@ namespace Match3Engine
 				}
 			}
 
-			return true;
+			return result;
 		}
 
 		public virtual bool ApplyGoods(Goods goods)
