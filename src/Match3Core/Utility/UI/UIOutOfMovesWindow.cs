@@ -139,6 +139,7 @@ public class UIOutOfMovesWindow : UIBaseWindow
             b.TimerBombMoves = _actualDeal.moves;
 
             SessionAssistant.logic.ApplyGoods(b);
+            SessionAssistant.logic.ResetFailFromTimerBomb();
             HUDController.HideAlice();
             CloseWindow();
         }
