@@ -21,6 +21,10 @@ public class UISelectLevelWindow : UIBaseWindow
         while (!LevelLoadController.HasInstance)
             yield return 0;
         
+        foreach (Transform child in ChildsContainer)
+            if (child.gameObject != LevelButtonTemplate)
+                Destroy(child.gameObject);
+
         for (int i = 0; i < LevelsCount; i++)
         {
             var item = Instantiate(LevelButtonTemplate);
