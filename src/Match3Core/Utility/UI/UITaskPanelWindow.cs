@@ -34,6 +34,7 @@ public class UITaskPanelWindow : UIBaseWindow
         [SerializeField]protected List<SpecialEmotion> specialEmotions = new List<SpecialEmotion>();
         public void DoEmotion(int id, bool setDefault = false)
         {            
+            if (!setDefault && !specialEmotions.Exists(e => e.CanDoEmotion(id))) return;
             for (int i = 0; i < specialEmotions.Count; i++)
             {
                 var emotion = specialEmotions[i];
