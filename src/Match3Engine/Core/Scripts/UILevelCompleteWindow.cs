@@ -220,8 +220,9 @@ public class UILevelCompleteWindow : UIBaseWindow
             RefreshCurrencyText(SoftCurrencyType.Stars, -1);
             RefreshCurrencyText(SoftCurrencyType.Coins, -_coinsCount);
         }
-        catch
+        catch (Exception e)
         {
+            Debug.LogException(e);
         }
 
         if (TestAutoContinue)
