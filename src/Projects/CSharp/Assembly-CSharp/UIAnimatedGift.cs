@@ -86,6 +86,7 @@ public class UIAnimatedGift : MonoBehaviour
     public virtual IEnumerator OpenGift()
     {
         animController.Play(OPEN_GIFT_ANIMATION);
+        animController.Update(0.0f);
         yield return new WaitForSeconds(animController.GetCurrentAnimatorStateInfo(0).length);
     }
     
