@@ -59,7 +59,7 @@ namespace Match3Engine
         void Update()
         {
             if (chip.parentSlot && transform.position == chip.parentSlot.transform.position
-                && !chip.swappingAnim 
+                && !chip.swappingAnim && !matching
                 && chip.parentSlot.slot && chip.parentSlot.slot.GetCollector()
                 && SessionAssistant.Instance.CanIGravity())
             {
