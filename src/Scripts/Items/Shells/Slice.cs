@@ -89,6 +89,7 @@ namespace Match3Engine
         public override void OnPoolExit()
         {
             base.OnPoolExit();
+            HitPoints = _stateSprites.Length - 1;
             _chip.animController.Play("FadeInAnim");
             _chip.friable = true;
             _chip.lockMatch = true;
