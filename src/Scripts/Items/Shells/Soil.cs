@@ -165,11 +165,13 @@ namespace Match3Engine
 
                     _chip.shell = null;
 
+                    if (_chip.id != 20)
                     foreach (var spriteRenderer in _chip.GetComponentsInChildren<SpriteRenderer>())
                     {
                         spriteRenderer.sortingOrder -= 40;
                     }
 
+                    if (_chip.id != 20)
                     foreach (var particleSystem in _chip.GetComponentsInChildren<ParticleSystem>(false))
                     {
                         particleSystem.GetComponent<Renderer>().sortingOrder -= 40;
