@@ -26,6 +26,7 @@ public class EnergyBarBeehive : MonoBehaviour
 
   void Start()
   {
+    anim = GetComponent<Animation>();
     beehive.gameObject.SetActive(false);
     UpdateBeehive();
     _beehiveUnlocked = !GameController.HasInstance || !GameController.Instance.IsBoosterLocked(BoosterType.Beehive);
