@@ -50,6 +50,12 @@ public class UIFullscreenVideoWindow : UIBaseWindow
 	{
 		base.CloseWindow();
 		StopAllCoroutines();
+		if (_currSoundsRoutine != null)
+		{
+			RevertSoundPlay();
+		}
+		_currSubtitlesRoutine = null;
+		_currSoundsRoutine = null;
 	}
 
 	public void PlayVideo()
