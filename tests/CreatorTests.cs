@@ -108,6 +108,22 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // A level saved without its emptied top row is saved the same again in the same session.
+        [Fact]
+        public void LevelWithAnEmptiedTopRowIsSavedTwice()
+        {
+            Program.Execute("editor load 1");
+            Click(Actions + "Slot");
+            for (int x = 0; x < 7; x++)
+                Tap(x, 6);
+            Program.Execute("editor save 10");
+            var saved = File.ReadAllText(Saved);
+            Program.Execute("editor save 10");
+            Assert.Equal(6, Regex.Matches(saved, "<Line>").Count);
+            Assert.Equal(saved, File.ReadAllText(Saved));
+            AssertNoLoggedExceptions();
+        }
+
         // The goods kit's dropdowns pick its goods and cover before it is placed; the saved level keeps them, and the kit
         // reloads with no exception.
         [Fact]

@@ -99,9 +99,11 @@ namespace Match3Engine.Creator
         [ContextMenu("SaveLevel")]
         public void SaveLevel(int levelNumber, string abGroupId)
         {
+            var fullFieldData = fieldData;
             UpdateFieldData();
 
             LevelLoadController.SaveFieldData(fieldData, levelNumber, abGroupId);
+            fieldData = fullFieldData;
         }
 
         [ContextMenu("Load Level")]
