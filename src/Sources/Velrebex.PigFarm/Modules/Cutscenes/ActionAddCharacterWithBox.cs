@@ -36,11 +36,10 @@ public class ActionAddCharacterWithBox : Assets.Scripts.Cutscene.ActionBase
 		GameObject original = MonoSingleton<AssetBundlesLoader>.Instance.GetResourceAsset<GameObject>("characters", "Characters", this.boxName, "prefab", true);
 		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(original);
 		gameObject.transform.position = new Vector3(this.characterPosition.x, this.characterPosition.y, this.characterPosition.z);
-		if (this.direction == -1)
+		if (this.direction != -1)
 		{
-			return;
+			gameObject.transform.rotation = Quaternion.Euler(0f, (float)MovementController.GetAngleFromDirection(this.direction), 0f);
 		}
-		gameObject.transform.rotation = Quaternion.Euler(0f, (float)MovementController.GetAngleFromDirection(this.direction), 0f);
 		this.spawnBox = gameObject.GetComponent<SpawnBox>();
 		this.spawnBox.OnComplete += new Action(this.AddCharacter);
 	}
@@ -56,6 +55,7 @@ public class ActionAddCharacterWithBox : Assets.Scripts.Cutscene.ActionBase
 		CharacterSystem.BaseCharacter characterByName = MonoSingleton<GameController>.Instance.GetCharacterByName(this.characterName);
 		if (characterByName == null)
 		{
+			base.Finish();
 			return;
 		}
 		MainCharacterAI characterAI = characterByName.CharacterAI;
