@@ -31,6 +31,7 @@ namespace Assets.Scripts.Cutscene
 			this.character = MonoSingleton<GameController>.Instance.GetCharacterByName(this.CharacterName);
 			if (this.character == null)
 			{
+				this.Finish();
 				return;
 			}
 			this.character.MovementController.SetDirection(this.DirectionToLook);
