@@ -9,6 +9,11 @@ namespace Assets.Scripts.Cutscene
 		public override void Start()
 		{
 			base.Start();
+			if (base.Building == null)
+			{
+				this.Finish();
+				return;
+			}
 			this.Customize();
 		}
 
