@@ -158,6 +158,7 @@ public class BeehivePart : ChipBehaviour
 
 		foreach (var part in originalParts)
 		{
+			part.ConnectedParts.Clear();
 			foreach (var originalPart in originalParts)
 			{
 				if (part != originalPart)
