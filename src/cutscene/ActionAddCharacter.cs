@@ -1,5 +1,6 @@
 using CharacterSystem;
 using System;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -93,13 +94,13 @@ namespace Assets.Scripts.Cutscene
                             characterPrefabName = value;
                             break;
                         case "positionx":
-                            characterPosition.x = Convert.ToSingle(value);
+                            characterPosition.x = Convert.ToSingle(value, CultureInfo.InvariantCulture);
                             break;
                         case "positiony":
-                            characterPosition.z = Convert.ToSingle(value);
+                            characterPosition.z = Convert.ToSingle(value, CultureInfo.InvariantCulture);
                             break;
                         case "positionUp":
-                            characterPosition.y = Convert.ToSingle(value);
+                            characterPosition.y = Convert.ToSingle(value, CultureInfo.InvariantCulture);
                             break;
                         case "donotwaitforfinish":
                             DoNotWaitForFinish = Convert.ToBoolean(value);
