@@ -55,7 +55,11 @@ namespace Match3Engine
             {
                 if (_slotForChip == null)
                 {
-                    _slotForChip = GetComponent<SlotForChip>() ?? gameObject.AddComponent<SlotForChip>();
+                    _slotForChip = GetComponent<SlotForChip>();
+                    if (_slotForChip == null)
+                    {
+                        _slotForChip = gameObject.AddComponent<SlotForChip>();
+                    }
                 }
                 return _slotForChip;
             }
