@@ -84,10 +84,10 @@ namespace Assets.Scripts.Cutscene
                     switch (localName)
                     {
                         case "targetx":
-                            Target.x = Convert.ToSingle(value);
+                            Target.x = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "targety":
-                            Target.y = Convert.ToSingle(value);
+                            Target.y = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "charactertofollow":
                             CharacterToFollow = value;
@@ -96,7 +96,7 @@ namespace Assets.Scripts.Cutscene
                             DetachCamera = Convert.ToBoolean(value);
                             break;
                         case "time":
-                            Speed = Convert.ToInt32(value);
+                            Speed = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "donotwaitforfinish":
                             DoNotWaitForFinish = Convert.ToBoolean(value);

@@ -71,7 +71,7 @@ namespace Assets.Scripts.Cutscene
                     switch (localName)
                     {
                         case "zoomvalue":
-                            zoomValue = Convert.ToSingle(value);
+                            zoomValue = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case "immediately":
                             immediately = Convert.ToBoolean(value);

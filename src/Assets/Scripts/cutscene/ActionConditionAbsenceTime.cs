@@ -17,7 +17,7 @@ namespace Assets.Scripts.Cutscene
             base.ReadXml(subtree, parent);
             return ActionXml.Read(subtree, (name, value) =>
             {
-                if (name == "minvalue") minValue = Convert.ToSingle(value);
+                if (name == "minvalue") minValue = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
             });
         }
     }

@@ -83,7 +83,7 @@ namespace Assets.Scripts.Cutscene
 							Icons = value;
 							break;
 						case "duration":
-							Duration = Convert.ToSingle(value);
+							Duration = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
 							break;
 						case "donotwaitforfinish":
 							DoNotWaitForFinish = Convert.ToBoolean(value);

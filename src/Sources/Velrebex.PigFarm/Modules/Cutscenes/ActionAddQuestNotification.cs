@@ -81,7 +81,7 @@ namespace Assets.Scripts.Cutscene
 						}
 						if (a == "duration")
 						{
-							this.duration = Convert.ToSingle(value);
+							this.duration = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
 							continue;
 						}
 						if (a == "animationtype")
