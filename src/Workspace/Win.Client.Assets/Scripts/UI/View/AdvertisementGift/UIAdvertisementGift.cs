@@ -33,6 +33,7 @@ public class UIAdvertisementGift : MonoBehaviour
         if (!wasUsed)
         {
             animController.Play("Open"); //animation
+            animController.Update(0.0f);
             wasUsed = true;
             StartCoroutine(SendReward());
         }
