@@ -8,6 +8,7 @@ public class RandomCoinsReward : BaseReward
 
     public RandomCoinsReward(int amount) : base(amount)
     {
+        _minCoins = _maxCoins = amount;
     }
 
     public override string GetUIPrefabName()
