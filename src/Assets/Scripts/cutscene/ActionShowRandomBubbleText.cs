@@ -82,6 +82,10 @@ namespace Assets.Scripts.Cutscene
 						case "character":
 							CharacterName = value;
 							break;
+						case "text":
+							Array.Resize(ref TextKeys, TextKeys == null ? 1 : TextKeys.Length + 1);
+							TextKeys[TextKeys.Length - 1] = value;
+							break;
 						case "duration":
 							Duration = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
 							break;

@@ -119,6 +119,7 @@ namespace Assets.Scripts.Cutscene
                             case Constants.ActionConstants.GOTO_RANDOM_NAMED_POINT: action = new ActionGoToRandomNamedPoint(); break;
                             case Constants.ActionConstants.NAVIGATION_ANIMATION: action = new ActionAnimWithDirection(); break;
                             case Constants.ActionConstants.SHOW_BUBBLE_TEXT: action = new ActionShowBubbleText(); break;
+                            case Constants.ActionConstants.SHOW_RANDOM_BUBBLE_TEXT: action = new ActionShowRandomBubbleText(); break;
                             case Constants.ActionConstants.SHOW_BUBBLE_ICONS: action = new ActionShowBubbleIcons(); break;
                             case Constants.ActionConstants.SHOW_TEXT: action = new ActionShowText(); break;
                             case Constants.ActionConstants.HIDE_TEXT: action = new ActionHideText(); break;
