@@ -97,6 +97,23 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // The pack's last safe devastated, the next pack follows; past the last pack, the first comes again.
+        [Fact]
+        public void LastSafeOfAPackDevastatedMovesOnToTheNextPack()
+        {
+            EnterSafes();
+            for (var i = 0; i < 3; i++)
+            {
+                Safes.DevastateCurrentSafe();
+            }
+            Assert.Equal("pack2", Safes.CurrentSafePackId);
+            Assert.Equal(SafesController.SafeState.Locked, Safes.CurrentSafe.State);
+
+            Safes.DevastateCurrentSafe();
+            Assert.Equal("pack1", Safes.CurrentSafePackId);
+            AssertNoExceptions();
+        }
+
         [Fact]
         public void QuestPricedAboveTheStarsHeldOpensNotEnoughKeys()
         {

@@ -241,7 +241,7 @@ public class SafesController
     private SafePackSettings GetNextSafePackSettings()
     {
         var safesSettings = ResourceManager.GetSafesSettings();
-        var nextSafePackSettings = safesSettings.GetPackByNum(0);
+        var nextSafePackSettings = safesSettings.GetPackByNum(safesSettings.GetPackNumById(_currentSafePackId) + 1) ?? safesSettings.GetPackByNum(0);
         return nextSafePackSettings;
     }
 
