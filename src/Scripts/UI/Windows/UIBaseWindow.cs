@@ -166,8 +166,8 @@ public abstract class UIBaseWindow : MonoBehaviour
 		{
 			UIMainController.Instance.animationController.HideImmediately(this);
 		}
-		base.gameObject.SetActive(false);
 		SwitchState(WindowState.Closed);
+		base.gameObject.SetActive(false);
 	}
 
 	public bool IsWindowCompletelyOpen()
