@@ -51,12 +51,13 @@ public class UIAdvertisementGift : MonoBehaviour
         giftIcon.preserveAspect = true;
     }
 
-    private void PlayAnimation()
+    private void PlayAnimation(RewardType rewardType)
     {
         gift.SetActive(false);
 
         Vector3[] pointArray = new Vector3[3];
         pointArray[0] = giftIcon.transform.position;
+        pointArray[2] = GetEndPoint(rewardType);
         pointArray[1] = new Vector3((pointArray[0].x + pointArray[2].x) * Mathf.Sin(45) / 2, (pointArray[0].y + pointArray[2].y) * ((pointArray[0].y > pointArray[2].y ? 0 : 1) + Mathf.Sin(45)) / 2, pointArray[0].z);
 
         Image cloneGift = InstantiateExtension.InstantiateClone(this, giftIcon);
