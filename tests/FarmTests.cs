@@ -235,5 +235,17 @@ namespace Tests
             Assert.False(UIMainController.Instance.GetWindow("TasksForLevel").IsWindowVisible());
             AssertNoExceptions();
         }
+
+        // A bundle that the game server lists no parameters for fails its load and is not left as loading, so the loads
+        // after it are not kept waiting.
+        [Fact]
+        public void BundleUnknownToTheServerIsNotLeftLoading()
+        {
+            EnterFarm();
+
+            AssetBundlesLoader.Instance.LoadAssetBundle("loc9_rep_sprites_hd");
+
+            Assert.True(UnityHost.RunUntil(() => !AssetBundlesLoader.Instance.HasLoadingBundles, 900));
+        }
     }
 }

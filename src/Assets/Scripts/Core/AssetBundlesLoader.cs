@@ -261,8 +261,18 @@ public class AssetBundlesLoader : MonoSingleton<AssetBundlesLoader>
 
         Caching.expirationDelay = ResourceManager.GetGeneralSettings().CacheExpirationDelay;
 
-        string bundleURL = GetBundleURL(bundleName);
-        int bundleVersion = GetBundleFullVersion(bundleName);
+        string bundleURL;
+        int bundleVersion;
+        try
+        {
+            bundleURL = GetBundleURL(bundleName);
+            bundleVersion = GetBundleFullVersion(bundleName);
+        }
+        catch
+        {
+            _bundlesLoadingWWW.Remove(bundleName);
+            throw;
+        }
 
         _currentLoadingBundle = bundleURL;
 
