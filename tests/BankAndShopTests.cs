@@ -114,10 +114,22 @@ namespace Tests
             Assert.Equal(70, Coins);
             Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Flowerbed").status);
             Assert.Equal("L1_Flowerbed_flowers", GameController.Instance.Locations.GetBuildingByName("L1_Flowerbed").CurrentSkin);
+            Assert.True(new GameObject().AddComponent<UIDecorShopApplied>().ShouldDisplay(ShopController.Instance.GetShopItemByKey("Flowerbed")));
             Restart();
             Assert.Equal(Status.bought, ShopController.Instance.GetShopItemByKey("Flowerbed").status);
             Assert.Equal("L1_Flowerbed_flowers", GameController.Instance.Locations.GetBuildingByName("L1_Flowerbed").CurrentSkin);
             Assert.Equal(70, Coins);
+            AssertNoExceptions();
+        }
+
+        // A decor marked bought whose skin is not on the farm shows as bought, not as applied.
+        [Fact]
+        public void DecorBoughtButNotPlacedIsNotShownApplied()
+        {
+            EnterFarmPastTheIntro();
+            ShopController.Instance.BuyShopItem("Flowerbed");
+
+            Assert.False(new GameObject().AddComponent<UIDecorShopApplied>().ShouldDisplay(ShopController.Instance.GetShopItemByKey("Flowerbed")));
             AssertNoExceptions();
         }
 
@@ -214,6 +226,19 @@ namespace Tests
             UnityHost.RunSeconds(3);
 
             Assert.Equal(1, GameController.Instance.GetBoosterCount(BoosterType.Bomb_line));
+            AssertNoExceptions();
+        }
+
+        // An offer's random-coins reward, which names only its amount, pays that amount.
+        [Fact]
+        public void RandomCoinsRewardOfAnOfferPaysItsAmount()
+        {
+            EnterFarmPastTheIntro();
+            var coins = Coins;
+
+            new RewardsList(SimpleJSON.JSON.Parse("[ { \"id\": \"RandomCoins\", \"amount\": \"50\" } ]").AsArray).ReceiveAllRewards();
+
+            Assert.Equal(coins + 50, Coins);
             AssertNoExceptions();
         }
     }

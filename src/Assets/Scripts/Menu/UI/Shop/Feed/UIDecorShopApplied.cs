@@ -4,6 +4,14 @@ public class UIDecorShopApplied : UIDecorShopElementStatus
 {
     public override bool ShouldDisplay(ShopItem origin)
     {
-        return origin.status == Status.bought;
+        if (origin.status != Status.bought)
+            return false;
+
+        var buildingShopItem = origin as BuildingShopItem;
+        if (buildingShopItem == null)
+            return false;
+
+        var building = GameController.Instance.Locations.GetBuildingByName(buildingShopItem.buildingName);
+        return building != null && building.CurrentSkin == buildingShopItem.skinName;
     }
 }
