@@ -277,6 +277,33 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // With unlimited lives on and no hearts left, giving up when the time is up or the lizard has run away offers to try again.
+        [Fact]
+        public void TimeUpOrLizardGivenUpWithUnlimitedLivesAndNoHeartsOffersToTryAgain()
+        {
+            EnterLevel(8);
+            StorageController.Instance.Progress.Hearts = 0;
+            GameController.Instance.AddUnlimitedLives(30);
+            Tap(FieldAssistant.main.allSlots.Where(s => s.GetChip() != null).OrderByDescending(s => Group(s).Count).First());
+            UnityHost.RunSeconds(65);
+            Click("UIRoot/Windows/TimeUp/Panel/CloseButton");
+            UnityHost.RunSeconds(3);
+            Assert.True(Window<UITryLevelAgainWindow>("TryLevelAgain").IsWindowVisible());
+            Click("UIRoot/Windows/TryLevelAgain/Panel/CloseButton");
+            UnityHost.RunSeconds(10);
+
+            StorageController.Instance.Progress.Match3Level = 7;
+            PlayFromTheFarm();
+            for (int i = 0; i < 12 && !Window<UILizardRunAwayWindow>("LizardRunAway").IsWindowVisible(); i++)
+            {
+                TapGroupWithout("Lizard");
+            }
+            Click("UIRoot/Windows/LizardRunAway/Panel/CloseButton");
+            UnityHost.RunSeconds(3);
+            Assert.True(Window<UITryLevelAgainWindow>("TryLevelAgain").IsWindowVisible());
+            AssertNoExceptions();
+        }
+
         [Fact]
         public void LizardBoughtBackWalksDownAndCanBeCollected()
         {

@@ -249,6 +249,26 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // With unlimited lives on and no hearts left, giving up offers to try again, as the quit window does, and the retry
+        // plays the level again.
+        [Fact]
+        public void GivingUpWithUnlimitedLivesAndNoHeartsOffersToTryAgain()
+        {
+            RunOutOfMoves();
+            StorageController.Instance.Progress.Hearts = 0;
+            GameController.Instance.AddUnlimitedLives(30);
+
+            Click("UIRoot/Windows/OutOfMoves/Panel/CloseButton");
+            UnityHost.RunSeconds(2);
+
+            Assert.True(Window<UITryLevelAgainWindow>("TryLevelAgain").IsWindowVisible());
+            Click("UIRoot/Windows/TryLevelAgain/Panel/RetryButton");
+            UnityHost.RunSeconds(5);
+            Assert.False(Window<UITryLevelAgainWindow>("TryLevelAgain").IsWindowVisible());
+            Assert.Equal("12", Hud.MovesCountLabel.text);
+            AssertNoExceptions();
+        }
+
         [Fact]
         public void PreLevelBoosterChosenInTheTaskWindowPutsABombOnTheField()
         {

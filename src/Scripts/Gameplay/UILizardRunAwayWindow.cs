@@ -79,7 +79,7 @@ public class UILizardRunAwayWindow : UIBaseWindow
         MonoSingleton<SessionAssistant>.Instance.EndSession();
         MonoSingleton<GameController>.Instance.TrySubstractHeart();
         CloseWindow();
-        if (MonoSingleton<GameController>.Instance.GetHearts() >= 1)
+        if (MonoSingleton<GameController>.Instance.GetHearts() >= 1 || MonoSingleton<GameController>.Instance.IsInfinityLivesActive)
         {
             var tryLevelAgainDialog =
                 UIMainController.Instance.GetWindow<UITryLevelAgainWindow>("TryLevelAgain");

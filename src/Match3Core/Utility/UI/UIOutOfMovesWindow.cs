@@ -191,7 +191,7 @@ public class UIOutOfMovesWindow : UIBaseWindow
         GameController.Instance.TrySubstractHeart();
         CloseWindow();
         
-        if(GameController.Instance.GetHearts() >= 1)
+        if(GameController.Instance.GetHearts() >= 1 || GameController.Instance.IsInfinityLivesActive)
         {
             var window = UIMainController.Instance.GetWindow<UITryLevelAgainWindow>("TryLevelAgain");
             window.SetData(GameController.Instance.GetMatch3Level());

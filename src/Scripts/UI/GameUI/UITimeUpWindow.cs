@@ -150,7 +150,7 @@ public class UITimeUpWindow : UIBaseWindow
 		MonoSingleton<Match3Engine.SessionAssistant>.Instance.EndSession();
 		MonoSingleton<GameController>.Instance.TrySubstractHeart();
 		CloseWindow();
-		if (MonoSingleton<GameController>.Instance.GetHearts() >= 1)
+		if (MonoSingleton<GameController>.Instance.GetHearts() >= 1 || MonoSingleton<GameController>.Instance.IsInfinityLivesActive)
 		{
 			UITryLevelAgainWindow window = UIMainController.Instance.GetWindow<UITryLevelAgainWindow>("TryLevelAgain");
 			window.SetData(MonoSingleton<GameController>.Instance.GetMatch3Level());

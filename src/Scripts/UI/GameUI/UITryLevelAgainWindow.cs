@@ -79,7 +79,7 @@ public class UITryLevelAgainWindow : UIBaseWindow
 
 	public void ButtonRetryAction()
 	{
-		if (MonoSingleton<GameController>.Instance.GetHearts() >= 1)
+		if (MonoSingleton<GameController>.Instance.GetHearts() >= 1 || MonoSingleton<GameController>.Instance.IsInfinityLivesActive)
 		{
 			int match3Level = MonoSingleton<GameController>.Instance.GetMatch3Level();
 			Match3Engine.LevelLoadController.LoadLevel(match3Level);
