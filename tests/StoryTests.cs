@@ -337,6 +337,22 @@ namespace Tests
             AssertNoExceptions();
         }
 
+        // A random bubble read from a stage's XML says one of its texts over its character.
+        [Fact]
+        public void RandomBubbleTextReadFromXmlSaysOneOfItsTexts()
+        {
+            EnterFarmPastTheIntro();
+            var stage = new Assets.Scripts.Cutscene.ActionStage();
+            var xml = "<stage><action type=\"randomshowbubbletext\"><character>Alice</character><text>e1.Bubble</text><text>e1.Next</text><duration>5</duration></action></stage>";
+
+            Assert.True(stage.ReadXML(System.Xml.XmlReader.Create(new System.IO.StringReader(xml)), new Quest(), "bubble"));
+            stage.ActionQueue[0].Start();
+
+            var bubbles = UIMainController.Instance.GetWindow<UIGameWindow>("GameUI").bubbles;
+            Assert.Contains(bubbles.GetComponentsInChildren<UIDialogueBubble>(), b => b.dialogueTextElement.text == "Flowers!" || b.dialogueTextElement.text == "The valley waits for us!");
+            AssertNoExceptions();
+        }
+
         // Each journal tab shows its own page and hides the others.
         [Fact]
         public void JournalTabsShowOnlyTheirOwnPage()
